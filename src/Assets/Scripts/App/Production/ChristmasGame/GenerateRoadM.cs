@@ -1,0 +1,296 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class GenerateRoadM : MonoBehaviour
+{
+    private float distance;
+    private GameObject gameObject;
+    private string roadprefabPath = "ChristmasGame/roadprefab/";
+    private int CurrentRoadNum = 2;
+    private List<string> carAnimation = new List<string>();
+    private List<string> cargiftAnimation = new List<string>();
+
+    private void Awake()
+    {
+        for (int i = 0; i < 5; i++)
+        {
+            GenerateRoad();
+
+            switch (i)
+            {
+                case 0:
+                    gameObject = Resources.Load(roadprefabPath + "whiteboyroad") as GameObject;
+                    carAnimation.Add("whiteboy");
+                    break;
+
+                case 1:
+                    gameObject = Resources.Load(roadprefabPath + "whitegirlroad") as GameObject;
+                    carAnimation.Add("whitegirl");
+                    break;
+
+                case 2:
+                    gameObject = Resources.Load(roadprefabPath + "browngirlroad") as GameObject;
+                    carAnimation.Add("browngirl");
+                    break;
+
+                case 3:
+                    gameObject = Resources.Load(roadprefabPath + "blackboyroad") as GameObject;
+                    carAnimation.Add("blackboy");
+                    break;
+
+                case 4:
+                    gameObject = Resources.Load(roadprefabPath + "kolaroad") as GameObject;
+                    carAnimation.Add("kolaboy");
+                    break;
+            }
+
+            gameObject = Instantiate(gameObject);
+            gameObject.transform.SetParent(transform);
+            gameObject.transform.localScale = new Vector3(1, 1, 1);
+            CurrentRoadNum = transform.childCount - 1;
+            gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+            carAnimation.Add("normal");
+        }
+
+        for (int i = 0; i < carAnimation.Count; i++)
+        {
+            if (carAnimation[i] == "low2")
+            {
+                cargiftAnimation.Add("low2");
+                cargiftAnimation.Add("low3");
+                i++;
+            }
+            else
+            if (carAnimation[i] == "high2")
+            {
+                cargiftAnimation.Add("high2");
+                cargiftAnimation.Add("high3");
+                i++;
+            }
+            else
+            {
+                cargiftAnimation.Add(carAnimation[i]);
+            }
+        }
+    }
+
+    private void Start()
+    {
+    }
+
+    private void GenerateRoad()
+    {
+        int num = Random.Range(2, 4);
+
+        if (num == 3)
+        {
+            int roadtype = Random.Range(0, 3);
+            gameObject = Resources.Load(roadprefabPath + "road" + roadtype) as GameObject;
+            gameObject = Instantiate(gameObject);
+            gameObject.transform.SetParent(transform);
+            gameObject.transform.localScale = new Vector3(1, 1, 1);
+            CurrentRoadNum = transform.childCount - 1;
+            gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+
+            if (roadtype == 0)
+            {
+                carAnimation.Add("low1");
+                carAnimation.Add("low2");
+                roadtype = Random.Range(1, 3);
+
+                gameObject = Resources.Load(roadprefabPath + "road" + roadtype) as GameObject;
+                gameObject = Instantiate(gameObject);
+                gameObject.transform.SetParent(transform);
+                gameObject.transform.localScale = new Vector3(1, 1, 1);
+                CurrentRoadNum = transform.childCount - 1;
+                gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+
+                if (roadtype == 1)
+                {
+                    carAnimation.Add("normal");
+                    carAnimation.Add("normal");
+
+                    gameObject = Resources.Load(roadprefabPath + "road2") as GameObject;
+                    gameObject = Instantiate(gameObject);
+                    gameObject.transform.SetParent(transform);
+                    gameObject.transform.localScale = new Vector3(1, 1, 1);
+                    CurrentRoadNum = transform.childCount - 1;
+                    gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+
+                    carAnimation.Add("cave");
+                    carAnimation.Add("cave");
+                }
+                else
+                if (roadtype == 2)
+                {
+                    carAnimation.Add("cave");
+                    carAnimation.Add("cave");
+                    gameObject = Resources.Load(roadprefabPath + "road1") as GameObject;
+                    gameObject = Instantiate(gameObject);
+                    gameObject.transform.SetParent(transform);
+                    gameObject.transform.localScale = new Vector3(1, 1, 1);
+                    CurrentRoadNum = transform.childCount - 1;
+                    gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+
+                    carAnimation.Add("normal");
+                    carAnimation.Add("normal");
+                }
+            }
+            else
+            if (roadtype == 1)
+            {
+                carAnimation.Add("normal");
+                carAnimation.Add("normal");
+
+                gameObject = Resources.Load(roadprefabPath + "road0") as GameObject;
+                gameObject = Instantiate(gameObject);
+                gameObject.transform.SetParent(transform);
+                gameObject.transform.localScale = new Vector3(1, 1, 1);
+                CurrentRoadNum = transform.childCount - 1;
+                gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+
+                carAnimation.Add("low1");
+                carAnimation.Add("low2");
+
+                gameObject = Resources.Load(roadprefabPath + "road2") as GameObject;
+                gameObject = Instantiate(gameObject);
+                gameObject.transform.SetParent(transform);
+                gameObject.transform.localScale = new Vector3(1, 1, 1);
+                CurrentRoadNum = transform.childCount - 1;
+                gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+
+                carAnimation.Add("cave");
+                carAnimation.Add("cave");
+            }
+            else
+            if (roadtype == 2)
+            {
+                carAnimation.Add("cave");
+                carAnimation.Add("cave");
+                roadtype = Random.Range(0, 2);
+
+                gameObject = Resources.Load(roadprefabPath + "road" + roadtype) as GameObject;
+                gameObject = Instantiate(gameObject);
+                gameObject.transform.SetParent(transform);
+                gameObject.transform.localScale = new Vector3(1, 1, 1);
+                CurrentRoadNum = transform.childCount - 1;
+                gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+
+                if (roadtype == 0)
+                {
+                    carAnimation.Add("low1");
+                    carAnimation.Add("low2");
+
+                    gameObject = Resources.Load(roadprefabPath + "road1") as GameObject;
+                    gameObject = Instantiate(gameObject);
+                    gameObject.transform.SetParent(transform);
+                    gameObject.transform.localScale = new Vector3(1, 1, 1);
+                    CurrentRoadNum = transform.childCount - 1;
+                    gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+
+                    carAnimation.Add("normal");
+                    carAnimation.Add("normal");
+                }
+                else
+                if (roadtype == 1)
+                {
+                    carAnimation.Add("normal");
+                    carAnimation.Add("normal");
+
+                    gameObject = Resources.Load(roadprefabPath + "road0") as GameObject;
+                    gameObject = Instantiate(gameObject);
+                    gameObject.transform.SetParent(transform);
+                    gameObject.transform.localScale = new Vector3(1, 1, 1);
+                    CurrentRoadNum = transform.childCount - 1;
+                    gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+
+                    carAnimation.Add("low1");
+                    carAnimation.Add("low2");
+                }
+            }
+        }
+        else
+        {
+            int roadtype = Random.Range(0, 3);
+            int roadtype2 = Random.Range(1, 3);
+
+            while (roadtype2 == roadtype)
+            {
+                roadtype2 = Random.Range(1, 3);
+            }
+
+            gameObject = Resources.Load(roadprefabPath + "road" + roadtype) as GameObject;
+            gameObject = Instantiate(gameObject);
+            gameObject.transform.SetParent(transform);
+            gameObject.transform.localScale = new Vector3(1, 1, 1);
+            CurrentRoadNum = transform.childCount - 1;
+            gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+
+            if (roadtype == 0)
+            {
+                carAnimation.Add("low1");
+                carAnimation.Add("low2");
+            }
+            else
+            if (roadtype == 3)
+            {
+                carAnimation.Add("high1");
+                carAnimation.Add("high2");
+            }
+            else
+            if (roadtype == 1)
+            {
+                carAnimation.Add("normal");
+                carAnimation.Add("normal");
+            }
+            else
+            if (roadtype == 2)
+            {
+                carAnimation.Add("cave");
+                carAnimation.Add("cave");
+            }
+
+            gameObject = Resources.Load(roadprefabPath + "road" + roadtype2) as GameObject;
+            gameObject = Instantiate(gameObject);
+            gameObject.transform.SetParent(transform);
+            gameObject.transform.localScale = new Vector3(1, 1, 1);
+            CurrentRoadNum = transform.childCount - 1;
+            gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+
+            if (roadtype2 == 0)
+            {
+                carAnimation.Add("low1");
+                carAnimation.Add("low2");
+            }
+            else
+            if (roadtype2 == 3)
+            {
+                carAnimation.Add("high1");
+                carAnimation.Add("high2");
+            }
+            else
+            if (roadtype2 == 1)
+            {
+                carAnimation.Add("normal");
+                carAnimation.Add("normal");
+            }
+            else
+            if (roadtype2 == 2)
+            {
+                carAnimation.Add("cave");
+                carAnimation.Add("cave");
+            }
+        }
+    }
+
+    public List<string> GetcarAnimationStr()
+    {
+        return carAnimation;
+    }
+
+    public List<string> GetCarGiftAnimationStr()
+    {
+        return cargiftAnimation;
+    }
+}

@@ -1,0 +1,209 @@
+using System.Collections;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class underseatrainassembly : MonoBehaviour
+{
+    private Texture2D ingredientTex = null;
+    private string targetTexPath = "TrainAssembly/8_underseatrain/";
+    private string CurrentComponents = string.Empty;
+    public int distanceThreshold = 300;
+    private Vector2 targetPos = Vector2.zero;
+    private Vector2 targetfinalPos = Vector2.zero;
+    private bool GameSucceed = false;
+    // Start is called before the first frame update
+    void Start()
+    {
+        transform.parent.GetComponent<CanvasScaler>().screenMatchMode = CanvasScaler.ScreenMatchMode.Shrink;
+        //button 返回
+        transform.Find("btn_return").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => {
+            AudioManager.instance.PlayButtonSound();
+            ADManager.instance.ShowInterstitialVideoAd("homepage");
+            gameObject.SetActive(false);
+            Destroy(gameObject);
+            transform.parent.GetComponent<CanvasScaler>().screenMatchMode = CanvasScaler.ScreenMatchMode.Expand;
+        });
+        if(TipsManager.instance.GetisShowTips()&&TipsManager.instance.Getlevel4puzzlegame())
+        {
+            transform.Find("tip").gameObject.SetActive(true);
+            transform.Find("tip").GetComponent<RectTransform>().anchoredPosition=transform.Find("choose").GetComponent<RectTransform>().anchoredPosition;
+            transform.Find("tip").transform.DOMove(transform.Find("train").transform.position,2).SetLoops(-1,LoopType.Restart);
+        }
+        AudioManager.instance.PlayVoice("highspeedsubmarinetrain");
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if(Input.GetMouseButton(0))
+        {
+            transform.Find("tip").gameObject.SetActive(false);
+            transform.Find("tip").GetComponent<RectTransform>().DOKill();
+            if(transform.Find("target").gameObject.activeSelf)
+            {
+                transform.Find("target").transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                targetfinalPos = transform.Find("target").GetComponent<RectTransform>().anchoredPosition;
+                transform.Find("target").GetComponent<RectTransform>().anchoredPosition3D =  new Vector3(targetfinalPos.x,targetfinalPos.y,0);
+            }
+            else
+            {
+                RaycastHit2D hit = Physics2D.Raycast (Camera.main.ScreenToWorldPoint (Input.mousePosition), Vector2.zero);
+                if (hit.collider != null)
+                {
+                    if(hit.collider.gameObject.tag=="traincomponent")
+                    {
+                        if(hit.collider.gameObject.name=="chair")
+                        {
+                            AudioManager.instance.PlayButtonSound();
+                            CurrentComponents="chair";
+                            ingredientTex = Resources.Load (targetTexPath + CurrentComponents) as Texture2D;
+                            transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
+                            transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width,ingredientTex.height);
+                            transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                            transform.Find("target").gameObject.SetActive(true);
+                            transform.Find("choose/"+CurrentComponents).gameObject.SetActive(false);
+                            targetPos=transform.Find("train/"+CurrentComponents).GetComponent<RectTransform>().anchoredPosition;
+                        }
+                        else if(hit.collider.gameObject.name=="yellow_cabinet")
+                        {
+                            AudioManager.instance.PlayButtonSound();
+                            CurrentComponents="yellow_cabinet";
+                            ingredientTex = Resources.Load (targetTexPath + CurrentComponents) as Texture2D;
+                            transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
+                            transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width,ingredientTex.height);
+                            transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                            transform.Find("target").gameObject.SetActive(true);
+                            transform.Find("choose/"+CurrentComponents).gameObject.SetActive(false);
+                            targetPos=transform.Find("train/"+CurrentComponents).GetComponent<RectTransform>().anchoredPosition;
+                        }
+                        else if(hit.collider.gameObject.name=="driving_seat")
+                        {
+                            AudioManager.instance.PlayButtonSound();
+                            CurrentComponents="driving_seat";
+                            ingredientTex = Resources.Load (targetTexPath + CurrentComponents) as Texture2D;
+                            transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
+                            transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width,ingredientTex.height);
+                            transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                            transform.Find("target").gameObject.SetActive(true);
+                            transform.Find("choose/"+CurrentComponents).gameObject.SetActive(false);
+                            targetPos=transform.Find("train/"+CurrentComponents).GetComponent<RectTransform>().anchoredPosition;
+                        }
+                        else if(hit.collider.gameObject.name=="wheel")
+                        {
+                            AudioManager.instance.PlayButtonSound();
+                            CurrentComponents="wheel";
+                            ingredientTex = Resources.Load (targetTexPath + CurrentComponents) as Texture2D;
+                            transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
+                            transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width,ingredientTex.height);
+                            transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                            transform.Find("target").gameObject.SetActive(true);
+                            transform.Find("choose/"+CurrentComponents).gameObject.SetActive(false);
+                            targetPos=transform.Find("train/"+CurrentComponents).GetComponent<RectTransform>().anchoredPosition;
+                        }
+                        else if(hit.collider.gameObject.name=="pantograph")
+                        {
+                            AudioManager.instance.PlayButtonSound();
+                            CurrentComponents="pantograph";
+                            ingredientTex = Resources.Load (targetTexPath + CurrentComponents) as Texture2D;
+                            transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
+                            transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width,ingredientTex.height);
+                            transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                            transform.Find("target").gameObject.SetActive(true);
+                            transform.Find("choose/"+CurrentComponents).gameObject.SetActive(false);
+                            targetPos=transform.Find("train/"+CurrentComponents).GetComponent<RectTransform>().anchoredPosition;
+                        }
+                    }
+                }
+            }
+        }
+        if(Input.GetMouseButtonUp(0)&&!GameSucceed)
+        {
+            if(Vector2.Distance(transform.Find("target").GetComponent<RectTransform>().anchoredPosition,targetPos)<distanceThreshold)
+            {
+                transform.Find("target").gameObject.SetActive(false);
+                transform.Find("star").transform.position=transform.Find("target").gameObject.transform.position;
+                if(CurrentComponents=="chair")
+                {
+                    AudioManager.instance.PlaySound("correct_prompt");
+                    StartCoroutine(ShowParticalStar(1));
+                    transform.Find("train/chair").GetComponent<Image>().DOFade(1,0.5f).OnComplete(() => {
+                        AudioManager.instance.PlayVoice("trainseat");
+                        transform.Find("choose/yellow_cabinet").gameObject.SetActive(true);
+                     });
+                }
+                else if(CurrentComponents=="yellow_cabinet")
+                {
+                    AudioManager.instance.PlaySound("correct_prompt");
+                    StartCoroutine(ShowParticalStar(1));
+                    transform.Find("train/yellow_cabinet").GetComponent<Image>().DOFade(1,0.5f).OnComplete(() => {
+                        AudioManager.instance.PlayVoice("electricalcontrolcabinet");
+                        transform.Find("choose/driving_seat").gameObject.SetActive(true);
+                     });
+                }
+                else if(CurrentComponents=="driving_seat")
+                {
+                    AudioManager.instance.PlaySound("correct_prompt");
+                    StartCoroutine(ShowParticalStar(1));
+                    transform.Find("train/driving_seat").GetComponent<Image>().DOFade(1,0.5f).OnComplete(() => {
+                        AudioManager.instance.PlayVoice("driverseat");
+                        transform.Find("choose/wheel").gameObject.SetActive(true);
+                     });
+                }
+                else if(CurrentComponents=="wheel")
+                {
+                    AudioManager.instance.PlaySound("correct_prompt");
+                    StartCoroutine(ShowParticalStar(1));
+                    transform.Find("train/wheel").GetComponent<Image>().DOFade(1,0.5f).OnComplete(() => {
+                        AudioManager.instance.PlayVoice("wheelsystem");
+                        transform.Find("choose/pantograph").gameObject.SetActive(true);
+                     });
+                }
+                else if(CurrentComponents=="pantograph")
+                {
+                    AudioManager.instance.PlaySound("correct_prompt");
+                    transform.Find("choose").gameObject.SetActive(false);
+                    StartCoroutine(ShowParticalStar(1));
+                    transform.Find("train/pantograph").GetComponent<Image>().DOFade(1,0.5f).OnComplete(()=>{
+                        
+                        AudioManager.instance.PlayVoice("pantograph");
+                        transform.Find("train/complete").GetComponent<Image>().DOFade(1,1.5f).OnComplete(() => {
+                            GameSucceed=true;
+                            transform.Find("lighting").gameObject.SetActive(true);
+                            AudioManager.instance.PlaySound("power_ups_sound");
+                            transform.Find("lighting").GetComponent<DG.Tweening.DOTweenPath>().onComplete.AddListener(() => {
+                                transform.Find("lighting").gameObject.SetActive(false);
+                                AudioManager.instance.PlaySound("track_train_sound");
+                                transform.Find("train").GetComponent<RectTransform>().DOAnchorPosX(1300,2).SetEase(Ease.InSine).OnComplete(() => {
+                                    AudioManager.instance.PlaySound("game_completion_sound");
+                                    transform.Find("star_blue").gameObject.SetActive(true);
+                                    ADManager.instance.ShowNativeAd2("levelup",new Rect(Screen.width/4f,Screen.height/4f,Screen.width/2f,Screen.height/2f));
+                                    transform.Find("bg").GetComponent<Image>().DOFade(1,3).OnComplete(() => {
+                                        gameObject.SetActive(false);
+                                        ADManager.instance.HideNativeAd();
+                                        Destroy(gameObject);
+                                        transform.parent.GetComponent<CanvasScaler>().screenMatchMode = CanvasScaler.ScreenMatchMode.Expand;
+                                    });
+                                 });
+                             });
+                            
+                         });
+                    });
+                }
+                CurrentComponents = string.Empty;
+            }
+            else
+            {
+                transform.Find("choose/"+CurrentComponents).gameObject.SetActive(true);
+                transform.Find("target").gameObject.SetActive(false);
+            }
+        }
+    }
+    IEnumerator ShowParticalStar(float showtime)
+    {
+        transform.Find("star").gameObject.SetActive(true);
+        yield return new WaitForSeconds(showtime);
+        transform.Find("star").gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,257 @@
+using DG.Tweening;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class bulletGameM : MonoBehaviour
+{
+    bool GameisEnd;
+    private Texture2D personTex;
+    Vector2 targetPos = Vector2.zero;
+    Vector2 finaltarget = Vector2.zero;
+    string personTexPath = "TrainGame/personbg/2_browngirl/";
+    public int distanceThreshold = 200;
+    string currentTarget = "book";
+    string trackgameprefabPath = "TrackGame/GamePrefab/PuzzleGame";
+    private string drivegameprefabPath = "DriveGame/GamePrefab/";
+    private string trainAssemblyprefabPath = "TrainAssembly/GamePrefab/";
+    List<string> CompleteSteps = new List<string>();
+    void Start()
+    {
+        transform.Find("choosegame/trickgame").GetComponent<Button>().onClick.AddListener(() =>
+        {
+            AudioManager.instance.PlayButtonSound();
+            GameObject gameobj = Resources.Load(trackgameprefabPath) as GameObject;
+            gameobj = Instantiate(gameobj);
+            gameobj.transform.SetParent(GameObject.Find("Canvas").transform);
+            gameobj.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+            gameobj.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+            gameobj.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            gameobj.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+            ADManager.instance.ShowInterstitialVideoAd("detailpage");
+        });
+        transform.Find("choosegame/drivegame").GetComponent<Button>().onClick.AddListener(() =>
+        {
+            AudioManager.instance.PlayButtonSound();
+            GameObject gameobj = Resources.Load(drivegameprefabPath + "bullet") as GameObject;
+            gameobj = Instantiate(gameobj);
+            gameobj.transform.SetParent(GameObject.Find("Canvas").transform);
+            gameobj.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+            gameobj.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+            gameobj.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            gameobj.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+            gameobj.name = "bullet";
+            ADManager.instance.ShowInterstitialVideoAd("detailpage");
+        });
+        transform.Find("choosegame/puzzlegame").GetComponent<Button>().onClick.AddListener(() =>
+        {
+            AudioManager.instance.PlayButtonSound();
+            GameObject gameobj = Resources.Load(trainAssemblyprefabPath + "bullet") as GameObject;
+            gameobj = Instantiate(gameobj);
+            gameobj.transform.SetParent(GameObject.Find("Canvas").transform);
+            gameobj.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+            gameobj.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+            gameobj.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            gameobj.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+            ADManager.instance.ShowInterstitialVideoAd("detailpage");
+        });
+        transform.Find("choosegame/btn_quit").GetComponent<Button>().onClick.AddListener(() =>
+        {
+            AudioManager.instance.PlayButtonSound();
+            transform.Find("choosegame").gameObject.SetActive(false);
+            if (!CompleteSteps.Contains(currentTarget))
+            {
+                ShowStep();
+                CompleteSteps.Add(currentTarget);
+            }
+            GameisEnd = false;
+        });
+        transform.Find("btn_return").GetComponent<Button>().onClick.AddListener(() =>
+        {
+            AudioManager.instance.PlayButtonSound();
+            ADManager.instance.ShowInterstitialVideoAd("homepage");
+            SceneManager.LoadScene("Main");
+        });
+        targetPos = transform.Find("browngirl").GetComponent<RectTransform>().anchoredPosition;
+    }
+    static UnityEngine.Events.UnityAction uk;
+    static UnityEngine.Events.UnityAction ul;
+    void Update()
+    {
+        if (!GameisEnd)
+        {
+            if (Input.GetMouseButton(0))
+            {
+                if (transform.Find("target").gameObject.activeSelf)
+                {
+                    transform.Find("target").transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                    finaltarget = transform.Find("target").GetComponent<RectTransform>().anchoredPosition;
+                    transform.Find("target").GetComponent<RectTransform>().anchoredPosition3D = new Vector3(finaltarget.x - 100, finaltarget.y + 100, 0);
+                }
+                else
+                {
+                    RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
+                    if (hit.collider != null && hit.collider.gameObject.tag == "traingame")
+                    {
+                        transform.Find("target").transform.position = hit.collider.gameObject.transform.position;
+                        if (hit.collider.gameObject.name == "game" && currentTarget != string.Empty)
+                        {
+                            AudioManager.instance.PlayButtonSound();
+                            transform.Find("target").GetComponent<Image>().sprite = hit.collider.gameObject.GetComponent<Image>().sprite;
+                            transform.Find("target").GetComponent<RectTransform>().sizeDelta = hit.collider.gameObject.GetComponent<RectTransform>().sizeDelta;
+                            transform.Find("target").gameObject.SetActive(true);
+                            currentTarget = "game";
+                        }
+                        else if (hit.collider.gameObject.name == "hamburger" && currentTarget != string.Empty)
+                        {
+                            AudioManager.instance.PlayButtonSound();
+                            transform.Find("target").GetComponent<Image>().sprite = hit.collider.gameObject.GetComponent<Image>().sprite;
+                            transform.Find("target").GetComponent<RectTransform>().sizeDelta = hit.collider.gameObject.GetComponent<RectTransform>().sizeDelta;
+                            transform.Find("target").gameObject.SetActive(true);
+                            currentTarget = "hamburger";
+                        }
+                        else if (hit.collider.gameObject.name == "music" && currentTarget != string.Empty)
+                        {
+                            AudioManager.instance.PlayButtonSound();
+                            transform.Find("target").GetComponent<Image>().sprite = hit.collider.gameObject.GetComponent<Image>().sprite;
+                            transform.Find("target").GetComponent<RectTransform>().sizeDelta = hit.collider.gameObject.GetComponent<RectTransform>().sizeDelta;
+                            transform.Find("target").gameObject.SetActive(true);
+                            currentTarget = "music";
+                        }
+                        else if (hit.collider.gameObject.name == "book" && currentTarget != string.Empty)
+                        {
+                            AudioManager.instance.PlayButtonSound();
+                            transform.Find("target").GetComponent<Image>().sprite = hit.collider.gameObject.GetComponent<Image>().sprite;
+                            transform.Find("target").GetComponent<RectTransform>().sizeDelta = hit.collider.gameObject.GetComponent<RectTransform>().sizeDelta;
+                            transform.Find("target").gameObject.SetActive(true);
+                            currentTarget = "book";
+                        }
+                    }
+                }
+            }
+        }
+        if (Input.GetMouseButtonUp(0))
+        {
+            transform.Find("target").gameObject.SetActive(false);
+            if (Vector2.Distance(transform.Find("target").GetComponent<RectTransform>().anchoredPosition, targetPos) < distanceThreshold)
+            {
+                transform.Find("target").GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
+                if (currentTarget == "book")
+                {
+                    AudioManager.instance.PlaySound("correct_prompt");
+                    personTex = Resources.Load(personTexPath + "book") as Texture2D;
+                    transform.Find("browngirl").GetComponent<Image>().sprite = Sprite.Create(personTex, new Rect(0, 0, personTex.width, personTex.height), new Vector2(0.5f, 0.5f));
+                    transform.Find("browngirl/eye").gameObject.SetActive(true);
+                    currentTarget = string.Empty;
+                    transform.Find("browngirl/eye").GetComponent<Image>().DOFade(1, 3f).OnComplete(() =>
+                    {
+                        personTex = Resources.Load(personTexPath + "normal") as Texture2D;
+                        transform.Find("browngirl").GetComponent<Image>().sprite = Sprite.Create(personTex, new Rect(0, 0, personTex.width, personTex.height), new Vector2(0.5f, 0.5f));
+                        transform.Find("browngirl/eye").gameObject.SetActive(false);
+                        currentTarget = "book";
+                        if (!CompleteSteps.Contains(currentTarget))
+                        {
+                            ShowStep();
+                            CompleteSteps.Add(currentTarget);
+                        }
+                    });
+                }
+                else if (currentTarget == "hamburger")
+                {
+                    AudioManager.instance.PlaySound("eat_sound");
+                    transform.Find("browngirl/mouth").GetComponent<Animator>().CrossFade("eat", 0.1f);
+                    currentTarget = string.Empty;
+                    transform.Find("browngirl/mouth").GetComponent<Image>().DOFade(1, 3f).SetEase(Ease.Linear).OnComplete(() =>
+                    {
+                        transform.Find("browngirl/mouth").GetComponent<Animator>().CrossFade("normal", 0.1f);
+                        currentTarget = "hamburger";
+                        if (!CompleteSteps.Contains(currentTarget))
+                        {
+                            ShowStep();
+                            CompleteSteps.Add(currentTarget);
+                        }
+                    });
+                }
+                else if (currentTarget == "music")
+                {
+                    AudioManager.instance.PlaySound("correct_prompt");
+                    currentTarget = string.Empty;
+                    transform.Find("browngirl/music/note").gameObject.SetActive(true);
+                    transform.Find("browngirl/music").GetComponent<Image>().DOFade(1, 1f).OnComplete(() =>
+                    {
+                        transform.Find("browngirl/music").GetComponent<Image>().DOFade(1, 3f).OnComplete(() =>
+                        {
+                            transform.Find("browngirl/music/note").gameObject.SetActive(false);
+                            transform.Find("browngirl/music").GetComponent<Image>().color = new Color32(255, 255, 255, 0);
+                            currentTarget = "music";
+                            if (!CompleteSteps.Contains(currentTarget))
+                            {
+                                ShowStep();
+                                CompleteSteps.Add(currentTarget);
+                            }
+                        });
+                    });
+                }
+                else if (currentTarget == "game")
+                {
+                    AudioManager.instance.PlaySound("correct_prompt");
+                    currentTarget = string.Empty;
+                    personTex = Resources.Load(personTexPath + "game") as Texture2D;
+                    transform.Find("browngirl").GetComponent<Image>().sprite = Sprite.Create(personTex, new Rect(0, 0, personTex.width, personTex.height), new Vector2(0.5f, 0.5f));
+                    transform.Find("browngirl/eye").gameObject.SetActive(true);
+                    currentTarget = string.Empty;
+                    transform.Find("browngirl/eye").GetComponent<Image>().DOFade(1, 3f).OnComplete(() =>
+                    {
+                        personTex = Resources.Load(personTexPath + "normal") as Texture2D;
+                        transform.Find("browngirl").GetComponent<Image>().sprite = Sprite.Create(personTex, new Rect(0, 0, personTex.width, personTex.height), new Vector2(0.5f, 0.5f));
+                        transform.Find("browngirl/eye").gameObject.SetActive(false);
+                        transform.Find("choosegame").gameObject.SetActive(true);
+                        currentTarget = "game";
+                        GameisEnd = true;
+                    });
+                }
+            }
+        }
+    }
+    private IEnumerator ShowKolaAnimation(float time)
+    {
+        ADManager.instance.ShowNativeAd2("levelup", new Rect(Screen.width / 4f, Screen.height / 4f, Screen.width / 2f, Screen.height / 2f));
+        transform.Find("kolaAnimation").gameObject.SetActive(value: true);
+        yield return new WaitForSeconds(time);
+        ADManager.instance.HideNativeAd();
+        SceneManager.LoadScene("Main");
+    }
+    void ShowStep()
+    {
+        if (transform.Find("steps/step1/filling").GetComponent<Image>().color.a == 0)
+        {
+            transform.Find("steps/step1/filling").GetComponent<Image>().DOFade(1, 0.5f);
+            transform.Find("star").transform.position = transform.Find("steps/step1/filling").transform.position;
+        }
+        else if (transform.Find("steps/step2/filling").GetComponent<Image>().color.a == 0)
+        {
+            transform.Find("steps/step2/filling").GetComponent<Image>().DOFade(1, 0.5f);
+            transform.Find("star").transform.position = transform.Find("steps/step2/filling").transform.position;
+        }
+        else if (transform.Find("steps/step3/filling").GetComponent<Image>().color.a == 0)
+        {
+            transform.Find("steps/step3/filling").GetComponent<Image>().DOFade(1, 0.5f);
+            transform.Find("star").transform.position = transform.Find("steps/step3/filling").transform.position;
+        }
+        else if (transform.Find("steps/step4/filling").GetComponent<Image>().color.a == 0)
+        {
+            transform.Find("steps/step4/filling").GetComponent<Image>().DOFade(1, 0.5f).OnComplete(()=>{
+                StartCoroutine(ShowKolaAnimation(3f));
+                AudioManager.instance.PlaySound("gamecomplete");
+            });
+        }
+    }
+    IEnumerator showStar()
+    {
+        transform.Find("star").gameObject.SetActive(true);
+        yield return new WaitForSeconds(1.5f);
+        transform.Find("star").gameObject.SetActive(false);
+    }
+}

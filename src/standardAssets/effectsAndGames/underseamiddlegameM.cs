@@ -1,0 +1,95 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using DG.Tweening;
+using UnityEngine.UI;
+
+public class underseamiddlegameM : MonoBehaviour
+{
+    private enum personType { kolaboy, whiteboy, kolagirl, whitegirl, browngirl};
+    private bool GameisBegin;
+    private Texture2D personTex;
+    private Vector2 targetfinalPos = Vector2.zero;
+    private Vector2 targetPos = Vector2.zero;  //目标的终点位置（一对门的位置）
+    private float distanceThreshold = 200f;    //距离阈值
+    private Vector2 initializedPos = Vector2.zero; //人物初始化位置
+    private string personTexPath = "DriveMiddlegame/personbg/";
+    private string randomPerson = string.Empty;
+
+    void Start()
+    {
+        AudioManager.instance.PlaySound("train_arrival_sound");
+        int random = UnityEngine.Random.Range(0, 5);
+        randomPerson = ((personType)random).ToString();
+        personTex = Resources.Load(personTexPath + randomPerson) as Texture2D;
+        transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(personTex, new Rect(0, 0, personTex.width, personTex.height), new Vector2(0.5f, 0.5f));
+        transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(personTex.width, personTex.height);
+        targetPos = transform.Find("bg_up").GetComponent<RectTransform>().anchoredPosition;
+        initializedPos = transform.Find("target").GetComponent<RectTransform>().anchoredPosition;
+        transform.Find("train").GetComponent<RectTransform>().DOAnchorPosX(-120, 3f).OnComplete(() =>
+        {
+            transform.Find("train/door").GetComponent<Image>().DOFade(1, 1).OnComplete(() =>
+            {
+                GameisBegin = true;
+            });
+        });
+        transform.Find("target").GetComponent<Animator>().enabled = true;
+        transform.Find("target").GetComponent<Animator>().CrossFade(randomPerson, 0.01f);
+    }
+
+    void Update()
+    {
+        if (GameisBegin)
+        {
+            if (Input.GetMouseButton(0))
+            {
+                RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
+                if (hit.collider != null)
+                {
+                    if (hit.collider.gameObject.tag == "ticketgame" && hit.collider.gameObject.name == "target")
+                    {
+                        transform.Find("target").GetComponent<Animator>().CrossFade(randomPerson + "2", 0.01f);
+                        //获取点击到点的位置
+                        transform.Find("target").transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                        targetfinalPos = transform.Find("target").GetComponent<RectTransform>().anchoredPosition;
+                        transform.Find("target").GetComponent<RectTransform>().anchoredPosition3D = new Vector3(targetfinalPos.x, targetfinalPos.y, 0);
+                    }
+                }
+            }
+            if (Input.GetMouseButtonUp(0))
+            {
+                if (Vector2.Distance(transform.Find("target").GetComponent<RectTransform>().anchoredPosition, targetPos) < distanceThreshold)
+                {
+                    GameisBegin = false;
+                    transform.Find("star").transform.position = new Vector3(transform.Find("target").transform.position.x, transform.Find("target").transform.position.y, 0);
+                    StartCoroutine(showStar());
+                    AudioManager.instance.PlaySound("correct_prompt");
+                    transform.Find("target").gameObject.SetActive(false);
+                    transform.Find("train/door").GetComponent<Image>().DOFade(0, 1).OnComplete(() =>
+                    {
+                        AudioManager.instance.PlaySound("track_train_sound");
+                        transform.Find("train").GetComponent<RectTransform>().DOAnchorPosX(1650, 3f).SetEase(Ease.InSine).OnComplete(() =>
+                        {
+                            Camera.main.orthographic = false;
+                            gameObject.SetActive(false);
+                            Destroy(gameObject);
+                            transform.parent.transform.Find("underseatrain").GetComponent<underseatrainM>().SetDetectRay();
+                        });
+                    });
+                }
+                else
+                {
+                    //回弹
+                    transform.Find("target").GetComponent<Animator>().CrossFade(randomPerson, 0.01f);
+                    transform.Find("target").GetComponent<RectTransform>().anchoredPosition = initializedPos;
+                }
+            }
+        }
+    }
+    IEnumerator showStar()
+    {
+        transform.Find("star").gameObject.SetActive(true);
+        yield return new WaitForSeconds(1.5f);
+        transform.Find("star").gameObject.SetActive(false);
+    }
+}
