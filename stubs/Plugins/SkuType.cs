@@ -1,0 +1,5 @@
+// Stands in for the billing SDK's product kind (IAPScript.PurchaseById).
+public enum SkuType
+{
+    Managed
+}

@@ -1,0 +1,1 @@
+[{"Version":"1","mainID":"kidsword","ChineseInfo":"儿童识字","EnglishInfo":"Kids Words","DownLoadPath":"com.example.kidsword"},{"mainID":"animalsounds","ChineseInfo":"动物叫声","EnglishInfo":"Animal Sounds","DownLoadPath":"com.example.animalsounds"}]
