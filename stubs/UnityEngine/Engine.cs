@@ -179,6 +179,8 @@ namespace UnityEngine
 
         internal static void EnabledChanged(Behaviour b)
         {
+            AudioSource a = b as AudioSource;
+            if (a != null && a.enabled && a.playOnAwake && a.clip != null && a.owner.activeInHierarchy) a.Play();
             MonoBehaviour m = b as MonoBehaviour;
             if (m == null || !m.owner.activeInHierarchy) return;
             if (m.m_Enabled) Wake(m);

@@ -182,6 +182,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
+        public bool playOnAwake = true;
 
         public void Play()
         {
@@ -232,7 +233,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    // a real HTTP GET; UNITY_HOSTS (name=host:port,...) points a host name at this machine, else it fails as offline
+    // a real HTTP GET, header names in upper case as Unity gives them; UNITY_HOSTS (name=host:port,...) points a host name at this machine, else it fails as offline
     public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };

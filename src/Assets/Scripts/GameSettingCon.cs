@@ -38,15 +38,6 @@ public class GameSettingCon : MonoBehaviour
 			AudioManager.instance.PlayButtonSound();
 			isMusicOn = !isMusicOn;
 			AudioManager.instance.SetMusicIsOn(isMusicOn);
-			if (isMusicOn)
-			{
-				//重新播放当前的背景音乐
-				AudioSource music = AudioManager.instance.transform.Find("Music").GetComponent<AudioSource>();
-				if (music.clip != null)
-				{
-					music.Play();
-				}
-			}
 			RefreshSetting();
 		});
 
