@@ -246,6 +246,7 @@ namespace UnityEngine
         public WWW(string url)
         {
             responseHeaders = new Dictionary<string, string>();
+            bytes = new byte[0];
             isDone = true;
             Uri uri = new Uri(url);
             string map = (Environment.GetEnvironmentVariable("UNITY_HOSTS") ?? "").Split(',').FirstOrDefault(m => m.StartsWith(uri.Host + "="));
