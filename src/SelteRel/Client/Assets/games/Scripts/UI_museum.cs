@@ -153,6 +153,9 @@ public class UI_museum : MonoBehaviour {
 			case "bullet":canvas = (GameObject)Resources.Load (drivegameprefabPath+"bullet");
 				driveG=Instantiate (canvas)as GameObject;driveG.name="bullet";
 				break;				
+			case "highspeedrail":canvas = (GameObject)Resources.Load (drivegameprefabPath+"highspeedrail");
+				driveG=Instantiate (canvas)as GameObject;driveG.name="highspeedrail";
+				break;
 			default:return;
 			}
 			driveG.transform.SetParent (GameObject.Find ("Canvas").transform);
@@ -179,6 +182,8 @@ public class UI_museum : MonoBehaviour {
 			case "bullet":canvas = (GameObject)Resources.Load (trainAssemblyprefabPath+"bullet");
 				break;
 			case "cablecar":canvas = (GameObject)Resources.Load (trainAssemblyprefabPath+"cablecar");
+				break;
+			case "highspeedrail":canvas = (GameObject)Resources.Load (trainAssemblyprefabPath+"highspeedtrain");
 				break;
 			default:return;
 			}
