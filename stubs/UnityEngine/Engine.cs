@@ -88,6 +88,7 @@ namespace UnityEngine
                 destroys.Remove(d);
                 DestroyNow(d.Key);
             }
+            Input.EndFrame();
             if (pendingScene != null)
             {
                 string scene = pendingScene;

@@ -29,6 +29,13 @@ namespace UnityEngine
             position = point;
         }
 
+        // a press or a release counts for one frame
+        internal static void EndFrame()
+        {
+            down = false;
+            up = false;
+        }
+
         public static Vector3 mousePosition { get { return position; } }
         public static bool GetMouseButton(int button) { return held; }
         public static bool GetMouseButtonDown(int button) { return down; }
