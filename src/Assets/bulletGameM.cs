@@ -229,16 +229,19 @@ public class bulletGameM : MonoBehaviour
         {
             transform.Find("steps/step1/filling").GetComponent<Image>().DOFade(1, 0.5f);
             transform.Find("star").transform.position = transform.Find("steps/step1/filling").transform.position;
+            StartCoroutine(showStar());
         }
         else if (transform.Find("steps/step2/filling").GetComponent<Image>().color.a == 0)
         {
             transform.Find("steps/step2/filling").GetComponent<Image>().DOFade(1, 0.5f);
             transform.Find("star").transform.position = transform.Find("steps/step2/filling").transform.position;
+            StartCoroutine(showStar());
         }
         else if (transform.Find("steps/step3/filling").GetComponent<Image>().color.a == 0)
         {
             transform.Find("steps/step3/filling").GetComponent<Image>().DOFade(1, 0.5f);
             transform.Find("star").transform.position = transform.Find("steps/step3/filling").transform.position;
+            StartCoroutine(showStar());
         }
         else if (transform.Find("steps/step4/filling").GetComponent<Image>().color.a == 0)
         {
