@@ -85,4 +85,87 @@ public class ChristmasTests
         Assert.True(lines.IndexOf("ad hidenative") < lines.LastIndexOf("scene Main"));
         Play.NoErrors();
     }
+
+    [Fact]
+    public void AWrongGiftOrOneDroppedAwayGoesBackAndTheCarWaitsForTheRightOne()
+    {
+        Open();
+        int taps = 0;
+        DriveToHouse(ref taps);
+        Play.Do("press 960 900", "release");
+        Assert.False(Play.Find(Game + "target").activeSelf);
+        Play.Do("press " + Game + "gift_blue", "move " + Game + "targetPos", "release");
+        Assert.True(Play.Find(Game + "gift_blue").activeSelf);
+        Play.Do("press " + Game + "gift_yellow", "move 960 300", "release");
+        Assert.True(Play.Find(Game + "gift_yellow").activeSelf);
+        Assert.False(Play.Find(Game + "target").activeSelf);
+        Play.Do("wait 2");
+        Assert.Equal(0, Count("play Sound Audio/Sound/correct_prompt"));
+        Assert.Equal(taps, Count("play Sound Audio/Sound/truck_sound2"));
+        Assert.Equal(1, Alpha(Game + "roads/whiteboyroad(Clone)/demand"));
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void TheReturnButtonShowsTheHomepageAdAndGoesBackToTheMap()
+    {
+        var lines = Open();
+        Play.Do("press 960 900", "release", "click " + Game + "btn_return", "wait 2");
+        int at = lines.IndexOf("ad interstitial homepage");
+        Assert.Equal("play Sound Audio/Sound/click_game", lines[at - 1]);
+        Assert.Equal("scene Main", lines[at + 1]);
+        Assert.True(Play.Find("Canvas/map").activeSelf);
+        Play.NoErrors();
+    }
+
+    // the road: two or three different pieces before each of the five houses, in order, each piece 1136 on,
+    // and the car's and the gift's animations two a piece, the gift's low3 after each dip
+    [Fact]
+    public void TheRoadHasTheFiveHousesInOrderWithTheAnimationsThatMatchIt()
+    {
+        Play.Start();
+        var shapes = new HashSet<string>();
+        string[][] anims = { new[] { "low1", "low2" }, new[] { "normal", "normal" }, new[] { "cave", "cave" } };
+        string[] persons = { "whiteboy", "whitegirl", "browngirl", "blackboy", "kolaboy" };
+        for (int seed = 0; seed < 40; seed++)
+        {
+            Random.InitState(seed);
+            Play.Do("load ChristmasGame");
+            Transform roads = Play.Find(Game + "roads").transform;
+            List<string> car = roads.GetComponent<GenerateRoadM>().GetcarAnimationStr();
+            List<string> gift = roads.GetComponent<GenerateRoadM>().GetCarGiftAnimationStr();
+            Assert.Equal(2 * (roads.childCount - 2), car.Count);
+            Assert.Equal(car.Count, gift.Count);
+            var run = new List<int>();
+            int house = 0;
+            for (int i = 2; i < roads.childCount; i++)
+            {
+                Transform piece = roads.GetChild(i);
+                Assert.Equal(new Vector2(i * 1136, 0), ((RectTransform)piece).anchoredPosition);
+                string[] expected;
+                if (piece.name.StartsWith("road"))
+                {
+                    int type = piece.name[4] - '0';
+                    run.Add(type);
+                    expected = anims[type];
+                }
+                else
+                {
+                    Assert.Equal(Houses[house] + "(Clone)", piece.name);
+                    Assert.Contains(run.Count, new[] { 2, 3 });
+                    Assert.Equal(run.Count, run.Distinct().Count());
+                    shapes.Add(string.Join("", run));
+                    run.Clear();
+                    expected = new[] { persons[house++], "normal" };
+                }
+                Assert.Equal(expected, car.GetRange(2 * (i - 2), 2));
+            }
+            Assert.Equal(5, house);
+            Assert.Empty(run);
+            for (int i = 0; i < car.Count; i++)
+                Assert.Equal(i > 0 && car[i - 1] == "low2" ? "low3" : car[i], gift[i]);
+        }
+        Assert.Equal(new[] { "01", "02", "12", "21", "012", "021", "102", "201", "210" }.OrderBy(x => x), shapes.OrderBy(x => x));
+        Play.NoErrors();
+    }
 }
