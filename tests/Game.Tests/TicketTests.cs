@@ -138,10 +138,18 @@ public class TicketTests
         Play.NoErrors();
     }
 
-    [Fact]
-    public void TheTicketOpensTheGateAndThePassengerStandsPastIt()
+    [Theory]
+    [InlineData(GameData.TrainDemandType.subway)]
+    [InlineData(GameData.TrainDemandType.highspeedrailATB)]
+    [InlineData(GameData.TrainDemandType.highspeedrailBTA)]
+    [InlineData(GameData.TrainDemandType.maglevtrain)]
+    [InlineData(GameData.TrainDemandType.monorailtrain)]
+    [InlineData(GameData.TrainDemandType.bullet)]
+    [InlineData(GameData.TrainDemandType.cablecar)]
+    [InlineData(GameData.TrainDemandType.underseatrain)]
+    public void TheTicketOpensTheGateAndThePassengerStandsPastIt(GameData.TrainDemandType type)
     {
-        string s = Station(GameData.TrainDemandType.subway), o = "Canvas/ticketoffice(Clone)";
+        string s = Station(type), o = "Canvas/ticketoffice(Clone)";
         Play.Do("wait 4.1", "click " + s + "/btn_ticketoffice");
         Vector3 ticket = At(o + "/ticket"), check = At(o + "/ticket_check");
         Drag(ticket.x, ticket.y, (ticket.x + check.x) / 2, ticket.y + 200);
@@ -155,9 +163,15 @@ public class TicketTests
         Play.Do("wait 1.1");
         Assert.False(Active(s + "/entrance_close"));
         Assert.True(Active(s + "/entrance_open"));
-        Assert.Equal(At(s + "/secondplace"), At(s + "/target"));
+        Vector3 past = At(s + "/secondplace"), door = At(s + "/train_door");
+        Assert.Equal(past, At(s + "/target"));
         Play.Do("wait 2");
         Assert.Null(Play.Find(o));
+        // dropped short of the door, the passenger goes back past the gate, not to the start
+        Drag(past.x, past.y, past.x, past.y + 150);
+        Assert.Equal(past, At(s + "/target"));
+        Drag(past.x, past.y, door.x, door.y);
+        Assert.Equal(2, Engine.Lines.FindAll(l => l == "play Sound Audio/Sound/correct_prompt").Count);
         Play.NoErrors();
     }
 
@@ -195,6 +209,63 @@ public class TicketTests
         Assert.True(Active(c + "/star_blue"));
         Play.Do("wait 2");
         Assert.Null(Play.Find(c));
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void BeforeTheTrainHasArrivedTheMachinesAreOffAndThePassengerStays()
+    {
+        string s = Station(GameData.TrainDemandType.subway);
+        Vector3 start = At(s + "/target"), door = At(s + "/train_door");
+        Play.Do("wait 3", "click " + s + "/btn_ticketmachine", "click " + s + "/btn_securitymachine", "click " + s + "/btn_ticketoffice");
+        Assert.Equal(3, Engine.Lines.FindAll(l => l.StartsWith("ignored click " + s + "/btn_")).Count);
+        Drag(start.x, start.y, door.x, door.y);
+        Assert.Equal(start, At(s + "/target"));
+        Assert.DoesNotContain("play Sound Audio/Sound/correct_prompt", Engine.Lines);
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void TheTicketMachineKeypadTakesTwoDigitsOnceTheCardIsIn()
+    {
+        string s = Station(GameData.TrainDemandType.cablecar), m = "Canvas/ticketmachine(Clone)";
+        Play.Do("wait 4.1", "click " + s + "/btn_ticketmachine", "wait 1.1");
+        Vector3 card = At(m + "/card");
+        Drag(card.x, card.y, card.x, card.y - 100);
+        Assert.True(Active(m + "/card"));
+        Assert.True(Active(m + "/digital/mask"));
+        Play.Do("press " + m + "/card_slot", "release");
+        Assert.False(Active(m + "/digital/mask"));
+
+        Engine.Lines.Clear();
+        Play.Do("click " + m + "/digital/btn_check");
+        Assert.Equal(new[] { "play Sound Audio/Sound/keyboard_button_sound" }, Engine.Lines);
+        Play.Do("click " + m + "/digital/btn_1", "click " + m + "/digital/btn_2", "click " + m + "/digital/btn_3");
+        Assert.Equal("12", Play.Find(m + "/digital/txt_input").GetComponent<Text>().text);
+        Play.Do("click " + m + "/digital/btn_delete", "click " + m + "/digital/btn_0");
+        Assert.Equal("10", Play.Find(m + "/digital/txt_input").GetComponent<Text>().text);
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void TheMachinesCloseWithTheirReturnButtonsAndTheHintMovesOnToThePassenger()
+    {
+        Play.Start("wait 2", "click Canvas/map/bg/level_1/demand_person/bread", "wait 4.2");
+        string s = "Canvas/highspeedrailATB_scene", c = "Canvas/securitymachine(Clone)";
+        Play.Do("click " + s + "/btn_ticketmachine", "click Canvas/ticketmachine(Clone)/btn_return");
+        Play.Do("click " + s + "/btn_securitymachine", "click " + c + "/prompt/btn_quit");
+        Assert.False(Active(c + "/prompt"));
+        Play.Do("click " + c + "/btn_question");
+        Assert.True(Active(c + "/prompt"));
+        Play.Do("click " + c + "/btn_return", "click " + s + "/btn_ticketoffice");
+        Assert.Null(Play.Find("Canvas/ticketmachine(Clone)"));
+        Assert.Null(Play.Find(c));
+        Assert.Equal(2, Engine.Lines.FindAll(l => l == "ad interstitial homepage").Count);
+        Play.Do("click Canvas/ticketoffice(Clone)/btn_return", "wait 1");
+        Assert.Null(Play.Find("Canvas/ticketoffice(Clone)"));
+        Assert.True(Active(s + "/tip_person"));
+        Assert.InRange(At(s + "/tip_person").x, At(s + "/target").x + 1, At(s + "/train_door").x - 1);
+        Assert.False(Active(s + "/tips"));
         Play.NoErrors();
     }
 }
