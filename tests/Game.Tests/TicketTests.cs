@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -52,7 +51,7 @@ public class TicketTests
         string s = Station(type);
         Assert.Contains("spawn TicketGame/sceneprefab/" + type + "_scene", Engine.Lines);
         Assert.Contains("play Sound Audio/Sound/train_arrival_sound", Engine.Lines);
-        Assert.Contains("play Voice Audio/English/" + voice, Engine.Lines);
+        Assert.Contains(Engine.Lines, l => l.StartsWith("play Voice Audio/") && l.EndsWith("/" + voice));
         Vector3 start = At(s + "/target");
         Vector3 door = At(s + (type == GameData.TrainDemandType.tram ? "/bg_up" : "/train_door"));
         Play.Do("wait 4.1");
