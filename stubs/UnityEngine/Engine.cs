@@ -95,8 +95,6 @@ namespace UnityEngine
                 pendingScene = null;
                 BuildScene(scene);
             }
-            // the button goes down or up in one frame only, as in Unity
-            Input.Set(Input.mousePosition, Input.GetMouseButton(0));
         }
 
         public static void Run(float seconds)
