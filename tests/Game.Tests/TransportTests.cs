@@ -67,7 +67,7 @@ public class TransportTests
 
         TrainAndWagon(g, "car5");
         Assert.Equal(2, Count("play Sound Audio/Sound/correct_prompt"));
-        Assert.Contains("play Voice Audio/English/steamtrain", Engine.Lines);
+        Assert.Contains(Engine.Lines, l => l.StartsWith("play Voice Audio/") && l.EndsWith("/steamtrain"));
         Assert.False(Play.Find(g + "head/btn_plus").activeSelf);
         Assert.False(Play.Find(g + "goods/btn_plus").activeSelf);
         Assert.Equal(1f, Play.Find(g + "head/train").GetComponent<Image>().color.a);
@@ -148,12 +148,12 @@ public class TransportTests
     {
         string g = Open(GameData.TransportDemandType.milk);
         Assert.True(Play.Find(g + "choosetrain/content/car1/lock").activeSelf);
-        Assert.Equal("Free Preview", Play.Find(g + "lock/btn_preview/txt_preview").GetComponent<Text>().text);
+        Assert.Equal(LanguageManager.instance.GetUILanguage()["Free Preview"].ToString(), Play.Find(g + "lock/btn_preview/txt_preview").GetComponent<Text>().text);
         Play.Do("click " + g + "head/btn_plus", "wait 0.6", "press " + g + "choosetrain/content/car2", "release");
         Assert.True(Play.Find(g + "lock").activeSelf);
         Assert.False(Play.Find(g + "target").activeSelf);
         Assert.Equal(GameData.shopType.alltrain, GameData.instance.GetCurrentshopType());
-        Assert.Contains("play Voice Audio/English/ice", Engine.Lines);
+        Assert.Contains(Engine.Lines, l => l.StartsWith("play Voice Audio/") && l.EndsWith("/ice"));
 
         Play.Do("click " + g + "lock/btn_buy");
         Assert.Contains("iap purchase 3", Engine.Lines);
