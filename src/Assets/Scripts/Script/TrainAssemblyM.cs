@@ -4,7 +4,7 @@ using static GameData;
 public class TrainAssemblyM : MonoBehaviour
 {
     GameObject gameObject;
-    string gamePrefabPath = "TrainAssembly/GamePrefabs/";
+    string gamePrefabPath = "TrainAssembly/GamePrefab/";
 
     // Use this for initialization
     void Start()

@@ -216,6 +216,7 @@ public class cablecarassembly : MonoBehaviour
                                     transform.Find("bg").GetComponent<Image>().DOFade(1f, 3f).OnComplete(() =>
                                     {
                                         gameObject.SetActive(false);
+                                        ADManager.instance.HideNativeAd();
                                         Destroy(gameObject);
                                     });
                                 });
