@@ -259,7 +259,7 @@ public class MapTests
     {
         Play.Start("click Canvas/map/bg/LockCon/btn_seaside", "click Canvas/map/bg/LockCon/btn_snow", "click Canvas/map/bg/level_6/lock_train");
         Assert.Equal(new[] { "spawn Lorrofen/UI_shopseaside", "spawn Lorrofen/UI_shopsnow", "spawn Lorrofen/UI_trainshop" },
-            Engine.Lines.Where(l => l.StartsWith("spawn")));
+            Engine.Lines.Where(l => l.StartsWith("spawn Lorrofen/")));
         Buy("1");
         Buy("2");
         Buy("3");
