@@ -41,6 +41,34 @@ public class MuseumTests
         Play.NoErrors();
     }
 
+    // With all trains bought, each train's games open under Canvas after the detailpage interstitial.
+    [Theory]
+    [InlineData("maglevtrain", "maglevtrain")]
+    [InlineData("subway", "subway")]
+    [InlineData("highspeedrail", "highspeedtrain")]
+    [InlineData("monorailtrain", "monorailtrain")]
+    [InlineData("tram", "tram")]
+    [InlineData("underseatrain", "underseatrain")]
+    [InlineData("bullet", "bullet")]
+    [InlineData("cablecar", "cablecar")]
+    public void ATrainOpensItsTrackDriveAndAssemblyGames(string train, string assembly)
+    {
+        Play.Start();
+        PlayerPrefs.SetInt("3", 1);
+        Play.Do("click Canvas/map/bg/level_6/btn_museum", "wait 0.1", "click " + M + "bg/allbuttons/btn_" + train);
+        Assert.True(Play.Find(M + "games").activeSelf);
+        Assert.Equal(train != "cablecar", Play.Find(M + "games/bg/btn_drivegame").activeSelf);
+        int from = Engine.Lines.Count;
+        Play.Do("click " + M + "games/bg/btn_trackgame", "click " + M + "games/bg/btn_drivegame", "click " + M + "games/bg/btn_puzzlegame");
+        var lines = Engine.Lines.GetRange(from, Engine.Lines.Count - from);
+        Assert.Contains("spawn TrackGame/GamePrefab/PuzzleGame", lines);
+        Assert.Contains("spawn TrainAssembly/GamePrefab/" + assembly, lines);
+        Assert.Equal(train != "cablecar", lines.Contains("spawn DriveGame/GamePrefab/" + train));
+        Assert.Equal(train != "cablecar", Play.Find("Canvas/" + train) != null);
+        Assert.Equal(train == "cablecar" ? 2 : 3, lines.FindAll(l => l == "ad interstitial detailpage").Count);
+        Play.NoErrors();
+    }
+
     [Fact]
     public void ALockedTrainShowsTheLockPanelWithItsPreviewAndBuyButtons()
     {
