@@ -77,8 +77,7 @@ namespace UnityEngine
             {
                 if (Object.IsNull(i.owner)) { invokes.Remove(i); continue; }
                 if (Time.time + 1e-4f < i.at) continue;
-                if (i.repeat < 0) invokes.Remove(i);
-                else i.at += i.repeat;
+                invokes.Remove(i);
                 Message(i.owner, i.method, null);
             }
             Triggers();
@@ -264,9 +263,9 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat });
+            invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time });
         }
 
         internal class Invocation
@@ -274,7 +273,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public float at;
-            public float repeat;
         }
 
         // ---- 2D triggers and hit tests

@@ -62,7 +62,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { prefs[key] = value; }
         public static string GetString(string key) { object v; return prefs.TryGetValue(key, out v) && v is string ? (string)v : ""; }
         public static void SetString(string key, string value) { prefs[key] = value; }
-        public static bool HasKey(string key) { return prefs.ContainsKey(key); }
         public static void DeleteAll() { prefs.Clear(); }
         public static void Save() { }
     }

@@ -27,7 +27,6 @@ namespace UnityEngine.Events
         }
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         // a call wired in the view, as the inspector would: the first script of that class on the object or its parents
         internal void AddPersistent(GameObject owner, string type, string method)
