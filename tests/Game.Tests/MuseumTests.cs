@@ -54,7 +54,7 @@ public class MuseumTests
     public void ATrainOpensItsTrackDriveAndAssemblyGames(string train, string assembly)
     {
         Play.Start();
-        PlayerPrefs.SetInt("3", 1);
+        GameObject.Find("[PluginManager]").SendMessage("OnPurchaseSuccess", "{\"product_id\":\"3\"}");
         Play.Do("click Canvas/map/bg/level_6/btn_museum", "wait 0.1", "click " + M + "bg/allbuttons/btn_" + train);
         Assert.True(Play.Find(M + "games").activeSelf);
         Assert.Equal(train != "cablecar", Play.Find(M + "games/bg/btn_drivegame").activeSelf);
