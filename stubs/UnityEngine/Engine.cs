@@ -225,8 +225,11 @@ namespace UnityEngine
                 c.destroyed = true;
                 return;
             }
-            bool was = go.activeInHierarchy;
-            if (was) ActiveChanged2(go);
+            if (go.activeInHierarchy)
+            {
+                go.active = false;
+                ActiveChanged(go, true);
+            }
             Walk(go.transform, t =>
             {
                 foreach (Component c in t.gameObject.components.ToArray())
@@ -236,12 +239,6 @@ namespace UnityEngine
             if (tr.m_Parent != null) tr.m_Parent.children.Remove(tr);
             else roots.Remove(tr);
             MarkDestroyed(tr);
-        }
-
-        static void ActiveChanged2(GameObject go)
-        {
-            go.active = false;
-            ActiveChanged(go, true);
         }
 
         static void MarkDestroyed(Transform t)
@@ -348,7 +345,6 @@ namespace UnityEngine
             foreach (KeyValuePair<object, object> p in map.ToArray())
                 if (p.Key is Component && !(p.Key is Transform)) CopyFields((Component)p.Key, (Component)p.Value, map);
             if (src.assetPath != null) Log("spawn " + src.assetPath);
-            bool was = go.activeInHierarchy;
             go.inWorld = true;
             roots.Add(go.transform);
             Enter(go.transform);
