@@ -9,12 +9,7 @@ public class AssemblyTests
     static string Open(string train)
     {
         Play.Start();
-        GameObject go = Object.Instantiate(Resources.Load("TrainAssembly/GamePrefab/" + train) as GameObject);
-        go.transform.SetParent(GameObject.Find("Canvas").transform);
-        go.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-        go.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-        go.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
-        go.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+        Play.Open("TrainAssembly/GamePrefab/" + train);
         Play.Do("wait 1");
         return "Canvas/" + train + "(Clone)/";
     }

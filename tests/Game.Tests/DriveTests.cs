@@ -11,14 +11,7 @@ public class DriveTests
     static string Open(string train)
     {
         Play.Start();
-        GameObject go = Resources.Load("DriveGame/GamePrefab/" + train) as GameObject;
-        go = GameObject.Instantiate(go);
-        go.transform.SetParent(GameObject.Find("Canvas").transform);
-        go.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-        go.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-        go.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
-        go.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
-        go.name = train;
+        Play.Open("DriveGame/GamePrefab/" + train).name = train;
         Play.Do("wait 0.5");
         return "Canvas/" + train;
     }

@@ -22,6 +22,18 @@ public static class Play
         foreach (string c in commands) Program.Command(c);
     }
 
+    // a game opened under Canvas, as the passenger game's chooser and the museum open them
+    public static GameObject Open(string prefab)
+    {
+        GameObject go = Object.Instantiate(Resources.Load(prefab) as GameObject);
+        go.transform.SetParent(GameObject.Find("Canvas").transform);
+        go.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+        go.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+        go.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+        go.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+        return go;
+    }
+
     public static GameObject Find(string path) { return Engine.Find(path); }
 
     public static void NoErrors() { Assert.DoesNotContain(Engine.Lines, l => l.StartsWith("error")); }

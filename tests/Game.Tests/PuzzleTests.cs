@@ -12,12 +12,7 @@ public class PuzzleTests
     static PuzzlegameM Open()
     {
         Play.Start();
-        GameObject go = Object.Instantiate(Resources.Load("TrackGame/GamePrefab/PuzzleGame") as GameObject);
-        go.transform.SetParent(GameObject.Find("Canvas").transform);
-        go.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-        go.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-        go.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
-        go.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+        GameObject go = Play.Open("TrackGame/GamePrefab/PuzzleGame");
         Play.Do("wait 1");
         return go.GetComponent<PuzzlegameM>();
     }
