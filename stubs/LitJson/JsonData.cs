@@ -1,6 +1,7 @@
 // Stand-in for the LitJson library: JsonData, the value that JsonMapper.ToObject gives (a JSON object, array,
 // string, number, bool or null), read through its indexers and Count. It holds a System.Text.Json element.
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json;
 
 namespace LitJson
@@ -25,12 +26,7 @@ namespace LitJson
                 }
                 if (element.ValueKind == JsonValueKind.Object)
                 {
-                    int count = 0;
-                    foreach (JsonProperty property in element.EnumerateObject())
-                    {
-                        count++;
-                    }
-                    return count;
+                    return element.EnumerateObject().Count();
                 }
                 throw new System.InvalidOperationException("JsonData of kind " + element.ValueKind + " has no Count");
             }

@@ -1,5 +1,6 @@
 // Stand-in for the SimpleJSON library: JSONNode, one parsed JSON value, read through AsObject, AsArray, the
 // indexers, Count, ToString() and the (string) conversion. It holds a System.Text.Json element.
+using System.Linq;
 using System.Text.Json;
 
 namespace SimpleJSON
@@ -36,12 +37,7 @@ namespace SimpleJSON
                 }
                 if (element.ValueKind == JsonValueKind.Object)
                 {
-                    int count = 0;
-                    foreach (JsonProperty property in element.EnumerateObject())
-                    {
-                        count++;
-                    }
-                    return count;
+                    return element.EnumerateObject().Count();
                 }
                 return 0;
             }
