@@ -473,6 +473,7 @@ namespace UnityEngine
                     else if (kv[0] == "size") ((RectTransform)go.transform).sizeDelta = new Vector2(F(xy[0]), F(xy[1]));
                     else if (w == "hidden") go.active = false;
                     else if (w == "clear") { Image im = Get<Image>(go); im.color = new Color(im.color.r, im.color.g, im.color.b, 0); }
+                    else if (kv[0] == "fill") Get<Image>(go).fillAmount = F(kv[1]);
                     else if (w == "trigger") foreach (Component c in go.components) { if (c is Collider2D) ((Collider2D)c).isTrigger = true; if (c is Collider) ((Collider)c).isTrigger = true; }
                     else if (kv[0] == "duration")
                         foreach (Component c in go.components)
@@ -550,6 +551,7 @@ namespace UnityEngine
             Button button = (Button)go.GetComponent(typeof(Button));
             if (text != null) s += " text=" + text.text;
             if (image != null) s += " alpha=" + image.color.a;
+            if (image != null && image.fillAmount != 1) s += " fill=" + image.fillAmount;
             if (button != null) s += " button=" + (button.enabled ? "on" : "off");
             return s;
         }

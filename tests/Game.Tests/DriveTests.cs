@@ -49,12 +49,14 @@ public class DriveTests
     public void TheDriveGoesToTheSecondStationBoardsAndEndsAtTheThird(string train, string boarding)
     {
         string drive = Open(train);
+        Assert.EndsWith(" fill=0", Play.Show(drive + "/cabelement/path/path"));
         Play.Do("press " + drive + "/cabelement/bg_controller", "release", "wait 6");
         Assert.Contains(Sound + "train_drive_away1", Engine.Lines);
         Assert.Equal("38", Text(drive + "/cabelement/Speed/txt_current"));
         Assert.False(Play.Find(drive + "/bg_mask").activeSelf);
         Play.Do("wait 18");
         Assert.True(Play.Find(drive + "/bg_mask").activeSelf);
+        Assert.InRange(Play.Find(drive + "/cabelement/path/path").GetComponent<Image>().fillAmount, 0.15f, 0.4f);
 
         Play.Do("click " + drive + "/bg_mask/bg/btn_middlegame", "wait 4.5");
         int boarded = Engine.Lines.IndexOf("spawn DriveMiddlegame/GamePrefab/" + boarding);

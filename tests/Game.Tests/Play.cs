@@ -36,5 +36,12 @@ public static class Play
 
     public static GameObject Find(string path) { return Engine.Find(path); }
 
+    // what the host's show command prints of an object
+    public static string Show(string path)
+    {
+        Do("show " + path);
+        return Engine.Lines.Last(l => l.StartsWith("show "));
+    }
+
     public static void NoErrors() { Assert.DoesNotContain(Engine.Lines, l => l.StartsWith("error")); }
 }

@@ -53,7 +53,7 @@ public class TicketTests
         Assert.Contains("play Sound Audio/Sound/train_arrival_sound", Engine.Lines);
         Assert.Contains(Engine.Lines, l => l.StartsWith("play Voice Audio/") && l.EndsWith("/" + voice));
         Vector3 start = At(s + "/target");
-        Vector3 door = At(s + (type == GameData.TrainDemandType.tram ? "/bg_up" : "/train_door"));
+        Vector3 door = At(s + "/train_door");
         Play.Do("wait 4.1");
         Assert.Equal(1f, Play.Find(s + "/train_door").GetComponent<Image>().color.a, 2);
 

@@ -222,14 +222,17 @@ public class TransportTests
         Assert.True(Play.Find(f + "gas/refuel_green").activeSelf);
         Assert.False(Play.Find(f + "target").activeSelf);
 
+        Assert.EndsWith(" fill=0", Play.Show(f + "progress/bar"));
         Play.Do("press " + f + "gas/refuel_red");
         Assert.False(Play.Find(f + "gas/refuel_red").activeSelf);
         Play.Do("move " + f + "cover", "release", "wait 1");
         Assert.Contains("play Sound Audio/Sound/correct_prompt", Engine.Lines);
         Assert.Contains("play Sound Audio/Sound/gasoline_sound", Engine.Lines);
         Assert.Equal(1f, Play.Find(f + "cover").GetComponent<Image>().color.a);
+        Assert.InRange(Play.Find(f + "progress/bar").GetComponent<Image>().fillAmount, 0.1f, 0.9f);
         Play.Do("wait 5");
         Assert.True(Play.Find(f + "star_blue").activeSelf);
+        Assert.DoesNotContain("fill=", Play.Show(f + "progress/bar"));
         Play.Do("wait 3");
         Assert.Null(Play.Find("Canvas/ICEfuel(Clone)"));
         Assert.False(Camera.main.orthographic);
