@@ -39,7 +39,7 @@ public static class Program
         {
             case "click":
                 Button button = go.GetComponent<Button>();
-                if (button.enabled && go.activeInHierarchy) button.onClick.Invoke();
+                if (button.enabled && go.activeInHierarchy && !Engine.Covered(go)) button.onClick.Invoke();
                 else Engine.Log("ignored click " + w[1]);
                 break;
             case "press":

@@ -299,6 +299,18 @@ namespace UnityEngine
             return hit;
         }
 
+        // whether an active object that catches taps is drawn over a button's position (after it in the hierarchy)
+        public static bool Covered(GameObject button)
+        {
+            bool after = false, covered = false;
+            WalkWorld(t =>
+            {
+                if (t.gameObject == button) after = true;
+                else if (after && t.gameObject.blocks && t.gameObject.activeInHierarchy && Contains(Box(t, Vector2.zero), button.transform.position)) covered = true;
+            });
+            return covered;
+        }
+
         static void Triggers()
         {
             List<Collider2D> all = new List<Collider2D>();
@@ -357,6 +369,7 @@ namespace UnityEngine
             GameObject go = new GameObject(src.name, false);
             go.tag = src.tag;
             go.active = src.active;
+            go.blocks = src.blocks;
             map[src] = go;
             RectTransform from = (RectTransform)src.transform, to = (RectTransform)go.transform;
             map[from] = to;
@@ -472,6 +485,7 @@ namespace UnityEngine
                     else if (kv[0] == "at") ((RectTransform)go.transform).anchoredPosition = new Vector2(F(xy[0]), F(xy[1]));
                     else if (kv[0] == "size") ((RectTransform)go.transform).sizeDelta = new Vector2(F(xy[0]), F(xy[1]));
                     else if (w == "hidden") go.active = false;
+                    else if (w == "blocks") go.blocks = true;
                     else if (w == "clear") { Image im = Get<Image>(go); im.color = new Color(im.color.r, im.color.g, im.color.b, 0); }
                     else if (kv[0] == "fill") Get<Image>(go).fillAmount = F(kv[1]);
                     else if (w == "trigger") foreach (Component c in go.components) { if (c is Collider2D) ((Collider2D)c).isTrigger = true; if (c is Collider) ((Collider)c).isTrigger = true; }

@@ -62,6 +62,7 @@ namespace UnityEngine
         internal bool active = true;
         internal bool inWorld;
         internal bool keep;
+        internal bool blocks;
         internal string assetPath;
         RectTransform m_Transform;
 

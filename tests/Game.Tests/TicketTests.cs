@@ -115,6 +115,12 @@ public class TicketTests
         Play.Do("wait 1.1");
         int price = int.Parse(Play.Find(m + "/digital/txt_price").GetComponent<Text>().text);
         Assert.InRange(price, 1, 19);
+        // the mask over the keys catches the taps until the card is in
+        Type(m, price.ToString());
+        Assert.Contains("ignored click " + m + "/digital/btn_check", Engine.Lines);
+        Assert.Equal("", Play.Find(m + "/digital/txt_input").GetComponent<Text>().text);
+        Play.Do("wait 1.1");
+        Assert.DoesNotContain("play Sound Audio/Sound/game_completion_sound", Engine.Lines);
 
         Vector3 slot = At(m + "/card_slot");
         Drag(At(m + "/card").x, At(m + "/card").y, slot.x, slot.y);
