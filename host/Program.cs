@@ -29,6 +29,11 @@ public static class Program
     {
         string[] w = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
         if (w.Length == 0 || w[0].StartsWith("#")) return;
+        if (w.Length < (w[0] == "scroll" ? 3 : 2) && Array.IndexOf(new[] { "click", "press", "move", "scroll", "wait", "load", "show" }, w[0]) >= 0)
+        {
+            Engine.Log("error missing argument " + line.Trim());
+            return;
+        }
         GameObject go = w.Length > 1 ? Engine.Find(w[1]) : null;
         if (w.Length > 1 && go == null && (w[0] == "click" || w[0] == "scroll" || w[0] == "show" || (w[0] == "press" || w[0] == "move") && w.Length == 2))
         {

@@ -239,7 +239,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    // a real HTTP GET, header names in upper case as Unity gives them; UNITY_HOSTS (name=host:port,...) points a host name at this machine, else it fails as offline
+    // a real HTTP GET, header names in upper case as Unity gives them; UNITY_HOSTS (name=host:port,...) points a host name at this machine (plain HTTP, for an https address too), else it fails as offline
     public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };

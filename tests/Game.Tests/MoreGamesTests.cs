@@ -111,6 +111,7 @@ public class MoreGamesTests
         {
             WaitFor(port);
             Play.Start("wait 0.5");
+            Assert.Contains("log https://moregames.example/MoreGame/test2.php?platform=googleplay", Engine.Lines);
             Assert.Contains("log DownLoadFinfished------------", Engine.Lines);
             Assert.Equal("1", PlayerPrefs.GetString("MoreVersion"));
             Assert.StartsWith("[{\"Version\":\"1\"", File.ReadAllText(data + "/more_googleplay.txt"));

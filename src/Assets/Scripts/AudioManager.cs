@@ -114,6 +114,7 @@ public class AudioManager : MonoBehaviour {
 	public void PlayWrongButton()
 	{
 		if (Sound.enabled) {
+			Sound.loop=false;
 			Sound.clip=Resources.Load<AudioClip>(soundPath+"wrong");
 			Sound.Play();}
 	}
@@ -121,6 +122,7 @@ public class AudioManager : MonoBehaviour {
 	public void PlayOtherSound(string filename)
 	{
 		if ( Sound.enabled) {
+			Sound.loop=false;
 			Sound.clip=Resources.Load<AudioClip>(OtherPath+filename);
 			Sound.Play();
 		}

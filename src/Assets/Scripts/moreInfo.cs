@@ -10,10 +10,10 @@ public class moreInfo : MonoBehaviour
     private static string savelogoPath = "/MoreImage/logo";
     private static string savebgPath = "/MoreImage/bg";
 
-    private static string TexUrl = "http://moregames.example/MoreGame";
+    private static string TexUrl = "https://moregames.example/MoreGame";
     private string logopath = "/MoreImage/logo";
     private string bgpath = "/MoreImage/bg";
-    private string txtUrl = "http://moregames.example/MoreGame/test2.php?platform=";
+    private string txtUrl = "https://moregames.example/MoreGame/test2.php?platform=";
 
     private string jsonStr = string.Empty;
 
@@ -69,7 +69,7 @@ public class moreInfo : MonoBehaviour
             }
             else
             {
-                if (jsonStr[0] == '{' || jsonStr[0] == '[')
+                if (jsonStr.Length > 0 && (jsonStr[0] == '{' || jsonStr[0] == '['))
                 {
                     JsonData jsonMore = JsonMapper.ToObject(jsonStr.Trim());
                     totalTexNum = jsonMore.Count;
@@ -114,6 +114,13 @@ public class moreInfo : MonoBehaviour
                 string tempFilePath = Application.persistentDataPath + savelogoPath + "/" + texname + ".png";
                 File.WriteAllBytes(tempFilePath, www.bytes);
                 logoTexNum++;
+                if (bgTexNum == logoTexNum && logoTexNum == totalTexNum)
+                {
+                    Debug.Log("DownLoadFinfished------------");
+                    isFinishUpdate = true;
+                    PlayerPrefs.SetString("MoreVersion", VersionStr);
+                    File.WriteAllText(Application.persistentDataPath + localTxTpath, jsonStr);
+                }
             }
         }
     }

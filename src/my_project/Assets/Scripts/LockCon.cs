@@ -37,6 +37,7 @@ public class LockCon : MonoBehaviour
     public void EvaluteBtnClick(Button button)
     {
         AudioManager.instance.PlayButtonSound();
+        PluginManager.Instance.OnRateusSuccedEvent -= RateSucceed;
         PluginManager.Instance.OnRateusSuccedEvent += RateSucceed;
         AnalyAdapter.getInstance().rateus();
     }
@@ -49,6 +50,10 @@ public class LockCon : MonoBehaviour
         {
             transform.Find("btn_evalute").gameObject.SetActive(false);
         }
+    }
+    private void OnDestroy()
+    {
+        PluginManager.Instance.OnRateusSuccedEvent -= RateSucceed;
     }
     private void RateSucceed()
     {

@@ -93,7 +93,7 @@ public class Level3M : MonoBehaviour {
 			GameData.instance.setLevelPersonDemand ("level3");
 			AudioManager.instance.PlaySound ("click_demand");
 			if(IapManager.instance.isBuySnow()){
-				GameData.instance.SetcurrentLevel(3);
+				GameData.instance.SetcurrentLevel(2);
 				GameData.instance.SetTrainDemandType(GameData.TrainDemandType.bullet);
 				UnityEngine.SceneManagement.SceneManager.LoadScene("TicketGame");
 			}else{

@@ -75,7 +75,7 @@ public class Level4M : MonoBehaviour {
             GameData.instance.setLevelPersonDemand("level4");
             AudioManager.instance.PlaySound("click_demand");
             if (IapManager.instance.isBuySeaside()) {
-                GameData.instance.SetcurrentLevel(4);
+                GameData.instance.SetcurrentLevel(3);
                 GameData.instance.SetTrainDemandType(GameData.TrainDemandType.underseatrain);
                 SceneManager.LoadScene("TicketGame");
             }

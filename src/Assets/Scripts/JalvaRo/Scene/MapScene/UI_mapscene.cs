@@ -181,8 +181,13 @@ public class UI_mapscene : MonoBehaviour {
 
     public void EvaluteBtnClick(Button button) {
         AudioManager.instance.PlayButtonSound();
+        PluginManager.Instance.OnRateusSuccedEvent -= RateSucceed;
         PluginManager.Instance.OnRateusSuccedEvent += RateSucceed;
         AnalyAdapter.getInstance().rateus();
+    }
+
+    void OnDestroy() {
+        PluginManager.Instance.OnRateusSuccedEvent -= RateSucceed;
     }
 
     void RateSucceed() {
