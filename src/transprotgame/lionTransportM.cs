@@ -133,7 +133,7 @@ public class lionTransportM : MonoBehaviour
 					transform.Find ("target").transform.position = Camera.main.ScreenToWorldPoint (Input.mousePosition);
 					finaltarget = transform.Find ("target").GetComponent<RectTransform> ().anchoredPosition;
 					transform.Find ("target").GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (finaltarget.x, finaltarget.y, 0);
-				} else {
+				} else if (!transform.Find ("lock").gameObject.activeSelf) {
 					
 					RaycastHit2D hit2d = Physics2D.Raycast (Camera.main.ScreenToWorldPoint (Input.mousePosition), Vector2.zero);
 

@@ -173,6 +173,18 @@ public class TransportTests
         Play.NoErrors();
     }
 
+    [Theory]
+    [InlineData(GameData.TransportDemandType.horse)]
+    [InlineData(GameData.TransportDemandType.food)]
+    public void AHeldFingerOnALockedTrainAsksOnce(GameData.TransportDemandType goods)
+    {
+        string g = Open(goods);
+        Play.Do("click " + g + "head/btn_plus", "wait 0.6", "press " + g + "choosetrain/content/car1", "wait 0.5", "release");
+        Assert.True(Play.Find(g + "lock").activeSelf);
+        Assert.Single(Engine.Lines, l => l.StartsWith("play Voice Audio/") && l.EndsWith("/ice"));
+        Play.NoErrors();
+    }
+
     // a bought diesel train, loaded and skipped past its engine animation, up to the drive
     static string ToDrive(string car)
     {

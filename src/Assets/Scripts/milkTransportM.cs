@@ -107,7 +107,7 @@ public class milkTransportM : MonoBehaviour {
 					transform.Find ("target").transform.position = Camera.main.ScreenToWorldPoint (Input.mousePosition);
 					finaltarget = transform.Find ("target").GetComponent<RectTransform> ().anchoredPosition;
 					transform.Find ("target").GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (finaltarget.x, finaltarget.y, 0);
-				} else {
+				} else if (!transform.Find ("lock").gameObject.activeSelf) {
 					Collider2D other = Physics2D.Raycast (Camera.main.ScreenToWorldPoint (Input.mousePosition), Vector2.zero).collider;
 					if ((other != null)&&(other.gameObject.tag == "transportgame")) {
 						transform.Find ("target").transform.position = other.gameObject.transform.position;

@@ -173,7 +173,7 @@ public class carTransportM : MonoBehaviour
                     transform.Find("target").GetComponent<RectTransform>().anchoredPosition3D = new Vector3(finaltarget.x, finaltarget.y, 0);
 
                 }
-                else
+                else if (!transform.Find("lock").gameObject.activeSelf)
                 {
                     RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
                     if (hit.collider!=null&&hit.collider.gameObject.tag == "transportgame")

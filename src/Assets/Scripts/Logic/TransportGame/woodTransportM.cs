@@ -129,7 +129,7 @@ public class woodTransportM : MonoBehaviour
                     finaltarget = transform.Find("target").GetComponent<RectTransform>().anchoredPosition;
                     transform.Find("target").GetComponent<RectTransform>().anchoredPosition3D = new Vector3(finaltarget.x, finaltarget.y, 0);
                 }
-                else
+                else if (!transform.Find("lock").gameObject.activeSelf)
                 {
                     RaycastHit2D m_finger = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
                     if (m_finger.collider != null && m_finger.collider.gameObject.tag == "transportgame")

@@ -121,7 +121,7 @@ public class fruitTransportM : MonoBehaviour {
 					transform.Find ("target").transform.position = Camera.main.ScreenToWorldPoint (Input.mousePosition);
 					finaltarget = transform.Find ("target").GetComponent<RectTransform> ().anchoredPosition;
 					transform.Find ("target").GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (finaltarget.x, finaltarget.y, 0);
-				} else {
+				} else if (!transform.Find ("lock").gameObject.activeSelf) {
 					RaycastHit2D hit = Physics2D.Raycast (Camera.main.ScreenToWorldPoint (Input.mousePosition), Vector2.zero);
 					if (hit.collider != null && hit.collider.gameObject.tag == "transportgame") {
 						transform.Find ("target").transform.position = hit.collider.gameObject.transform.position;

@@ -120,7 +120,7 @@ public class pandaTransportM : MonoBehaviour {
                 finaltarget = transform.Find("target").GetComponent<RectTransform>().anchoredPosition;
             transform.Find("target").GetComponent<RectTransform>().anchoredPosition3D = new Vector3( finaltarget.x,finaltarget.y,0);
             }
-            else
+            else if (!transform.Find("lock").gameObject.activeSelf)
             {
                 RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
                  
