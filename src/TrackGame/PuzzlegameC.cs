@@ -112,7 +112,7 @@ public class PuzzlegameC : MonoBehaviour {
 								Destroy (hit.collider.gameObject);
 							}
 						}
-
+						targetfinalPos = transform.Find ("boardbg/target").GetComponent<RectTransform> ().anchoredPosition;
 					}
 				}
 

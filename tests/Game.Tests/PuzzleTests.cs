@@ -74,6 +74,8 @@ public class PuzzleTests
         Lay("part_leftright", ends.x - 1, 0);
         Lay("part_updown", ends.x, 0);
         Assert.Equal((int)ends.x + 1, Play.Find(G + "boardbg/first").transform.childCount);
+        Play.Do("press " + G + "part_leftright", "release");
+        Assert.NotNull(Play.Find(G + "boardbg/first/UTD"));
         Play.Do("wait 5");
         Assert.DoesNotContain("play Sound Audio/Sound/track_train_sound", Engine.Lines);
         Assert.True(Play.Find(G + "boardbg/train/train_right").activeSelf);
