@@ -85,9 +85,10 @@ public class underseatrainSceneM :MonoBehaviour {
 						transform.Find("target").GetComponent<RectTransform>().anchoredPosition;
 					transform.Find("tip_person").gameObject.SetActive(true);
 					transform.Find("tip_person").GetComponent<RectTransform>().DOAnchorPos(transform.Find("train_door").GetComponent<RectTransform>().anchoredPosition,2f).SetLoops(-1);
+					transform.Find("tips").gameObject.SetActive(false);
+				}else{
+					transform.Find("tip_person").gameObject.SetActive(false);
 				}
-			}else{
-				transform.Find("tip_person").gameObject.SetActive(false);
 			}
 
 		});

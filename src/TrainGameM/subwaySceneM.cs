@@ -79,11 +79,12 @@ public class subwaySceneM : MonoBehaviour
                     transform.Find("tip_person").GetComponent<RectTransform>().anchoredPosition = transform.Find("target").GetComponent<RectTransform>().anchoredPosition;
                     transform.Find("tip_person").gameObject.SetActive(true);
                     transform.Find("tip_person").GetComponent<RectTransform>().DOAnchorPos(transform.Find("train_door").GetComponent<RectTransform>().anchoredPosition, 2).SetLoops(-1);
+                    transform.Find("tips").gameObject.SetActive(false);
                 }
-            }
-            else
-            {
-                transform.Find("tip_person").gameObject.SetActive(false);
+                else
+                {
+                    transform.Find("tip_person").gameObject.SetActive(false);
+                }
             }
         });
         transform.Find("btn_ticketoffice").GetComponent<Button>().onClick.AddListener(() =>

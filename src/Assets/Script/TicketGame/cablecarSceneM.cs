@@ -85,11 +85,12 @@ public class cablecarSceneM : MonoBehaviour {
                     transform.Find("tip_person").GetComponent<RectTransform>().anchoredPosition = transform.Find("target").GetComponent<RectTransform>().anchoredPosition;
                     transform.Find("tip_person").gameObject.SetActive(true);
                     transform.Find("tip_person").GetComponent<RectTransform>().DOAnchorPos(transform.Find("train_door").GetComponent<RectTransform>().anchoredPosition, 2f).SetLoops(-1, LoopType.Restart);
+                    transform.Find("tips").gameObject.SetActive(false);
                 }
-            }
-            else
-            {
-                transform.Find("tip_person").gameObject.SetActive(false);
+                else
+                {
+                    transform.Find("tip_person").gameObject.SetActive(false);
+                }
             }
         });
 

@@ -77,9 +77,10 @@ public class bulletSceneM : MonoBehaviour
 					transform.Find("tip_person").gameObject.SetActive(true);
 					transform.Find("tip_person").GetComponent<RectTransform>()
 						.DOAnchorPos(transform.Find("train_door").GetComponent<RectTransform>().anchoredPosition,2).SetLoops(-1);
+					transform.Find("tips").gameObject.SetActive(false);
+				}else{
+					transform.Find("tip_person").gameObject.SetActive(false);
 				}
-			}else{
-				transform.Find("tip_person").gameObject.SetActive(false);
 			}
 		});
 

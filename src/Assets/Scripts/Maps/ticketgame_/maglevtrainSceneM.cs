@@ -78,9 +78,10 @@ public class maglevtrainSceneM : MonoBehaviour {
 					transform.Find("tip_person").GetComponent<RectTransform>().anchoredPosition = transform.Find("target").GetComponent<RectTransform>().anchoredPosition;
 					transform.Find("tip_person").gameObject.SetActive(true);
 					transform.Find("tip_person").GetComponent<RectTransform>().DOAnchorPos(transform.Find("train_door").GetComponent<RectTransform>().anchoredPosition,2).SetLoops(-1);
+					transform.Find("tips").gameObject.SetActive(false);
+				}else{
+					transform.Find("tip_person").gameObject.SetActive(false);
 				}
-			}else{
-				transform.Find("tip_person").gameObject.SetActive(false);
 			}
 		});
 
