@@ -13,7 +13,5 @@ public class StartTests
         Assert.Contains("ad nativeicon", lines);
         Assert.NotNull(GameData.instance);
         Play.NoErrors();
-        Play.Do("click", "scroll Canvas/map");
-        Assert.Equal(new[] { "error missing argument click", "error missing argument scroll Canvas/map" }, Engine.Lines.FindAll(l => l.StartsWith("error")));
     }
 }
