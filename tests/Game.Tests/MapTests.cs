@@ -205,7 +205,7 @@ public class MapTests
         foreach (string b in before.Split(' ', StringSplitOptions.RemoveEmptyEntries)) { Click(b); Back(); }
         Click(bubble);
         Play.Do("wait 0.1");
-        Assert.Contains("spawn Lorrofen/" + shop, Engine.Lines);
+        Assert.Contains("spawn UIPrefab/" + shop, Engine.Lines);
         Assert.True(Play.Find("Canvas/" + shop + "(Clone)").activeInHierarchy);
         Assert.Equal("scene Main", LastScene());
         Play.NoErrors();
@@ -258,8 +258,8 @@ public class MapTests
     public void LockBadgesOpenTheShopsAndHideOnceBought()
     {
         Play.Start("click Canvas/map/bg/LockCon/btn_seaside", "click Canvas/map/bg/LockCon/btn_snow", "click Canvas/map/bg/level_6/lock_train");
-        Assert.Equal(new[] { "spawn Lorrofen/UI_shopseaside", "spawn Lorrofen/UI_shopsnow", "spawn Lorrofen/UI_trainshop" },
-            Engine.Lines.Where(l => l.StartsWith("spawn Lorrofen/")));
+        Assert.Equal(new[] { "spawn UIPrefab/UI_shopseaside", "spawn UIPrefab/UI_shopsnow", "spawn UIPrefab/UI_trainshop" },
+            Engine.Lines.Where(l => l.StartsWith("spawn UIPrefab/")));
         Buy("1");
         Buy("2");
         Buy("3");

@@ -113,11 +113,11 @@ public class ShopTests
     }
 
     [Theory]
-    [InlineData("Evalute", "Lorrofen/UI_EvalutePage")]
-    [InlineData("UI_Exchange", "Lorrofen/UI_Exchange")]
-    [InlineData("AboutUs", "Lorrofen/UI_AboutUs")]
-    [InlineData("ADTip", "Lorrofen/UI_ADtip")]
-    [InlineData("evaluteUnlock", "Lorrofen/evaluteUnlock")]
+    [InlineData("Evalute", "UIPrefab/UI_EvalutePage")]
+    [InlineData("UI_Exchange", "UIPrefab/UI_Exchange")]
+    [InlineData("AboutUs", "UIPrefab/UI_AboutUs")]
+    [InlineData("ADTip", "UIPrefab/UI_ADtip")]
+    [InlineData("evaluteUnlock", "UIPrefab/evaluteUnlock")]
     [InlineData("GameSetting(Clone)", "Prefabs/GameSetting/GameSetting")]
     [InlineData("Releax(Clone)", "Prefabs/Releax/Releax")]
     public void APopupAppearsUnderTheCanvas(string name, string prefab)

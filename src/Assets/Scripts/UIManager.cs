@@ -286,7 +286,7 @@ public class UIManager : MonoBehaviour
         {
             if (seasideshopPrefab == null)
             {
-                seasideshopPrefab = Resources.Load<GameObject>("Lorrofen/UI_shopseaside");
+                seasideshopPrefab = Resources.Load<GameObject>("UIPrefab/UI_shopseaside");
             }
             GameObject go = Instantiate(seasideshopPrefab);
             go.SetActive(true);
@@ -311,7 +311,7 @@ public class UIManager : MonoBehaviour
         {
             if (snowshopPrefab == null)
             {
-                snowshopPrefab = Resources.Load<GameObject>("Lorrofen/UI_shopsnow");
+                snowshopPrefab = Resources.Load<GameObject>("UIPrefab/UI_shopsnow");
             }
             GameObject go = Instantiate(snowshopPrefab);
             go.SetActive(true);
@@ -336,7 +336,7 @@ public class UIManager : MonoBehaviour
         {
             if (TrainshopPrefab == null)
             {
-                TrainshopPrefab = Resources.Load<GameObject>("Lorrofen/UI_trainshop");
+                TrainshopPrefab = Resources.Load<GameObject>("UIPrefab/UI_trainshop");
             }
             GameObject go = Instantiate(TrainshopPrefab);
             go.SetActive(true);
@@ -356,7 +356,7 @@ public class UIManager : MonoBehaviour
         {
             if (EvalutePrefab == null)
             {
-                EvalutePrefab = Resources.Load<GameObject>("Lorrofen/UI_EvalutePage");
+                EvalutePrefab = Resources.Load<GameObject>("UIPrefab/UI_EvalutePage");
             }
 
             GameObject go = Instantiate(EvalutePrefab);
@@ -375,7 +375,7 @@ public class UIManager : MonoBehaviour
         {
             if (ExchangePrefab == null)
             {
-                ExchangePrefab = Resources.Load<GameObject>("Lorrofen/UI_Exchange");
+                ExchangePrefab = Resources.Load<GameObject>("UIPrefab/UI_Exchange");
             }
 
             GameObject go = Instantiate(ExchangePrefab);
@@ -395,7 +395,7 @@ public class UIManager : MonoBehaviour
         {
             if (AboutPagePrefab == null)
             {
-                AboutPagePrefab = Resources.Load<GameObject>("Lorrofen/UI_AboutUs");
+                AboutPagePrefab = Resources.Load<GameObject>("UIPrefab/UI_AboutUs");
             }
 
             GameObject go = Instantiate(AboutPagePrefab);
@@ -414,7 +414,7 @@ public class UIManager : MonoBehaviour
         {
             if (ADshowPrefab == null)
             {
-                ADshowPrefab = Resources.Load<GameObject>("Lorrofen/UI_ADtip");
+                ADshowPrefab = Resources.Load<GameObject>("UIPrefab/UI_ADtip");
             }
 
             GameObject go = Instantiate(ADshowPrefab);
@@ -434,7 +434,7 @@ public class UIManager : MonoBehaviour
         {
             if (unlockPrefab == null)
             {
-                unlockPrefab = Resources.Load<GameObject>("Lorrofen/evaluteUnlock");
+                unlockPrefab = Resources.Load<GameObject>("UIPrefab/evaluteUnlock");
             }
 
             GameObject go = Instantiate(unlockPrefab);
