@@ -46,13 +46,13 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             Object o = Engine.Instantiate(original);
             Transform t = o is GameObject ? ((GameObject)o).transform : ((Component)o).transform;
             t.position = position;
             t.rotation = rotation;
-            return o;
+            return (T)o;
         }
     }
 

@@ -45,7 +45,7 @@ public class GameManager : MonoBehaviour {
 				if(!GameObject.Find("Canvas/RelaxPage"))
 				{
 					relaxG=Resources.Load("UIPrefab/RelaxPage") as GameObject;
-					relaxG = GameObject.Instantiate(relaxG, Vector3.zero, Quaternion.identity) as GameObject;
+					relaxG = GameObject.Instantiate(relaxG, Vector3.zero, Quaternion.identity);
 					relaxG.name = "RelaxPage";
 					relaxG.transform.SetParent(GameObject.Find("Canvas").transform);
 					relaxG.GetComponent<RectTransform>().offsetMax = Vector2.zero;
@@ -64,7 +64,7 @@ public class GameManager : MonoBehaviour {
 				}
 				else
 				{
-					Destroy(GameObject.Find ("Canvas/RelaxPage").gameObject);
+					Destroy(GameObject.Find ("Canvas/RelaxPage"));
 					gametimer=0;
 					relaxtimer=0;
 				}

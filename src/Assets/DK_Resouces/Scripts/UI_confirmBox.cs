@@ -125,17 +125,17 @@ public class UI_confirmBox : MonoBehaviour
         transform.Find("number/btn_check").GetComponent<Button>().onClick.AddListener(() =>
         {
             AudioManager.instance.PlayButtonSound();
-            int a;
-            int.TryParse(date.ToString(), out a);
-            int b = int.Parse(DateTime.Now.Year.ToString());
-            if ((b - a) >= 16 && (b-a)<=100)
+            int year;
+            int.TryParse(date.ToString(), out year);
+            int nowYear = DateTime.Now.Year;
+            if (nowYear - year >= 16 && nowYear - year <= 100)
             {
                 
                 gameObject.SetActive(false);
 
                 if (isshowShop)
                 {
-                    this.transform.parent.transform.Find("shop").gameObject.SetActive(true);
+                    transform.parent.Find("shop").gameObject.SetActive(true);
                 }
                 else
                 {

@@ -72,14 +72,14 @@ public class UI_morebtn : MonoBehaviour {
     {
         if (Screen.width > Screen.height)
         {
-            currentContent = transform.Find("more/Rect/Content_h").transform;
+            currentContent = transform.Find("more/Rect/Content_h");
             currentContent.GetComponent<RectTransform>().sizeDelta = new Vector2(480*(totalNum/2+1), 819);
             currentContent.GetComponent<RectTransform>().anchoredPosition = new Vector2(480 * (totalNum / 2 + 1)/2, -26);
             transform.Find("more/Rect").GetComponent<ScrollRect>().horizontal = true;
         }
         else
         {
-            currentContent = transform.Find("more/Rect/Content_v").transform;
+            currentContent = transform.Find("more/Rect/Content_v");
             currentContent.GetComponent<RectTransform>().sizeDelta = new Vector2(984, 400*(totalNum/2 +1));
             currentContent.GetComponent<RectTransform>().anchoredPosition = new Vector2(59, -400 * (totalNum/2 +1)/2);
             transform.Find("more/Rect").GetComponent<ScrollRect>().vertical = true;
@@ -171,7 +171,7 @@ public class UI_morebtn : MonoBehaviour {
            
             transform.Find("btn_more").GetComponent<Image>().sprite = Resources.Load<Sprite>(btnbgPath + ((Allgame)currentBgNum).ToString());
             transform.Find("btn_more").GetComponent<RectTransform>().rotation = Quaternion.Euler(0, 90, 0);
-            transform.Find("btn_more").GetComponent<RectTransform>().DORotateQuaternion(Quaternion.Euler(0, 0, 0), 0.5f); ;
+            transform.Find("btn_more").GetComponent<RectTransform>().DORotateQuaternion(Quaternion.Euler(0, 0, 0), 0.5f);
         }
         
     }

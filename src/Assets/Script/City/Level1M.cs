@@ -10,26 +10,26 @@ public class Level1M : MonoBehaviour {
 		switch (GameData.instance.GetLevelTransportDemand ("level1")) {
 		case GameData.TransportDemandType.horse:
 			transform.Find ("demand_other/horse").gameObject.SetActive (true);
-			shopDemand = transform.Find ("demand_other/horse").gameObject.transform;
+			shopDemand = transform.Find ("demand_other/horse");
 			break;
 		case GameData.TransportDemandType.panda:
 			transform.Find ("demand_other/panda").gameObject.SetActive (true);
-			shopDemand = transform.Find ("demand_other/panda").gameObject.transform;
+			shopDemand = transform.Find ("demand_other/panda");
 			break;
 		case GameData.TransportDemandType.lion:
 			transform.Find ("demand_other/lion").gameObject.SetActive (true);
-			shopDemand = transform.Find ("demand_other/lion").gameObject.transform;
+			shopDemand = transform.Find ("demand_other/lion");
 			break;
 		}
 		switch(GameData.instance.GetLevelPersonDemand("level1"))
 		{
 		case GameData.PersonDemandType.bread:
 			transform.Find ("demand_person/bread").gameObject.SetActive (true);
-			personDemand = transform.Find ("demand_person/bread").gameObject.transform;
+			personDemand = transform.Find ("demand_person/bread");
 			break;
 		case GameData.PersonDemandType.zoom:
 			transform.Find ("demand_person/zoom").gameObject.SetActive (true);
-			personDemand = transform.Find ("demand_person/zoom").gameObject.transform;
+			personDemand = transform.Find ("demand_person/zoom");
 			break;
 		}
 	}

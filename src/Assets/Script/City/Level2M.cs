@@ -10,22 +10,22 @@ public class Level2M : MonoBehaviour {
 		switch (GameData.instance.GetLevelTransportDemand ("level2")) {
 		case GameData.TransportDemandType.car:
 			transform.Find ("demand_other/car").gameObject.SetActive (true);
-			shopDemand = transform.Find ("demand_other/car").gameObject.transform;
+			shopDemand = transform.Find ("demand_other/car");
 			break;
 		case GameData.TransportDemandType.food:
 			transform.Find ("demand_other/food").gameObject.SetActive (true);
-			shopDemand = transform.Find ("demand_other/food").gameObject.transform;
+			shopDemand = transform.Find ("demand_other/food");
 			break;
 		}
 		switch(GameData.instance.GetLevelPersonDemand("level2"))
 		{
 		case GameData.PersonDemandType.bread:
 			transform.Find ("demand_person/bread").gameObject.SetActive (true);
-			personDemand = transform.Find ("demand_person/bread").gameObject.transform;
+			personDemand = transform.Find ("demand_person/bread");
 			break;
 		case GameData.PersonDemandType.zoom:
 			transform.Find ("demand_person/zoom").gameObject.SetActive (true);
-			personDemand = transform.Find ("demand_person/zoom").gameObject.transform;
+			personDemand = transform.Find ("demand_person/zoom");
 			break;
 		}
 	}
@@ -48,8 +48,8 @@ public class Level2M : MonoBehaviour {
 				GameData.instance.SetTransportDemandType(GameData.TransportDemandType.food);
 				UnityEngine.SceneManagement.SceneManager.LoadScene("TransportGame");
 			}else{
-				transform.parent.transform.parent.transform.Find ("lock_farm").gameObject.SetActive (true);
-				transform.parent.transform.parent.GetComponent<ScrollRect> ().enabled=false;
+				transform.parent.parent.Find ("lock_farm").gameObject.SetActive (true);
+				transform.parent.parent.GetComponent<ScrollRect> ().enabled=false;
 				GameData.instance.SetShopType (GameData.shopType.farm);
 				LevelManager.instance.SetCurrentunlockPlace ("farm");
 			}
@@ -97,12 +97,12 @@ public class Level2M : MonoBehaviour {
 		case GameData.TransportDemandType.car:
 			transform.Find ("demand_other/car").gameObject.SetActive (true);
 			transform.Find ("demand_other/food").gameObject.SetActive (false);
-			shopDemand = transform.Find ("demand_other/car").gameObject.transform;
+			shopDemand = transform.Find ("demand_other/car");
 			break;
 		case GameData.TransportDemandType.food:
 			transform.Find ("demand_other/food").gameObject.SetActive (true);
 			transform.Find ("demand_other/car").gameObject.SetActive (false);
-			shopDemand = transform.Find ("demand_other/food").gameObject.transform;
+			shopDemand = transform.Find ("demand_other/food");
 			break;
 		}
 		switch(GameData.instance.GetLevelPersonDemand("level2"))
@@ -110,12 +110,12 @@ public class Level2M : MonoBehaviour {
 		case GameData.PersonDemandType.bread:
 			transform.Find ("demand_person/bread").gameObject.SetActive (true);
 			transform.Find ("demand_person/zoom").gameObject.SetActive (false);
-			personDemand = transform.Find ("demand_person/bread").gameObject.transform;
+			personDemand = transform.Find ("demand_person/bread");
 			break;
 		case GameData.PersonDemandType.zoom:
 			transform.Find ("demand_person/zoom").gameObject.SetActive (true);
 			transform.Find ("demand_person/bread").gameObject.SetActive (false);
-			personDemand = transform.Find ("demand_person/zoom").gameObject.transform;
+			personDemand = transform.Find ("demand_person/zoom");
 			break;
 		}
 

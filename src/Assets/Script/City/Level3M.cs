@@ -10,22 +10,22 @@ public class Level3M : MonoBehaviour {
 		switch (GameData.instance.GetLevelTransportDemand ("level3")) {
 		case GameData.TransportDemandType.milk:
 			transform.Find ("demand_other/milk").gameObject.SetActive (true);
-			shopDemand = transform.Find ("demand_other/milk").gameObject.transform;
+			shopDemand = transform.Find ("demand_other/milk");
 			break;
 		case GameData.TransportDemandType.wood:
 			transform.Find ("demand_other/wood").gameObject.SetActive (true);
-			shopDemand = transform.Find ("demand_other/wood").gameObject.transform;
+			shopDemand = transform.Find ("demand_other/wood");
 			break;
 		}
 		switch(GameData.instance.GetLevelPersonDemand("level3"))
 		{
 		case GameData.PersonDemandType.icecream:
 			transform.Find ("demand_person/icecream").gameObject.SetActive (true);
-			personDemand = transform.Find ("demand_person/icecream").gameObject.transform;
+			personDemand = transform.Find ("demand_person/icecream");
 			break;
 		case GameData.PersonDemandType.juice:
 			transform.Find ("demand_person/juice").gameObject.SetActive (true);
-			personDemand = transform.Find ("demand_person/juice").gameObject.transform;
+			personDemand = transform.Find ("demand_person/juice");
 			break;
 		}
 	}
@@ -34,12 +34,12 @@ public class Level3M : MonoBehaviour {
 		case GameData.TransportDemandType.milk:
 			transform.Find ("demand_other/milk").gameObject.SetActive (true);
 			transform.Find ("demand_other/wood").gameObject.SetActive (false);
-			shopDemand = transform.Find ("demand_other/milk").gameObject.transform;
+			shopDemand = transform.Find ("demand_other/milk");
 			break;
 		case GameData.TransportDemandType.wood:
 			transform.Find ("demand_other/wood").gameObject.SetActive (true);
 			transform.Find ("demand_other/milk").gameObject.SetActive (false);
-			shopDemand = transform.Find ("demand_other/wood").gameObject.transform;
+			shopDemand = transform.Find ("demand_other/wood");
 			break;
 		}
 		switch(GameData.instance.GetLevelPersonDemand("level3"))
@@ -47,12 +47,12 @@ public class Level3M : MonoBehaviour {
 		case GameData.PersonDemandType.icecream:
 			transform.Find ("demand_person/icecream").gameObject.SetActive (true);
 			transform.Find ("demand_person/juice").gameObject.SetActive (false);
-			personDemand = transform.Find ("demand_person/icecream").gameObject.transform;
+			personDemand = transform.Find ("demand_person/icecream");
 			break;
 		case GameData.PersonDemandType.juice:
 			transform.Find ("demand_person/juice").gameObject.SetActive (true);
 			transform.Find ("demand_person/icecream").gameObject.SetActive (false);
-			personDemand = transform.Find ("demand_person/juice").gameObject.transform;
+			personDemand = transform.Find ("demand_person/juice");
 			break;
 		}
 

@@ -118,7 +118,7 @@ public class ParentalGate : MonoBehaviour
             AudioManager.instance.PlayButtonSound();
             int year;
             int.TryParse(date.ToString(), out year);
-            int nowYear = int.Parse(System.DateTime.Now.Year.ToString());
+            int nowYear = System.DateTime.Now.Year;
             if (nowYear - year >= 16 && nowYear - year <= 100)
             {
                 if (onParentAgree != null)
@@ -163,8 +163,6 @@ public class ParentalGate : MonoBehaviour
 
     public void RefreshText()
     {
-        GameObject Game = GameObject.Find("Game");
-
         date.Remove(0, date.Length);
         transform.Find("number/txt_date").GetComponent<Text>().text = date.ToString();
         transform.Find("number/txt_msg1").GetComponent<Text>().text = LanguageManager.instance.GetTargetStr("Are you a grown-up?");

@@ -122,7 +122,7 @@ public class UI_museum : MonoBehaviour {
 			AudioManager.instance.PlayButtonSound();
 			ADManager.instance.ShowInterstitialVideoAd("detailpage");
 			GameObject canvas = (GameObject)Resources.Load (trackgameprefabPath);
-			canvas = Instantiate (canvas)as GameObject;
+			canvas = Instantiate (canvas);
 			canvas.transform.SetParent (GameObject.Find ("Canvas").transform);
 			canvas.GetComponent <RectTransform> ().offsetMax =Vector2.zero;
 			canvas.GetComponent <RectTransform> ().offsetMin =Vector2.zero;
@@ -135,26 +135,26 @@ public class UI_museum : MonoBehaviour {
 			GameObject canvas;
 			switch(currentTrain){
 			case "monorailtrain":canvas = (GameObject)Resources.Load(drivegameprefabPath+"monorailtrain");
-				driveG=Instantiate (canvas)as GameObject;
+				driveG=Instantiate (canvas);
 				driveG.name="monorailtrain";
 				break;
 			case "maglevtrain":canvas = (GameObject)Resources.Load (drivegameprefabPath+"maglevtrain");
-				driveG=Instantiate (canvas)as GameObject;driveG.name="maglevtrain";
+				driveG=Instantiate (canvas);driveG.name="maglevtrain";
 				break;
 			case "tram":canvas = (GameObject)Resources.Load (drivegameprefabPath+"tram");
-				driveG=Instantiate (canvas)as GameObject;driveG.name="tram";
+				driveG=Instantiate (canvas);driveG.name="tram";
 				break;
 			case "subway":canvas = (GameObject)Resources.Load (drivegameprefabPath+"subway");
-				driveG=Instantiate (canvas)as GameObject;driveG.name="subway";
+				driveG=Instantiate (canvas);driveG.name="subway";
 				break;
 			case "underseatrain":canvas = (GameObject)Resources.Load (drivegameprefabPath+"underseatrain");
-				driveG=Instantiate (canvas)as GameObject;driveG.name="underseatrain";
+				driveG=Instantiate (canvas);driveG.name="underseatrain";
 				break;
 			case "bullet":canvas = (GameObject)Resources.Load (drivegameprefabPath+"bullet");
-				driveG=Instantiate (canvas)as GameObject;driveG.name="bullet";
+				driveG=Instantiate (canvas);driveG.name="bullet";
 				break;				
 			case "highspeedrail":canvas = (GameObject)Resources.Load (drivegameprefabPath+"highspeedrail");
-				driveG=Instantiate (canvas)as GameObject;driveG.name="highspeedrail";
+				driveG=Instantiate (canvas);driveG.name="highspeedrail";
 				break;
 			default:return;
 			}
@@ -187,7 +187,7 @@ public class UI_museum : MonoBehaviour {
 				break;
 			default:return;
 			}
-			driveG=Instantiate (canvas)as GameObject;
+			driveG=Instantiate (canvas);
 			driveG.transform.SetParent (GameObject.Find ("Canvas").transform);
 			driveG.GetComponent <RectTransform> ().offsetMax =Vector2.zero;
 			driveG.GetComponent <RectTransform> ().offsetMin =Vector2.zero;

@@ -11,12 +11,12 @@ public class Level4M : MonoBehaviour {
         switch (GameData.instance.GetLevelTransportDemand("level4")) {
             case GameData.TransportDemandType.fruit:
                 transform.Find("demand_other/fruit").gameObject.SetActive(true);
-                shopDemand = transform.Find("demand_other/fruit").gameObject.transform;
+                shopDemand = transform.Find("demand_other/fruit");
                 break;
 
             case GameData.TransportDemandType.oil:
                 transform.Find("demand_other/oil").gameObject.SetActive(true);
-                shopDemand = transform.Find("demand_other/oil").gameObject.transform;
+                shopDemand = transform.Find("demand_other/oil");
                 break;
             default:
                 break;
@@ -25,12 +25,12 @@ public class Level4M : MonoBehaviour {
         switch (GameData.instance.GetLevelPersonDemand("level4")) {
             case GameData.PersonDemandType.juice:
                 transform.Find("demand_person/juice").gameObject.SetActive(true);
-                personDemand = transform.Find("demand_person/juice").gameObject.transform;
+                personDemand = transform.Find("demand_person/juice");
                 break;
 
             case GameData.PersonDemandType.toy:
                 transform.Find("demand_person/toy").gameObject.SetActive(true);
-                personDemand = transform.Find("demand_person/toy").gameObject.transform;
+                personDemand = transform.Find("demand_person/toy");
                 break;
             default:
                 break;
@@ -114,14 +114,14 @@ public class Level4M : MonoBehaviour {
                 transform.Find("demand_other/fruit").gameObject.SetActive(true);
                 transform.Find("demand_other/oil").gameObject.SetActive(false);
 
-                shopDemand = transform.Find("demand_other/fruit").gameObject.transform;
+                shopDemand = transform.Find("demand_other/fruit");
                 break;
 
             case GameData.TransportDemandType.oil:
                 transform.Find("demand_other/oil").gameObject.SetActive(true);
                 transform.Find("demand_other/fruit").gameObject.SetActive(false);
 
-                shopDemand = transform.Find("demand_other/oil").gameObject.transform;
+                shopDemand = transform.Find("demand_other/oil");
                 break;
             default:
                 break;
@@ -132,14 +132,14 @@ public class Level4M : MonoBehaviour {
                 transform.Find("demand_person/juice").gameObject.SetActive(true);
                 transform.Find("demand_person/toy").gameObject.SetActive(false);
 
-                personDemand = transform.Find("demand_person/juice").gameObject.transform;
+                personDemand = transform.Find("demand_person/juice");
                 break;
 
             case GameData.PersonDemandType.toy:
                 transform.Find("demand_person/toy").gameObject.SetActive(true);
                 transform.Find("demand_person/juice").gameObject.SetActive(false);
 
-                personDemand = transform.Find("demand_person/toy").gameObject.transform;
+                personDemand = transform.Find("demand_person/toy");
                 break;
             default:
                 break;

@@ -11,17 +11,17 @@ public class Level5M : MonoBehaviour {
         switch (GameData.instance.GetLevelTransportDemand("level5")) {
             case GameData.TransportDemandType.coal:
                 transform.Find("demand_other/coal").gameObject.SetActive(true);
-                shopDemand = transform.Find("demand_other/coal").gameObject.transform;
+                shopDemand = transform.Find("demand_other/coal");
                 break;
 
             case GameData.TransportDemandType.wood:
                 transform.Find("demand_other/wood").gameObject.SetActive(true);
-                shopDemand = transform.Find("demand_other/wood").gameObject.transform;
+                shopDemand = transform.Find("demand_other/wood");
                 break;
             default:
                 break;
         }
-        personDemand = transform.Find("demand_person/toy").gameObject.transform;
+        personDemand = transform.Find("demand_person/toy");
     }
 
     void Start() {
@@ -91,14 +91,14 @@ public class Level5M : MonoBehaviour {
                 transform.Find("demand_other/coal").gameObject.SetActive(true);
                 transform.Find("demand_other/wood").gameObject.SetActive(false);
 
-                shopDemand = transform.Find("demand_other/coal").gameObject.transform;
+                shopDemand = transform.Find("demand_other/coal");
                 break;
 
             case GameData.TransportDemandType.wood:
                 transform.Find("demand_other/wood").gameObject.SetActive(true);
                 transform.Find("demand_other/coal").gameObject.SetActive(false);
 
-                shopDemand = transform.Find("demand_other/wood").gameObject.transform;
+                shopDemand = transform.Find("demand_other/wood");
                 break;
             default:
                 break;
