@@ -367,7 +367,7 @@ public class MapTests
         Assert.True(Play.Find("Canvas/GameSetting/keepeye").activeInHierarchy);
         Assert.False(Play.Find("Canvas/GameSetting/normal").activeSelf);
         Play.Do("click Canvas/GameSetting/keepeye/btn_keepeye", "wait 5");
-        Assert.False(GameManager.instance.GetisOpneKeepEyeMode());
+        Assert.False(GameManager.instance.GetisOpenKeepEyeMode());
         Assert.Null(Play.Find("Canvas/RelaxPage"));
         Assert.False(Play.Find("Canvas/GameSetting/keepeye/btn_keepeye/on").activeSelf);
         Play.NoErrors();

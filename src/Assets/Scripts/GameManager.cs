@@ -93,7 +93,7 @@ public class GameManager : MonoBehaviour {
 		relaxtimer=0f;
 	}
 
-	public bool GetisOpneKeepEyeMode()
+	public bool GetisOpenKeepEyeMode()
 	{
 		return isKeepEyeMode;
 	}

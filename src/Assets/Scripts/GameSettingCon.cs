@@ -63,7 +63,7 @@ public class GameSettingCon : MonoBehaviour
 		transform.Find("keepeye/btn_keepeye").GetComponent<Button>().onClick.AddListener(() =>
 		{
 			AudioManager.instance.PlayButtonSound();
-			bool isopen = !GameManager.instance.GetisOpneKeepEyeMode();
+			bool isopen = !GameManager.instance.GetisOpenKeepEyeMode();
 			GameManager.instance.OpenKeepEyeModel(isopen);
 			if (!isopen)
 			{
@@ -102,7 +102,7 @@ public class GameSettingCon : MonoBehaviour
 		transform.Find("normal/btn_music/on").gameObject.SetActive(isMusicOn);
 		transform.Find("normal/btn_sound/on").gameObject.SetActive(isSoundOn);
 		transform.Find("normal/btn_voice/on").gameObject.SetActive(isVoiceOn);
-		transform.Find("keepeye/btn_keepeye/on").gameObject.SetActive(GameManager.instance.GetisOpneKeepEyeMode());
+		transform.Find("keepeye/btn_keepeye/on").gameObject.SetActive(GameManager.instance.GetisOpenKeepEyeMode());
 	}
 
 	//关闭：放回GameManager下并隐藏

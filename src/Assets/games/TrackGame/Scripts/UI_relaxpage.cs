@@ -32,12 +32,12 @@ public class UI_relaxpage : MonoBehaviour {
 		transform.Find ("bg_time/txt_time").GetComponent<Text> ().text = TransformTimeStyle (time);
 	}
 	private string TransformTimeStyle(float timef){
-		int time1=(int)timef / 60;
-		int time2=(int)timef % 60;
-		if (time2 < 10)
-			return time1 + ":0" + time2;
+		int minutes=(int)timef / 60;
+		int seconds=(int)timef % 60;
+		if (seconds < 10)
+			return minutes + ":0" + seconds;
 		else
-			return time1 + ":" + time2;
+			return minutes + ":" + seconds;
 
 	}
 }
