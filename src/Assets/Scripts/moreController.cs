@@ -64,7 +64,7 @@ public class moreController : MonoBehaviour
         int totalnum = jsonData.Count;
         if (Screen.width > Screen.height)
         {
-            currentContent = transform.Find("more/Rect/Content_h").transform;
+            currentContent = transform.Find("more/Rect/Content_h");
             int i = totalnum % 2 == 1 ? totalnum / 2 + 1 : totalnum / 2;
             currentContent.GetComponent<RectTransform>().sizeDelta = new Vector2(480 * i + 200, 819);
             currentContent.GetComponent<RectTransform>().anchoredPosition = new Vector2((480 * i + 200) / 2, 0);
@@ -72,7 +72,7 @@ public class moreController : MonoBehaviour
         }
         else
         {
-            currentContent = transform.Find("more/Rect/Content_v").transform;
+            currentContent = transform.Find("more/Rect/Content_v");
             int i = totalnum % 2 == 1 ? totalnum / 2 + 1 : totalnum / 2;
             currentContent.GetComponent<RectTransform>().sizeDelta = new Vector2(984, 400 * i + 200);
             currentContent.GetComponent<RectTransform>().anchoredPosition = new Vector2(25, -(400 * i + 200) / 2);
@@ -126,11 +126,10 @@ public class moreController : MonoBehaviour
                 currentObj.transform.Find("bg_download/txt_download").GetComponent<Text>().text = "Download";
             }
 
-            string tempId;
-            tempId = jsonData[i]["DownLoadPath"].ToString();
+            string appId = jsonData[i]["DownLoadPath"].ToString();
             currentObj.transform.Find("btn_more").GetComponent<Button>().onClick.AddListener(() =>
             {
-                Application.OpenURL(GooglePlayURL + tempId);
+                Application.OpenURL(GooglePlayURL + appId);
             }
             );
 

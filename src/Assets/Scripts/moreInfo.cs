@@ -58,8 +58,6 @@ public class moreInfo : MonoBehaviour
         if (www.isDone)
         {
             byte[] byteString = www.bytes;
-            int length = byteString.Length;
-
             jsonStr = System.Text.Encoding.UTF8.GetString(byteString);
 
             Debug.Log(jsonStr);
