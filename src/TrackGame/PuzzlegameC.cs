@@ -27,7 +27,7 @@ public class PuzzlegameC : MonoBehaviour {
 		if (!gameisEnd) {
 			if (Input.GetMouseButton (0)) {
 				if (transform.Find ("boardbg/target").gameObject.activeSelf) {
-					transform.Find ("boardbg/target").transform.position = Camera.main.ScreenToWorldPoint (Input.mousePosition);
+					transform.Find ("boardbg/target").position = Camera.main.ScreenToWorldPoint (Input.mousePosition);
 					targetfinalPos = transform.Find ("boardbg/target").GetComponent<RectTransform> ().anchoredPosition;
 					transform.Find ("boardbg/target").GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (targetfinalPos.x, targetfinalPos.y, 0);
 				} else {
@@ -38,7 +38,7 @@ public class PuzzlegameC : MonoBehaviour {
 							CurrentTarget = "LTR";
 							targetTex = Resources.Load (targetTexPath + "LTR") as Texture2D;
 							transform.Find ("boardbg/target").GetComponent<Image> ().sprite = Sprite.Create (targetTex, new Rect (0, 0, targetTex.width, targetTex.height), new Vector2 (0.5f, 0.5f));
-							transform.Find ("boardbg/target").transform.position = hit.collider.gameObject.transform.position;
+							transform.Find ("boardbg/target").position = hit.collider.transform.position;
 							transform.Find ("boardbg/target").gameObject.SetActive (true);
 							isGeneratePuzzle = true;
 
@@ -51,7 +51,7 @@ public class PuzzlegameC : MonoBehaviour {
 							CurrentTarget = "UTD";
 							targetTex = Resources.Load (targetTexPath + "UTD") as Texture2D;
 							transform.Find ("boardbg/target").GetComponent<Image> ().sprite = Sprite.Create (targetTex, new Rect (0, 0, targetTex.width, targetTex.height), new Vector2 (0.5f, 0.5f));
-							transform.Find ("boardbg/target").transform.position = hit.collider.gameObject.transform.position;
+							transform.Find ("boardbg/target").position = hit.collider.transform.position;
 							transform.Find ("boardbg/target").gameObject.SetActive (true);
 							isGeneratePuzzle = true;
 
@@ -64,7 +64,7 @@ public class PuzzlegameC : MonoBehaviour {
 							CurrentTarget = "RTD";
 							targetTex = Resources.Load (targetTexPath + "RTD") as Texture2D;
 							transform.Find ("boardbg/target").GetComponent<Image> ().sprite = Sprite.Create (targetTex, new Rect (0, 0, targetTex.width, targetTex.height), new Vector2 (0.5f, 0.5f));
-							transform.Find ("boardbg/target").transform.position = hit.collider.gameObject.transform.position;
+							transform.Find ("boardbg/target").position = hit.collider.transform.position;
 							transform.Find ("boardbg/target").gameObject.SetActive (true);
 							isGeneratePuzzle = true;
 
@@ -77,7 +77,7 @@ public class PuzzlegameC : MonoBehaviour {
 							CurrentTarget = "LTD";
 							targetTex = Resources.Load (targetTexPath + "LTD") as Texture2D;
 							transform.Find ("boardbg/target").GetComponent<Image> ().sprite = Sprite.Create (targetTex, new Rect (0, 0, targetTex.width, targetTex.height), new Vector2 (0.5f, 0.5f));
-							transform.Find ("boardbg/target").transform.position = hit.collider.gameObject.transform.position;
+							transform.Find ("boardbg/target").position = hit.collider.transform.position;
 							transform.Find ("boardbg/target").gameObject.SetActive (true);
 							isGeneratePuzzle = true;
 
@@ -90,7 +90,7 @@ public class PuzzlegameC : MonoBehaviour {
 							CurrentTarget = "LTU";
 							targetTex = Resources.Load (targetTexPath + "LTU") as Texture2D;
 							transform.Find ("boardbg/target").GetComponent<Image> ().sprite = Sprite.Create (targetTex, new Rect (0, 0, targetTex.width, targetTex.height), new Vector2 (0.5f, 0.5f));
-							transform.Find ("boardbg/target").transform.position = hit.collider.gameObject.transform.position;
+							transform.Find ("boardbg/target").position = hit.collider.transform.position;
 							transform.Find ("boardbg/target").gameObject.SetActive (true);
 							isGeneratePuzzle = true;
 
@@ -103,7 +103,7 @@ public class PuzzlegameC : MonoBehaviour {
 							CurrentTarget = "UTR";
 							targetTex = Resources.Load (targetTexPath + "UTR") as Texture2D;
 							transform.Find ("boardbg/target").GetComponent<Image> ().sprite = Sprite.Create (targetTex, new Rect (0, 0, targetTex.width, targetTex.height), new Vector2 (0.5f, 0.5f));
-							transform.Find ("boardbg/target").transform.position = hit.collider.gameObject.transform.position;
+							transform.Find ("boardbg/target").position = hit.collider.transform.position;
 							transform.Find ("boardbg/target").gameObject.SetActive (true);
 							isGeneratePuzzle = true;
 
@@ -235,7 +235,7 @@ public class PuzzlegameC : MonoBehaviour {
 			break;
 		}
 
-		go.transform.SetParent (transform.Find ("boardbg/" + partpost).transform);
+		go.transform.SetParent (transform.Find ("boardbg/" + partpost));
 		go.name = CurrentTarget;
 		go.GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (allPuzzleReallyPos.x, allPuzzleReallyPos.y, 0);
 		go.GetComponent<RectTransform> ().localScale = new Vector3 (1, 1, 1);
@@ -412,7 +412,7 @@ public class PuzzlegameC : MonoBehaviour {
 
 				transform.Find ("bg").GetComponent<Image> ().DOFade (1, 3f).OnComplete (() => {
 					ADManager.instance.HideNativeAd ();
-					transform.gameObject.SetActive (false);
+					gameObject.SetActive (false);
 					Destroy(gameObject);
 				});
 			});

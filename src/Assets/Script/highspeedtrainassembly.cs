@@ -34,7 +34,7 @@ public class highspeedtrainassembly : MonoBehaviour
 
         if (TipsManager.instance.GetisShowTips())
         {
-            if (transform.parent.transform.Find("highspeedrailATB(Clone)"))
+            if (transform.parent.Find("highspeedrailATB(Clone)"))
             {
                 if (TipsManager.instance.Getlevel1puzzlegame())
                 {
@@ -42,7 +42,7 @@ public class highspeedtrainassembly : MonoBehaviour
                     transform.Find("tip").GetComponent<RectTransform>().DOAnchorPos(new Vector2(-500, 240), 2).SetLoops(-1, LoopType.Restart);
                 }
             }
-            else if (transform.parent.transform.Find("highspeedrailBTA(Clone)"))
+            else if (transform.parent.Find("highspeedrailBTA(Clone)"))
             {
                 if (TipsManager.instance.Getlevel2puzzlegame())
                 {
@@ -64,7 +64,7 @@ public class highspeedtrainassembly : MonoBehaviour
             // 拖拽到，跟随鼠标移动
             if (transform.Find("target").gameObject.activeSelf)
             {
-                transform.Find("target").transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                transform.Find("target").position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
                 targetfinalPos = transform.Find("target").GetComponent<RectTransform>().anchoredPosition;
                 transform.Find("target").GetComponent<RectTransform>().anchoredPosition3D = new Vector3(targetfinalPos.x, targetfinalPos.y,0);
@@ -81,7 +81,7 @@ public class highspeedtrainassembly : MonoBehaviour
                         ingredientTex = Resources.Load(targetTexPath + CurrentComponents) as Texture2D;
                         transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                         transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width, ingredientTex.height);
-                        transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit.collider.transform.position;
                         transform.Find("target").gameObject.SetActive(true);
                         transform.Find("choose/" + CurrentComponents).gameObject.SetActive(false);
 
@@ -94,7 +94,7 @@ public class highspeedtrainassembly : MonoBehaviour
                         ingredientTex = Resources.Load(targetTexPath + CurrentComponents) as Texture2D;
                         transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                         transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width, ingredientTex.height);
-                        transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit.collider.transform.position;
                         transform.Find("target").gameObject.SetActive(true);
                         transform.Find("choose/" + CurrentComponents).gameObject.SetActive(false);
 
@@ -107,7 +107,7 @@ public class highspeedtrainassembly : MonoBehaviour
                         ingredientTex = Resources.Load(targetTexPath + CurrentComponents) as Texture2D;
                         transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                         transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width, ingredientTex.height);
-                        transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit.collider.transform.position;
                         transform.Find("target").gameObject.SetActive(true);
                         transform.Find("choose/" + CurrentComponents).gameObject.SetActive(false);
 
@@ -120,7 +120,7 @@ public class highspeedtrainassembly : MonoBehaviour
                         ingredientTex = Resources.Load(targetTexPath + CurrentComponents) as Texture2D;
                         transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                         transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width, ingredientTex.height);
-                        transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit.collider.transform.position;
                         transform.Find("target").gameObject.SetActive(true);
                         transform.Find("choose/" + CurrentComponents).gameObject.SetActive(false);
 
@@ -133,7 +133,7 @@ public class highspeedtrainassembly : MonoBehaviour
                         ingredientTex = Resources.Load(targetTexPath + CurrentComponents) as Texture2D;
                         transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                         transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width, ingredientTex.height);
-                        transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit.collider.transform.position;
                         transform.Find("target").gameObject.SetActive(true);
                         transform.Find("choose/" + CurrentComponents).gameObject.SetActive(false);
 
@@ -147,7 +147,7 @@ public class highspeedtrainassembly : MonoBehaviour
             if (Vector2.Distance(transform.Find("target").GetComponent<RectTransform>().anchoredPosition, targetPos) < distanceThreshold)
             {
                 transform.Find("target").gameObject.SetActive(false);
-                transform.Find("star").transform.position = transform.Find("target").gameObject.transform.position;
+                transform.Find("star").position = transform.Find("target").position;
                 if (CurrentComponents == "chair")
                 {
                     AudioManager.instance.PlaySound("correct_prompt");

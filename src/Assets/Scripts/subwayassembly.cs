@@ -29,7 +29,7 @@ public class subwayassembly : MonoBehaviour
         {
             transform.Find("tip").gameObject.SetActive(true);
             transform.Find("tip").GetComponent<RectTransform>().anchoredPosition = transform.Find("choose").GetComponent<RectTransform>().anchoredPosition;
-            transform.Find("tip").transform.DOMove(transform.Find("train").transform.position, 2).SetLoops(-1);
+            transform.Find("tip").DOMove(transform.Find("train").position, 2).SetLoops(-1);
         }
 
 
@@ -45,7 +45,7 @@ public class subwayassembly : MonoBehaviour
             transform.Find("tip").GetComponent<RectTransform>().DOKill();
             if (transform.Find("target").gameObject.activeSelf)
             {
-                transform.Find("target").transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                transform.Find("target").position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 targetfinalPos = transform.Find("target").GetComponent<RectTransform>().anchoredPosition;
                 transform.Find("target").GetComponent<RectTransform>().anchoredPosition3D = new Vector3(targetfinalPos.x, targetfinalPos.y, 0);
             }
@@ -61,7 +61,7 @@ public class subwayassembly : MonoBehaviour
                         ingredientTex = Resources.Load(targetTexPath + CurrentComponents) as Texture2D;
                         transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                         transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width, ingredientTex.height);
-                        transform.Find("target").gameObject.transform.position = hit2d.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit2d.collider.transform.position;
                         transform.Find("target").gameObject.SetActive(true);
                         transform.Find("choose/" + CurrentComponents).gameObject.SetActive(false);
 
@@ -74,7 +74,7 @@ public class subwayassembly : MonoBehaviour
                         ingredientTex = Resources.Load(targetTexPath + CurrentComponents) as Texture2D;
                         transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                         transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width, ingredientTex.height);
-                        transform.Find("target").gameObject.transform.position = hit2d.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit2d.collider.transform.position;
                         transform.Find("target").gameObject.SetActive(true);
                         transform.Find("choose/" + CurrentComponents).gameObject.SetActive(false);
 
@@ -87,7 +87,7 @@ public class subwayassembly : MonoBehaviour
                         ingredientTex = Resources.Load(targetTexPath + CurrentComponents) as Texture2D;
                         transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                         transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width, ingredientTex.height);
-                        transform.Find("target").gameObject.transform.position = hit2d.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit2d.collider.transform.position;
                         transform.Find("target").gameObject.SetActive(true);
                         transform.Find("choose/" + CurrentComponents).gameObject.SetActive(false);
 
@@ -100,7 +100,7 @@ public class subwayassembly : MonoBehaviour
                         ingredientTex = Resources.Load(targetTexPath + CurrentComponents) as Texture2D;
                         transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                         transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width, ingredientTex.height);
-                        transform.Find("target").gameObject.transform.position = hit2d.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit2d.collider.transform.position;
                         transform.Find("target").gameObject.SetActive(true);
                         transform.Find("choose/" + CurrentComponents).gameObject.SetActive(false);
 
@@ -113,7 +113,7 @@ public class subwayassembly : MonoBehaviour
                         ingredientTex = Resources.Load(targetTexPath + CurrentComponents) as Texture2D;
                         transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                         transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width, ingredientTex.height);
-                        transform.Find("target").gameObject.transform.position = hit2d.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit2d.collider.transform.position;
                         transform.Find("target").gameObject.SetActive(true);
                         transform.Find("choose/" + CurrentComponents).gameObject.SetActive(false);
 
@@ -128,7 +128,7 @@ public class subwayassembly : MonoBehaviour
             if (Vector2.Distance(transform.Find("target").GetComponent<RectTransform>().anchoredPosition, targetPos) < distanceThreshold)
             {
                 transform.Find("target").gameObject.SetActive(false);
-                transform.Find("star").transform.position = transform.Find("target").gameObject.transform.position;
+                transform.Find("star").position = transform.Find("target").position;
 
                 if (CurrentComponents == "driving_seat")
                 {

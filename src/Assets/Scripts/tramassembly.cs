@@ -24,7 +24,7 @@ public class tramassembly : MonoBehaviour {
 		if(TipsManager.instance.GetisShowTips()&&TipsManager.instance.Getlevel5puzzlegame()){
 			transform.Find("tip").gameObject.SetActive(true);
 			transform.Find("tip").GetComponent<RectTransform> ().anchoredPosition = transform.Find("choose").GetComponent<RectTransform> ().anchoredPosition;
-			transform.Find("tip").transform.DOMove (transform.Find("train").transform.position,2f).SetLoops(-1);
+			transform.Find("tip").DOMove (transform.Find("train").position,2f).SetLoops(-1);
 		}
 		AudioManager.instance.PlayVoice ("streetcar");
 	}	
@@ -36,7 +36,7 @@ public class tramassembly : MonoBehaviour {
 			transform.Find ("tip").gameObject.SetActive (false);
 			transform.Find ("tip").GetComponent<RectTransform> ().DOKill ();
 			if (transform.Find ("target").gameObject.activeSelf) {
-				transform.Find ("target").transform.position = Camera.main.ScreenToWorldPoint (Input.mousePosition);
+				transform.Find ("target").position = Camera.main.ScreenToWorldPoint (Input.mousePosition);
 				targetfinalPos = transform.Find ("target").GetComponent<RectTransform> ().anchoredPosition;
 				transform.Find ("target").GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (targetfinalPos.x, targetfinalPos.y, 0);
 			} else {
@@ -50,7 +50,7 @@ public class tramassembly : MonoBehaviour {
 						ingredientTex = Resources.Load (targetTexPath + CurrentComponents) as Texture2D;
 						transform.Find ("target").GetComponent<Image> ().sprite = Sprite.Create (ingredientTex, new Rect (0, 0, ingredientTex.width, ingredientTex.height), new Vector2 (0.5f, 0.5f));
 						transform.Find ("target").GetComponent<RectTransform> ().sizeDelta = new Vector2 (ingredientTex.width, ingredientTex.height);
-						transform.Find ("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+						transform.Find ("target").position = hit.collider.transform.position;
 						transform.Find ("target").gameObject.SetActive (true);
 						//拖拽的类型物体隐藏选择位置
 						transform.Find ("choose/" + CurrentComponents).gameObject.SetActive (false);
@@ -63,7 +63,7 @@ public class tramassembly : MonoBehaviour {
 						ingredientTex = Resources.Load (targetTexPath + CurrentComponents) as Texture2D;
 						transform.Find ("target").GetComponent<Image> ().sprite = Sprite.Create (ingredientTex, new Rect (0, 0, ingredientTex.width, ingredientTex.height), new Vector2 (0.5f, 0.5f));
 						transform.Find ("target").GetComponent<RectTransform> ().sizeDelta = new Vector2 (ingredientTex.width, ingredientTex.height);
-						transform.Find ("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+						transform.Find ("target").position = hit.collider.transform.position;
 						transform.Find ("target").gameObject.SetActive (true);
 						//拖拽的类型物体隐藏选择位置
 						transform.Find ("choose/" + CurrentComponents).gameObject.SetActive (false);
@@ -76,7 +76,7 @@ public class tramassembly : MonoBehaviour {
 						ingredientTex = Resources.Load (targetTexPath + CurrentComponents) as Texture2D;
 						transform.Find ("target").GetComponent<Image> ().sprite = Sprite.Create (ingredientTex, new Rect (0, 0, ingredientTex.width, ingredientTex.height), new Vector2 (0.5f, 0.5f));
 						transform.Find ("target").GetComponent<RectTransform> ().sizeDelta = new Vector2 (ingredientTex.width, ingredientTex.height);
-						transform.Find ("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+						transform.Find ("target").position = hit.collider.transform.position;
 						transform.Find ("target").gameObject.SetActive (true);
 						//拖拽的类型物体隐藏选择位置
 						transform.Find ("choose/" + CurrentComponents).gameObject.SetActive (false);
@@ -89,7 +89,7 @@ public class tramassembly : MonoBehaviour {
 						ingredientTex = Resources.Load (targetTexPath + CurrentComponents) as Texture2D;
 						transform.Find ("target").GetComponent<Image> ().sprite = Sprite.Create (ingredientTex, new Rect (0, 0, ingredientTex.width, ingredientTex.height), new Vector2 (0.5f, 0.5f));
 						transform.Find ("target").GetComponent<RectTransform> ().sizeDelta = new Vector2 (ingredientTex.width, ingredientTex.height);
-						transform.Find ("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+						transform.Find ("target").position = hit.collider.transform.position;
 						transform.Find ("target").gameObject.SetActive (true);
 						//拖拽的类型物体隐藏选择位置
 						transform.Find ("choose/" + CurrentComponents).gameObject.SetActive (false);
@@ -102,7 +102,7 @@ public class tramassembly : MonoBehaviour {
 						ingredientTex = Resources.Load (targetTexPath + CurrentComponents) as Texture2D;
 						transform.Find ("target").GetComponent<Image> ().sprite = Sprite.Create (ingredientTex, new Rect (0, 0, ingredientTex.width, ingredientTex.height), new Vector2 (0.5f, 0.5f));
 						transform.Find ("target").GetComponent<RectTransform> ().sizeDelta = new Vector2 (ingredientTex.width, ingredientTex.height);
-						transform.Find ("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+						transform.Find ("target").position = hit.collider.transform.position;
 						transform.Find ("target").gameObject.SetActive (true);
 						//拖拽的类型物体隐藏选择位置
 						transform.Find ("choose/" + CurrentComponents).gameObject.SetActive (false);
@@ -117,7 +117,7 @@ public class tramassembly : MonoBehaviour {
 			//判断目标位置相对于当前位置的距离
 			if (Vector2.Distance (transform.Find ("target").GetComponent<RectTransform> ().anchoredPosition, targetPos) < distanceThreshold) {
 				transform.Find ("target").gameObject.SetActive(false);
-				transform.Find ("star").transform.position = transform.Find ("target").gameObject.transform.position;
+				transform.Find ("star").position = transform.Find ("target").position;
 				if(CurrentComponents=="chair") {
 					AudioManager.instance.PlaySound("correct_prompt");
 					StartCoroutine(ShowParticalStar(1f));

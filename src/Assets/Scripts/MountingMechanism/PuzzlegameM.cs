@@ -18,14 +18,14 @@ public class PuzzlegameM : MonoBehaviour {
         GenerateTrainBG ();
 
         transform.Find ("btn_return").GetComponent<Button> ().onClick.AddListener (() => {
-            transform.gameObject.SetActive (false);
+            gameObject.SetActive (false);
             ADManager.instance.ShowInterstitialVideoAd("homepage");
             Object.Destroy(this.gameObject);
         });
 
 
         if (TipsManager.instance.GetisShowTips()) {
-            if (transform.parent.transform.Find ("highspeedrailATB(Clone)") || transform.parent.transform.Find ("subway(Clone)")) {
+            if (transform.parent.Find ("highspeedrailATB(Clone)") || transform.parent.Find ("subway(Clone)")) {
                 if (TipsManager.instance.Getlevel1trackgame ()) {
                     transform.Find ("tip").gameObject.SetActive (true);
                     switch (beginNum) {
@@ -46,8 +46,8 @@ public class PuzzlegameM : MonoBehaviour {
                     }
 
                 }
-            } else if (transform.parent.transform.Find ("highspeedrailBTA(Clone)") ||
-                transform.parent.transform.Find ("maglevtrain(Clone)")) {
+            } else if (transform.parent.Find ("highspeedrailBTA(Clone)") ||
+                transform.parent.Find ("maglevtrain(Clone)")) {
 
                 if (TipsManager.instance.Getlevel2trackgame ()) {
                     transform.Find ("tip").gameObject.SetActive (true);

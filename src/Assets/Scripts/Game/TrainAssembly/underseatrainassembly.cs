@@ -29,7 +29,7 @@ public class underseatrainassembly : MonoBehaviour
         {
             transform.Find("tip").gameObject.SetActive(true);
             transform.Find("tip").GetComponent<RectTransform>().anchoredPosition=transform.Find("choose").GetComponent<RectTransform>().anchoredPosition;
-            transform.Find("tip").transform.DOMove(transform.Find("train").transform.position,2).SetLoops(-1,LoopType.Restart);
+            transform.Find("tip").DOMove(transform.Find("train").position,2).SetLoops(-1,LoopType.Restart);
         }
         AudioManager.instance.PlayVoice("highspeedsubmarinetrain");
     }
@@ -43,7 +43,7 @@ public class underseatrainassembly : MonoBehaviour
             transform.Find("tip").GetComponent<RectTransform>().DOKill();
             if(transform.Find("target").gameObject.activeSelf)
             {
-                transform.Find("target").transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                transform.Find("target").position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 targetfinalPos = transform.Find("target").GetComponent<RectTransform>().anchoredPosition;
                 transform.Find("target").GetComponent<RectTransform>().anchoredPosition3D =  new Vector3(targetfinalPos.x,targetfinalPos.y,0);
             }
@@ -61,7 +61,7 @@ public class underseatrainassembly : MonoBehaviour
                             ingredientTex = Resources.Load (targetTexPath + CurrentComponents) as Texture2D;
                             transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                             transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width,ingredientTex.height);
-                            transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                            transform.Find("target").position = hit.collider.transform.position;
                             transform.Find("target").gameObject.SetActive(true);
                             transform.Find("choose/"+CurrentComponents).gameObject.SetActive(false);
                             targetPos=transform.Find("train/"+CurrentComponents).GetComponent<RectTransform>().anchoredPosition;
@@ -73,7 +73,7 @@ public class underseatrainassembly : MonoBehaviour
                             ingredientTex = Resources.Load (targetTexPath + CurrentComponents) as Texture2D;
                             transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                             transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width,ingredientTex.height);
-                            transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                            transform.Find("target").position = hit.collider.transform.position;
                             transform.Find("target").gameObject.SetActive(true);
                             transform.Find("choose/"+CurrentComponents).gameObject.SetActive(false);
                             targetPos=transform.Find("train/"+CurrentComponents).GetComponent<RectTransform>().anchoredPosition;
@@ -85,7 +85,7 @@ public class underseatrainassembly : MonoBehaviour
                             ingredientTex = Resources.Load (targetTexPath + CurrentComponents) as Texture2D;
                             transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                             transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width,ingredientTex.height);
-                            transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                            transform.Find("target").position = hit.collider.transform.position;
                             transform.Find("target").gameObject.SetActive(true);
                             transform.Find("choose/"+CurrentComponents).gameObject.SetActive(false);
                             targetPos=transform.Find("train/"+CurrentComponents).GetComponent<RectTransform>().anchoredPosition;
@@ -97,7 +97,7 @@ public class underseatrainassembly : MonoBehaviour
                             ingredientTex = Resources.Load (targetTexPath + CurrentComponents) as Texture2D;
                             transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                             transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width,ingredientTex.height);
-                            transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                            transform.Find("target").position = hit.collider.transform.position;
                             transform.Find("target").gameObject.SetActive(true);
                             transform.Find("choose/"+CurrentComponents).gameObject.SetActive(false);
                             targetPos=transform.Find("train/"+CurrentComponents).GetComponent<RectTransform>().anchoredPosition;
@@ -109,7 +109,7 @@ public class underseatrainassembly : MonoBehaviour
                             ingredientTex = Resources.Load (targetTexPath + CurrentComponents) as Texture2D;
                             transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                             transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width,ingredientTex.height);
-                            transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                            transform.Find("target").position = hit.collider.transform.position;
                             transform.Find("target").gameObject.SetActive(true);
                             transform.Find("choose/"+CurrentComponents).gameObject.SetActive(false);
                             targetPos=transform.Find("train/"+CurrentComponents).GetComponent<RectTransform>().anchoredPosition;
@@ -123,7 +123,7 @@ public class underseatrainassembly : MonoBehaviour
             if(Vector2.Distance(transform.Find("target").GetComponent<RectTransform>().anchoredPosition,targetPos)<distanceThreshold)
             {
                 transform.Find("target").gameObject.SetActive(false);
-                transform.Find("star").transform.position=transform.Find("target").gameObject.transform.position;
+                transform.Find("star").position=transform.Find("target").position;
                 if(CurrentComponents=="chair")
                 {
                     AudioManager.instance.PlaySound("correct_prompt");

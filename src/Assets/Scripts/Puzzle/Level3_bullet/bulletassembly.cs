@@ -36,7 +36,7 @@ public class bulletassembly : MonoBehaviour
         {
             transform.Find("tip").gameObject.SetActive(true);
             transform.Find("tip").GetComponent<RectTransform>().anchoredPosition = transform.Find("choose").GetComponent<RectTransform>().anchoredPosition;
-            transform.Find("tip").transform.DOMove(transform.Find("train").transform.position, 2).SetLoops(-1);
+            transform.Find("tip").DOMove(transform.Find("train").position, 2).SetLoops(-1);
         }
     }
 
@@ -50,7 +50,7 @@ public class bulletassembly : MonoBehaviour
             transform.Find("tip").GetComponent<RectTransform>().DOKill();
             if (transform.Find("target").gameObject.activeSelf)
             {
-                transform.Find("target").transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                transform.Find("target").position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 targetfinalPos = transform.Find("target").GetComponent<RectTransform>().anchoredPosition;
                 transform.Find("target").GetComponent<RectTransform>().anchoredPosition3D = new Vector3(targetfinalPos.x, targetfinalPos.y, 0);
             }
@@ -68,7 +68,7 @@ public class bulletassembly : MonoBehaviour
                         ingredientTex = Resources.Load(targetTexPath + CurrentComponents) as Texture2D;
                         transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                         transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width, ingredientTex.height);
-                        transform.Find("target").gameObject.transform.position = hit2D.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit2D.collider.transform.position;
                         transform.Find("target").gameObject.SetActive(true);
                         transform.Find("choose/" + CurrentComponents).gameObject.SetActive(false);
 
@@ -83,7 +83,7 @@ public class bulletassembly : MonoBehaviour
                         ingredientTex = Resources.Load(targetTexPath + CurrentComponents) as Texture2D;
                         transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                         transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width, ingredientTex.height);
-                        transform.Find("target").gameObject.transform.position = hit2D.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit2D.collider.transform.position;
                         transform.Find("target").gameObject.SetActive(true);
                         transform.Find("choose/" + CurrentComponents).gameObject.SetActive(false);
 
@@ -99,7 +99,7 @@ public class bulletassembly : MonoBehaviour
                         ingredientTex = Resources.Load(targetTexPath + CurrentComponents) as Texture2D;
                         transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                         transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width, ingredientTex.height);
-                        transform.Find("target").gameObject.transform.position = hit2D.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit2D.collider.transform.position;
                         transform.Find("target").gameObject.SetActive(true);
                         transform.Find("choose/" + CurrentComponents).gameObject.SetActive(false);
 
@@ -115,7 +115,7 @@ public class bulletassembly : MonoBehaviour
                         ingredientTex = Resources.Load(targetTexPath + CurrentComponents) as Texture2D;
                         transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                         transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width, ingredientTex.height);
-                        transform.Find("target").gameObject.transform.position = hit2D.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit2D.collider.transform.position;
                         transform.Find("target").gameObject.SetActive(true);
                         transform.Find("choose/" + CurrentComponents).gameObject.SetActive(false);
 
@@ -131,7 +131,7 @@ public class bulletassembly : MonoBehaviour
                         ingredientTex = Resources.Load(targetTexPath + CurrentComponents) as Texture2D;
                         transform.Find("target").GetComponent<Image>().sprite = Sprite.Create(ingredientTex, new Rect(0, 0, ingredientTex.width, ingredientTex.height), new Vector2(0.5f, 0.5f));
                         transform.Find("target").GetComponent<RectTransform>().sizeDelta = new Vector2(ingredientTex.width, ingredientTex.height);
-                        transform.Find("target").gameObject.transform.position = hit2D.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit2D.collider.transform.position;
                         transform.Find("target").gameObject.SetActive(true);
                         transform.Find("choose/" + CurrentComponents).gameObject.SetActive(false);
 
@@ -151,7 +151,7 @@ public class bulletassembly : MonoBehaviour
                 if (Vector2.Distance(transform.Find("target").GetComponent<RectTransform>().anchoredPosition, targetPos) < distanceThreshold)
                 {
                     transform.Find("target").gameObject.SetActive(false);
-                    transform.Find("star").transform.position = transform.Find("target").gameObject.transform.position;
+                    transform.Find("star").position = transform.Find("target").position;
 
                     if (CurrentComponents == "chair")
                     {

@@ -65,7 +65,7 @@ public class ChristmasGameC : MonoBehaviour
                 }
 
                 AudioManager.instance.PlaySound("truck_sound2");
-                transform.Find("roads").transform.GetComponent<RectTransform>().DOAnchorPosX(transform.Find("roads").transform.GetComponent<RectTransform>().anchoredPosition.x - 568, 2).SetEase(Ease.Linear).OnComplete(() =>
+                transform.Find("roads").GetComponent<RectTransform>().DOAnchorPosX(transform.Find("roads").GetComponent<RectTransform>().anchoredPosition.x - 568, 2).SetEase(Ease.Linear).OnComplete(() =>
                 {
                     if (currnetAnimation > 3)
                     {
@@ -132,7 +132,7 @@ public class ChristmasGameC : MonoBehaviour
             {
                 if (transform.Find("target").gameObject.activeSelf)
                 {
-                    transform.Find("target").transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                    transform.Find("target").position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                     targetfinalPos = transform.Find("target").GetComponent<RectTransform>().anchoredPosition;
                     transform.Find("target").GetComponent<RectTransform>().anchoredPosition3D = new Vector3(targetfinalPos.x, targetfinalPos.y, 0);
                 }
@@ -145,12 +145,12 @@ public class ChristmasGameC : MonoBehaviour
                     {
                         if (hit.collider.gameObject.tag == "christmasgame")
                         {
-                            wrongGift = hit.collider.gameObject.transform;
+                            wrongGift = hit.collider.transform;
 
                             if (hit.collider.gameObject.name == "gift_blue")
                             {
                                 transform.Find("target").GetComponent<Image>().sprite = hit.collider.gameObject.GetComponent<Image>().sprite;
-                                transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                                transform.Find("target").position = hit.collider.transform.position;
                                 transform.Find("target").gameObject.SetActive(true);
                                 hit.collider.gameObject.SetActive(false);
                                 currentTarget = "gift_blue";
@@ -159,7 +159,7 @@ public class ChristmasGameC : MonoBehaviour
                             if (hit.collider.gameObject.name == "gift_yellow")
                             {
                                 transform.Find("target").GetComponent<Image>().sprite = hit.collider.gameObject.GetComponent<Image>().sprite;
-                                transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                                transform.Find("target").position = hit.collider.transform.position;
                                 transform.Find("target").gameObject.SetActive(true);
                                 hit.collider.gameObject.SetActive(false);
                                 currentTarget = "gift_yellow";
@@ -168,7 +168,7 @@ public class ChristmasGameC : MonoBehaviour
                             if (hit.collider.gameObject.name == "gift_orange")
                             {
                                 transform.Find("target").GetComponent<Image>().sprite = hit.collider.gameObject.GetComponent<Image>().sprite;
-                                transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                                transform.Find("target").position = hit.collider.transform.position;
                                 transform.Find("target").gameObject.SetActive(true);
                                 hit.collider.gameObject.SetActive(false);
                                 currentTarget = "gift_orange";
@@ -177,7 +177,7 @@ public class ChristmasGameC : MonoBehaviour
                             if (hit.collider.gameObject.name == "gift_purple")
                             {
                                 transform.Find("target").GetComponent<Image>().sprite = hit.collider.gameObject.GetComponent<Image>().sprite;
-                                transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                                transform.Find("target").position = hit.collider.transform.position;
                                 transform.Find("target").gameObject.SetActive(true);
                                 hit.collider.gameObject.SetActive(false);
                                 currentTarget = "gift_purple";
@@ -186,7 +186,7 @@ public class ChristmasGameC : MonoBehaviour
                             if (hit.collider.gameObject.name == "gift_green")
                             {
                                 transform.Find("target").GetComponent<Image>().sprite = hit.collider.gameObject.GetComponent<Image>().sprite;
-                                transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                                transform.Find("target").position = hit.collider.transform.position;
                                 transform.Find("target").gameObject.SetActive(true);
                                 hit.collider.gameObject.SetActive(false);
                                 currentTarget = "gift_green";
