@@ -52,7 +52,7 @@ public class cablecarassembly : MonoBehaviour
             }
             else
             {
-                RaycastHit2D hit2d = Physics2D.Raycast((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
+                RaycastHit2D hit2d = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
                 if (hit2d.collider != null && hit2d.collider.gameObject.tag == "traincomponent")
                 {
                     if (hit2d.collider.gameObject.name == "pedestal")

@@ -16,7 +16,7 @@ public class ChristmasGameC : MonoBehaviour
     private Vector2 targetPos = Vector2.zero;
     private float distanceThreshold = 200;
     private string targetGift = string.Empty;
-    private Vector2 targetfinalPos = Vector3.zero;
+    private Vector2 targetfinalPos = Vector2.zero;
     private Transform wrongGift;
 
     private void Start()
