@@ -49,7 +49,7 @@ public class GenerateRoadM : MonoBehaviour
             gameObject.transform.SetParent(transform);
             gameObject.transform.localScale = new Vector3(1, 1, 1);
             CurrentRoadNum = transform.childCount - 1;
-            gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+            gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
             carAnimation.Add("normal");
         }
 
@@ -91,7 +91,7 @@ public class GenerateRoadM : MonoBehaviour
             gameObject.transform.SetParent(transform);
             gameObject.transform.localScale = new Vector3(1, 1, 1);
             CurrentRoadNum = transform.childCount - 1;
-            gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+            gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
             if (roadtype == 0)
             {
@@ -104,7 +104,7 @@ public class GenerateRoadM : MonoBehaviour
                 gameObject.transform.SetParent(transform);
                 gameObject.transform.localScale = new Vector3(1, 1, 1);
                 CurrentRoadNum = transform.childCount - 1;
-                gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+                gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
                 if (roadtype == 1)
                 {
@@ -116,7 +116,7 @@ public class GenerateRoadM : MonoBehaviour
                     gameObject.transform.SetParent(transform);
                     gameObject.transform.localScale = new Vector3(1, 1, 1);
                     CurrentRoadNum = transform.childCount - 1;
-                    gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+                    gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
                     carAnimation.Add("cave");
                     carAnimation.Add("cave");
@@ -131,7 +131,7 @@ public class GenerateRoadM : MonoBehaviour
                     gameObject.transform.SetParent(transform);
                     gameObject.transform.localScale = new Vector3(1, 1, 1);
                     CurrentRoadNum = transform.childCount - 1;
-                    gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+                    gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
                     carAnimation.Add("normal");
                     carAnimation.Add("normal");
@@ -148,7 +148,7 @@ public class GenerateRoadM : MonoBehaviour
                 gameObject.transform.SetParent(transform);
                 gameObject.transform.localScale = new Vector3(1, 1, 1);
                 CurrentRoadNum = transform.childCount - 1;
-                gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+                gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
                 carAnimation.Add("low1");
                 carAnimation.Add("low2");
@@ -158,7 +158,7 @@ public class GenerateRoadM : MonoBehaviour
                 gameObject.transform.SetParent(transform);
                 gameObject.transform.localScale = new Vector3(1, 1, 1);
                 CurrentRoadNum = transform.childCount - 1;
-                gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+                gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
                 carAnimation.Add("cave");
                 carAnimation.Add("cave");
@@ -175,7 +175,7 @@ public class GenerateRoadM : MonoBehaviour
                 gameObject.transform.SetParent(transform);
                 gameObject.transform.localScale = new Vector3(1, 1, 1);
                 CurrentRoadNum = transform.childCount - 1;
-                gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+                gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
                 if (roadtype == 0)
                 {
@@ -187,7 +187,7 @@ public class GenerateRoadM : MonoBehaviour
                     gameObject.transform.SetParent(transform);
                     gameObject.transform.localScale = new Vector3(1, 1, 1);
                     CurrentRoadNum = transform.childCount - 1;
-                    gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+                    gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
                     carAnimation.Add("normal");
                     carAnimation.Add("normal");
@@ -203,7 +203,7 @@ public class GenerateRoadM : MonoBehaviour
                     gameObject.transform.SetParent(transform);
                     gameObject.transform.localScale = new Vector3(1, 1, 1);
                     CurrentRoadNum = transform.childCount - 1;
-                    gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+                    gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
                     carAnimation.Add("low1");
                     carAnimation.Add("low2");
@@ -225,7 +225,7 @@ public class GenerateRoadM : MonoBehaviour
             gameObject.transform.SetParent(transform);
             gameObject.transform.localScale = new Vector3(1, 1, 1);
             CurrentRoadNum = transform.childCount - 1;
-            gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+            gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
             if (roadtype == 0)
             {
@@ -256,7 +256,7 @@ public class GenerateRoadM : MonoBehaviour
             gameObject.transform.SetParent(transform);
             gameObject.transform.localScale = new Vector3(1, 1, 1);
             CurrentRoadNum = transform.childCount - 1;
-            gameObject.transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+            gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
             if (roadtype2 == 0)
             {
