@@ -5,7 +5,7 @@ using UnityEngine.UI;
 public class GenerateRoadM : MonoBehaviour
 {
     private float distance;
-    private GameObject gameObject;
+    private GameObject road;
     private string roadprefabPath = "ChristmasGame/roadprefab/";
     private int CurrentRoadNum = 2;
     private List<string> carAnimation = new List<string>();
@@ -20,36 +20,36 @@ public class GenerateRoadM : MonoBehaviour
             switch (i)
             {
                 case 0:
-                    gameObject = Resources.Load(roadprefabPath + "whiteboyroad") as GameObject;
+                    road = Resources.Load(roadprefabPath + "whiteboyroad") as GameObject;
                     carAnimation.Add("whiteboy");
                     break;
 
                 case 1:
-                    gameObject = Resources.Load(roadprefabPath + "whitegirlroad") as GameObject;
+                    road = Resources.Load(roadprefabPath + "whitegirlroad") as GameObject;
                     carAnimation.Add("whitegirl");
                     break;
 
                 case 2:
-                    gameObject = Resources.Load(roadprefabPath + "browngirlroad") as GameObject;
+                    road = Resources.Load(roadprefabPath + "browngirlroad") as GameObject;
                     carAnimation.Add("browngirl");
                     break;
 
                 case 3:
-                    gameObject = Resources.Load(roadprefabPath + "blackboyroad") as GameObject;
+                    road = Resources.Load(roadprefabPath + "blackboyroad") as GameObject;
                     carAnimation.Add("blackboy");
                     break;
 
                 case 4:
-                    gameObject = Resources.Load(roadprefabPath + "kolaroad") as GameObject;
+                    road = Resources.Load(roadprefabPath + "kolaroad") as GameObject;
                     carAnimation.Add("kolaboy");
                     break;
             }
 
-            gameObject = Instantiate(gameObject);
-            gameObject.transform.SetParent(transform);
-            gameObject.transform.localScale = new Vector3(1, 1, 1);
+            road = Instantiate(road);
+            road.transform.SetParent(transform);
+            road.transform.localScale = new Vector3(1, 1, 1);
             CurrentRoadNum = transform.childCount - 1;
-            gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+            road.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
             carAnimation.Add("normal");
         }
 
@@ -86,12 +86,12 @@ public class GenerateRoadM : MonoBehaviour
         if (num == 3)
         {
             int roadtype = Random.Range(0, 3);
-            gameObject = Resources.Load(roadprefabPath + "road" + roadtype) as GameObject;
-            gameObject = Instantiate(gameObject);
-            gameObject.transform.SetParent(transform);
-            gameObject.transform.localScale = new Vector3(1, 1, 1);
+            road = Resources.Load(roadprefabPath + "road" + roadtype) as GameObject;
+            road = Instantiate(road);
+            road.transform.SetParent(transform);
+            road.transform.localScale = new Vector3(1, 1, 1);
             CurrentRoadNum = transform.childCount - 1;
-            gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+            road.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
             if (roadtype == 0)
             {
@@ -99,24 +99,24 @@ public class GenerateRoadM : MonoBehaviour
                 carAnimation.Add("low2");
                 roadtype = Random.Range(1, 3);
 
-                gameObject = Resources.Load(roadprefabPath + "road" + roadtype) as GameObject;
-                gameObject = Instantiate(gameObject);
-                gameObject.transform.SetParent(transform);
-                gameObject.transform.localScale = new Vector3(1, 1, 1);
+                road = Resources.Load(roadprefabPath + "road" + roadtype) as GameObject;
+                road = Instantiate(road);
+                road.transform.SetParent(transform);
+                road.transform.localScale = new Vector3(1, 1, 1);
                 CurrentRoadNum = transform.childCount - 1;
-                gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+                road.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
                 if (roadtype == 1)
                 {
                     carAnimation.Add("normal");
                     carAnimation.Add("normal");
 
-                    gameObject = Resources.Load(roadprefabPath + "road2") as GameObject;
-                    gameObject = Instantiate(gameObject);
-                    gameObject.transform.SetParent(transform);
-                    gameObject.transform.localScale = new Vector3(1, 1, 1);
+                    road = Resources.Load(roadprefabPath + "road2") as GameObject;
+                    road = Instantiate(road);
+                    road.transform.SetParent(transform);
+                    road.transform.localScale = new Vector3(1, 1, 1);
                     CurrentRoadNum = transform.childCount - 1;
-                    gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+                    road.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
                     carAnimation.Add("cave");
                     carAnimation.Add("cave");
@@ -126,12 +126,12 @@ public class GenerateRoadM : MonoBehaviour
                 {
                     carAnimation.Add("cave");
                     carAnimation.Add("cave");
-                    gameObject = Resources.Load(roadprefabPath + "road1") as GameObject;
-                    gameObject = Instantiate(gameObject);
-                    gameObject.transform.SetParent(transform);
-                    gameObject.transform.localScale = new Vector3(1, 1, 1);
+                    road = Resources.Load(roadprefabPath + "road1") as GameObject;
+                    road = Instantiate(road);
+                    road.transform.SetParent(transform);
+                    road.transform.localScale = new Vector3(1, 1, 1);
                     CurrentRoadNum = transform.childCount - 1;
-                    gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+                    road.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
                     carAnimation.Add("normal");
                     carAnimation.Add("normal");
@@ -143,22 +143,22 @@ public class GenerateRoadM : MonoBehaviour
                 carAnimation.Add("normal");
                 carAnimation.Add("normal");
 
-                gameObject = Resources.Load(roadprefabPath + "road0") as GameObject;
-                gameObject = Instantiate(gameObject);
-                gameObject.transform.SetParent(transform);
-                gameObject.transform.localScale = new Vector3(1, 1, 1);
+                road = Resources.Load(roadprefabPath + "road0") as GameObject;
+                road = Instantiate(road);
+                road.transform.SetParent(transform);
+                road.transform.localScale = new Vector3(1, 1, 1);
                 CurrentRoadNum = transform.childCount - 1;
-                gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+                road.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
                 carAnimation.Add("low1");
                 carAnimation.Add("low2");
 
-                gameObject = Resources.Load(roadprefabPath + "road2") as GameObject;
-                gameObject = Instantiate(gameObject);
-                gameObject.transform.SetParent(transform);
-                gameObject.transform.localScale = new Vector3(1, 1, 1);
+                road = Resources.Load(roadprefabPath + "road2") as GameObject;
+                road = Instantiate(road);
+                road.transform.SetParent(transform);
+                road.transform.localScale = new Vector3(1, 1, 1);
                 CurrentRoadNum = transform.childCount - 1;
-                gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+                road.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
                 carAnimation.Add("cave");
                 carAnimation.Add("cave");
@@ -170,24 +170,24 @@ public class GenerateRoadM : MonoBehaviour
                 carAnimation.Add("cave");
                 roadtype = Random.Range(0, 2);
 
-                gameObject = Resources.Load(roadprefabPath + "road" + roadtype) as GameObject;
-                gameObject = Instantiate(gameObject);
-                gameObject.transform.SetParent(transform);
-                gameObject.transform.localScale = new Vector3(1, 1, 1);
+                road = Resources.Load(roadprefabPath + "road" + roadtype) as GameObject;
+                road = Instantiate(road);
+                road.transform.SetParent(transform);
+                road.transform.localScale = new Vector3(1, 1, 1);
                 CurrentRoadNum = transform.childCount - 1;
-                gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+                road.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
                 if (roadtype == 0)
                 {
                     carAnimation.Add("low1");
                     carAnimation.Add("low2");
 
-                    gameObject = Resources.Load(roadprefabPath + "road1") as GameObject;
-                    gameObject = Instantiate(gameObject);
-                    gameObject.transform.SetParent(transform);
-                    gameObject.transform.localScale = new Vector3(1, 1, 1);
+                    road = Resources.Load(roadprefabPath + "road1") as GameObject;
+                    road = Instantiate(road);
+                    road.transform.SetParent(transform);
+                    road.transform.localScale = new Vector3(1, 1, 1);
                     CurrentRoadNum = transform.childCount - 1;
-                    gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+                    road.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
                     carAnimation.Add("normal");
                     carAnimation.Add("normal");
@@ -198,12 +198,12 @@ public class GenerateRoadM : MonoBehaviour
                     carAnimation.Add("normal");
                     carAnimation.Add("normal");
 
-                    gameObject = Resources.Load(roadprefabPath + "road0") as GameObject;
-                    gameObject = Instantiate(gameObject);
-                    gameObject.transform.SetParent(transform);
-                    gameObject.transform.localScale = new Vector3(1, 1, 1);
+                    road = Resources.Load(roadprefabPath + "road0") as GameObject;
+                    road = Instantiate(road);
+                    road.transform.SetParent(transform);
+                    road.transform.localScale = new Vector3(1, 1, 1);
                     CurrentRoadNum = transform.childCount - 1;
-                    gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+                    road.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
                     carAnimation.Add("low1");
                     carAnimation.Add("low2");
@@ -220,12 +220,12 @@ public class GenerateRoadM : MonoBehaviour
                 roadtype2 = Random.Range(1, 3);
             }
 
-            gameObject = Resources.Load(roadprefabPath + "road" + roadtype) as GameObject;
-            gameObject = Instantiate(gameObject);
-            gameObject.transform.SetParent(transform);
-            gameObject.transform.localScale = new Vector3(1, 1, 1);
+            road = Resources.Load(roadprefabPath + "road" + roadtype) as GameObject;
+            road = Instantiate(road);
+            road.transform.SetParent(transform);
+            road.transform.localScale = new Vector3(1, 1, 1);
             CurrentRoadNum = transform.childCount - 1;
-            gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+            road.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
             if (roadtype == 0)
             {
@@ -251,12 +251,12 @@ public class GenerateRoadM : MonoBehaviour
                 carAnimation.Add("cave");
             }
 
-            gameObject = Resources.Load(roadprefabPath + "road" + roadtype2) as GameObject;
-            gameObject = Instantiate(gameObject);
-            gameObject.transform.SetParent(transform);
-            gameObject.transform.localScale = new Vector3(1, 1, 1);
+            road = Resources.Load(roadprefabPath + "road" + roadtype2) as GameObject;
+            road = Instantiate(road);
+            road.transform.SetParent(transform);
+            road.transform.localScale = new Vector3(1, 1, 1);
             CurrentRoadNum = transform.childCount - 1;
-            gameObject.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
+            road.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(CurrentRoadNum * 1136, 0, 0);
 
             if (roadtype2 == 0)
             {
