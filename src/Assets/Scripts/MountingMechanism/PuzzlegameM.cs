@@ -109,20 +109,20 @@ public class PuzzlegameM : MonoBehaviour {
     private void GenerateObstacles () {
         obstaclePos.Clear ();
         int xStone = Random.Range (1, 9);
-        int xPlant = Random.Range (1, 9);
-        while (xPlant == xStone) {
-            xPlant = Random.Range (1, 9);
-        }
         int xPool = Random.Range (1, 9);
-        while (xPool == xPlant || xPool == xStone) {
+        while (xPool == xStone) {
             xPool = Random.Range (1, 9);
         }
+        int xPlant = Random.Range (1, 9);
+        while (xPlant == xPool || xPlant == xStone) {
+            xPlant = Random.Range (1, 9);
+        }
         int yStone = Random.Range (1, 5);
-        int yPlant = Random.Range (1, 5);
         int yPool = Random.Range (1, 5);
+        int yPlant = Random.Range (1, 5);
         obstaclePos.Add (new Vector2 (xStone, yStone));
-        obstaclePos.Add (new Vector2 (xPool, yPool));
         obstaclePos.Add (new Vector2 (xPlant, yPlant));
+        obstaclePos.Add (new Vector2 (xPool, yPool));
         transform.Find ("boardbg/stone").GetComponent<RectTransform> ().anchoredPosition =
             new Vector2 (cellSize.x / 2f * (obstaclePos[0].x * 2 + 1) - obstaclePos[0].x * 4,
                 cellSize.y / 2f * (obstaclePos[0].y * 2 + 1f) - obstaclePos[0].y * 4);
