@@ -139,7 +139,7 @@ public class PuzzlegameC : MonoBehaviour {
 
 		Vector2 allPuzzleReallyPos = Vector2.zero;
 		Vector2 pointKey = Vector2.zero;
-		string partpost = string.Empty;
+		string row = string.Empty;
 
 		int y_index = (int)(targetPos.y / 49f + 1);
 		int x_index = (int)(targetPos.x / 49f + 1);
@@ -181,23 +181,23 @@ public class PuzzlegameC : MonoBehaviour {
 		if (y_index >= 0 && y_index < 3) {
 			allPuzzleReallyPos.y = CellSize.y / 2 - 6;
 			pointKey.y = 0;
-			partpost = "first";
+			row = "first";
 		} else if (y_index >= 3 && y_index < 5) {
 			allPuzzleReallyPos.y = CellSize.y / 2 * 3 - 6 - 4;
 			pointKey.y = 1;
-			partpost = "second";
+			row = "second";
 		} else if (y_index >= 5 && y_index < 7) {
 			allPuzzleReallyPos.y = CellSize.y / 2 * 5 - 6 - 8;
 			pointKey.y = 2;
-			partpost = "third";
+			row = "third";
 		} else if (y_index >= 7 && y_index < 9) {
 			allPuzzleReallyPos.y = CellSize.y / 2 * 7 - 6 - 12;
 			pointKey.y = 3;
-			partpost = "fourth";
+			row = "fourth";
 		} else if (y_index >= 9 && y_index < 12) {
 			allPuzzleReallyPos.y = CellSize.y / 2 * 9 - 6 - 16;
 			pointKey.y = 4;
-			partpost = "fifth";
+			row = "fifth";
 		}
 
 		if (!PosToNum.ContainsKey (allPuzzleReallyPos)) {
@@ -235,7 +235,7 @@ public class PuzzlegameC : MonoBehaviour {
 			break;
 		}
 
-		go.transform.SetParent (transform.Find ("boardbg/" + partpost));
+		go.transform.SetParent (transform.Find ("boardbg/" + row));
 		go.name = CurrentTarget;
 		go.GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (allPuzzleReallyPos.x, allPuzzleReallyPos.y, 0);
 		go.GetComponent<RectTransform> ().localScale = new Vector3 (1, 1, 1);
@@ -245,8 +245,8 @@ public class PuzzlegameC : MonoBehaviour {
 	}
 
 	bool CalculateGameIsEnd () {
-		Vector2 temp = transform.GetComponent<PuzzlegameM> ().GetRandomStartandEndPos ();
-		Vector2 assumeNextPos = new Vector2 (0, temp.y);
+		Vector2 startAndEnd = transform.GetComponent<PuzzlegameM> ().GetRandomStartandEndPos ();
+		Vector2 assumeNextPos = new Vector2 (0, startAndEnd.y);
 		trainPath.Clear ();
 		trainRot.Clear ();
 		string curRot = "right";
@@ -330,7 +330,7 @@ public class PuzzlegameC : MonoBehaviour {
 
 				trainRot.Add (curRot);
 
-				if (assumeNextPos == new Vector2 (temp.x, -1) && curRot == "down") {
+				if (assumeNextPos == new Vector2 (startAndEnd.x, -1) && curRot == "down") {
 					return true;
 				}
 			} else {
