@@ -17,7 +17,7 @@ public class ChristmasGameC : MonoBehaviour
     private float distanceThreshold = 200;
     private string targetGift = string.Empty;
     private Vector2 targetfinalPos = Vector2.zero;
-    private Transform wrongGift;
+    private Transform pickedGift;
 
     private void Start()
     {
@@ -145,7 +145,7 @@ public class ChristmasGameC : MonoBehaviour
                     {
                         if (hit.collider.gameObject.tag == "christmasgame")
                         {
-                            wrongGift = hit.collider.transform;
+                            pickedGift = hit.collider.transform;
 
                             if (hit.collider.gameObject.name == "gift_blue")
                             {
@@ -203,21 +203,21 @@ public class ChristmasGameC : MonoBehaviour
                 {
                     if (currentTarget != targetGift)
                     {
-                        if (wrongGift != null)
-                            wrongGift.gameObject.SetActive(true);
+                        if (pickedGift != null)
+                            pickedGift.gameObject.SetActive(true);
                     }
                     else
                     {
                         choosegift = false;
                         gamebegin = true;
-                        wrongGift = null;
+                        pickedGift = null;
                         HideDemand();
                     }
                 }
                 else
                 {
-                    if (wrongGift != null)
-                        wrongGift.gameObject.SetActive(true);
+                    if (pickedGift != null)
+                        pickedGift.gameObject.SetActive(true);
                 }
             }
         }
