@@ -81,9 +81,9 @@ public class GenerateRoadM : MonoBehaviour
 
     private void GenerateRoad()
     {
-        int num = Random.Range(2, 4);
+        int roadCount = Random.Range(2, 4);
 
-        if (num == 3)
+        if (roadCount == 3)
         {
             int roadtype = Random.Range(0, 3);
             road = Resources.Load(roadprefabPath + "road" + roadtype) as GameObject;
