@@ -27,7 +27,7 @@ public class PuzzlegameC : MonoBehaviour {
 		if (!gameisEnd) {
 			if (Input.GetMouseButton (0)) {
 				if (transform.Find ("boardbg/target").gameObject.activeSelf) {
-					transform.Find ("boardbg/target").transform.position = Camera.main.ScreenToWorldPoint (Input.mousePosition);
+					transform.Find ("boardbg/target").position = Camera.main.ScreenToWorldPoint (Input.mousePosition);
 					targetfinalPos = transform.Find ("boardbg/target").GetComponent<RectTransform> ().anchoredPosition;
 					transform.Find ("boardbg/target").GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (targetfinalPos.x, targetfinalPos.y, 0);
 				} else {
@@ -38,7 +38,7 @@ public class PuzzlegameC : MonoBehaviour {
 							CurrentTarget = "LTR";
 							targetTex = Resources.Load (targetTexPath + "LTR") as Texture2D;
 							transform.Find ("boardbg/target").GetComponent<Image> ().sprite = Sprite.Create (targetTex, new Rect (0, 0, targetTex.width, targetTex.height), new Vector2 (0.5f, 0.5f));
-							transform.Find ("boardbg/target").transform.position = hit.collider.gameObject.transform.position;
+							transform.Find ("boardbg/target").position = hit.collider.transform.position;
 							transform.Find ("boardbg/target").gameObject.SetActive (true);
 							isGeneratePuzzle = true;
 
@@ -51,7 +51,7 @@ public class PuzzlegameC : MonoBehaviour {
 							CurrentTarget = "UTD";
 							targetTex = Resources.Load (targetTexPath + "UTD") as Texture2D;
 							transform.Find ("boardbg/target").GetComponent<Image> ().sprite = Sprite.Create (targetTex, new Rect (0, 0, targetTex.width, targetTex.height), new Vector2 (0.5f, 0.5f));
-							transform.Find ("boardbg/target").transform.position = hit.collider.gameObject.transform.position;
+							transform.Find ("boardbg/target").position = hit.collider.transform.position;
 							transform.Find ("boardbg/target").gameObject.SetActive (true);
 							isGeneratePuzzle = true;
 
@@ -64,7 +64,7 @@ public class PuzzlegameC : MonoBehaviour {
 							CurrentTarget = "RTD";
 							targetTex = Resources.Load (targetTexPath + "RTD") as Texture2D;
 							transform.Find ("boardbg/target").GetComponent<Image> ().sprite = Sprite.Create (targetTex, new Rect (0, 0, targetTex.width, targetTex.height), new Vector2 (0.5f, 0.5f));
-							transform.Find ("boardbg/target").transform.position = hit.collider.gameObject.transform.position;
+							transform.Find ("boardbg/target").position = hit.collider.transform.position;
 							transform.Find ("boardbg/target").gameObject.SetActive (true);
 							isGeneratePuzzle = true;
 
@@ -77,7 +77,7 @@ public class PuzzlegameC : MonoBehaviour {
 							CurrentTarget = "LTD";
 							targetTex = Resources.Load (targetTexPath + "LTD") as Texture2D;
 							transform.Find ("boardbg/target").GetComponent<Image> ().sprite = Sprite.Create (targetTex, new Rect (0, 0, targetTex.width, targetTex.height), new Vector2 (0.5f, 0.5f));
-							transform.Find ("boardbg/target").transform.position = hit.collider.gameObject.transform.position;
+							transform.Find ("boardbg/target").position = hit.collider.transform.position;
 							transform.Find ("boardbg/target").gameObject.SetActive (true);
 							isGeneratePuzzle = true;
 
@@ -90,7 +90,7 @@ public class PuzzlegameC : MonoBehaviour {
 							CurrentTarget = "LTU";
 							targetTex = Resources.Load (targetTexPath + "LTU") as Texture2D;
 							transform.Find ("boardbg/target").GetComponent<Image> ().sprite = Sprite.Create (targetTex, new Rect (0, 0, targetTex.width, targetTex.height), new Vector2 (0.5f, 0.5f));
-							transform.Find ("boardbg/target").transform.position = hit.collider.gameObject.transform.position;
+							transform.Find ("boardbg/target").position = hit.collider.transform.position;
 							transform.Find ("boardbg/target").gameObject.SetActive (true);
 							isGeneratePuzzle = true;
 
@@ -103,7 +103,7 @@ public class PuzzlegameC : MonoBehaviour {
 							CurrentTarget = "UTR";
 							targetTex = Resources.Load (targetTexPath + "UTR") as Texture2D;
 							transform.Find ("boardbg/target").GetComponent<Image> ().sprite = Sprite.Create (targetTex, new Rect (0, 0, targetTex.width, targetTex.height), new Vector2 (0.5f, 0.5f));
-							transform.Find ("boardbg/target").transform.position = hit.collider.gameObject.transform.position;
+							transform.Find ("boardbg/target").position = hit.collider.transform.position;
 							transform.Find ("boardbg/target").gameObject.SetActive (true);
 							isGeneratePuzzle = true;
 
@@ -139,7 +139,7 @@ public class PuzzlegameC : MonoBehaviour {
 
 		Vector2 allPuzzleReallyPos = Vector2.zero;
 		Vector2 pointKey = Vector2.zero;
-		string partpost = string.Empty;
+		string row = string.Empty;
 
 		int y_index = (int)(targetPos.y / 49f + 1);
 		int x_index = (int)(targetPos.x / 49f + 1);
@@ -181,23 +181,23 @@ public class PuzzlegameC : MonoBehaviour {
 		if (y_index >= 0 && y_index < 3) {
 			allPuzzleReallyPos.y = CellSize.y / 2 - 6;
 			pointKey.y = 0;
-			partpost = "first";
+			row = "first";
 		} else if (y_index >= 3 && y_index < 5) {
 			allPuzzleReallyPos.y = CellSize.y / 2 * 3 - 6 - 4;
 			pointKey.y = 1;
-			partpost = "second";
+			row = "second";
 		} else if (y_index >= 5 && y_index < 7) {
 			allPuzzleReallyPos.y = CellSize.y / 2 * 5 - 6 - 8;
 			pointKey.y = 2;
-			partpost = "third";
+			row = "third";
 		} else if (y_index >= 7 && y_index < 9) {
 			allPuzzleReallyPos.y = CellSize.y / 2 * 7 - 6 - 12;
 			pointKey.y = 3;
-			partpost = "fourth";
+			row = "fourth";
 		} else if (y_index >= 9 && y_index < 12) {
 			allPuzzleReallyPos.y = CellSize.y / 2 * 9 - 6 - 16;
 			pointKey.y = 4;
-			partpost = "fifth";
+			row = "fifth";
 		}
 
 		if (!PosToNum.ContainsKey (allPuzzleReallyPos)) {
@@ -235,7 +235,7 @@ public class PuzzlegameC : MonoBehaviour {
 			break;
 		}
 
-		go.transform.SetParent (transform.Find ("boardbg/" + partpost).transform);
+		go.transform.SetParent (transform.Find ("boardbg/" + row));
 		go.name = CurrentTarget;
 		go.GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (allPuzzleReallyPos.x, allPuzzleReallyPos.y, 0);
 		go.GetComponent<RectTransform> ().localScale = new Vector3 (1, 1, 1);
@@ -245,8 +245,8 @@ public class PuzzlegameC : MonoBehaviour {
 	}
 
 	bool CalculateGameIsEnd () {
-		Vector2 temp = transform.GetComponent<PuzzlegameM> ().GetRandomStartandEndPos ();
-		Vector2 assumeNextPos = new Vector2 (0, temp.y);
+		Vector2 startAndEnd = transform.GetComponent<PuzzlegameM> ().GetRandomStartandEndPos ();
+		Vector2 assumeNextPos = new Vector2 (0, startAndEnd.y);
 		trainPath.Clear ();
 		trainRot.Clear ();
 		string curRot = "right";
@@ -330,7 +330,7 @@ public class PuzzlegameC : MonoBehaviour {
 
 				trainRot.Add (curRot);
 
-				if (assumeNextPos == new Vector2 (temp.x, -1) && curRot == "down") {
+				if (assumeNextPos == new Vector2 (startAndEnd.x, -1) && curRot == "down") {
 					return true;
 				}
 			} else {
@@ -412,7 +412,7 @@ public class PuzzlegameC : MonoBehaviour {
 
 				transform.Find ("bg").GetComponent<Image> ().DOFade (1, 3f).OnComplete (() => {
 					ADManager.instance.HideNativeAd ();
-					transform.gameObject.SetActive (false);
+					gameObject.SetActive (false);
 					Destroy(gameObject);
 				});
 			});
