@@ -36,25 +36,25 @@ public class bulletM : MonoBehaviour
 		float num = (float)Screen.width / (float)Screen.height;
 		if (num < 1.4f)
 		{
-			base.transform.Find("station1/trackbg_pad").gameObject.SetActive(value: true);
+			transform.Find("station1/trackbg_pad").gameObject.SetActive(true);
 		}
 		else
 		{
-			base.transform.Find("station1/trackbg").gameObject.SetActive(value: true);
+			transform.Find("station1/trackbg").gameObject.SetActive(true);
 		}
 	}
 
 	private void Start()
 	{
 		Camera.main.orthographic = false;
-		base.transform.Find("btn_return").GetComponent<Button>().onClick.AddListener(delegate {
+		transform.Find("btn_return").GetComponent<Button>().onClick.AddListener(delegate {
 			AudioManager.instance.PlayButtonSound();
 			ADManager.instance.ShowInterstitialVideoAd("homepage");
-			base.gameObject.SetActive(value: false);
-			Object.Destroy(base.gameObject);
+			gameObject.SetActive(false);
+			Object.Destroy(gameObject);
 			Camera.main.orthographic = true;
 		});
-		base.transform.Find("bg_mask/bg/btn_middlegame").GetComponent<Button>().onClick.AddListener(delegate {
+		transform.Find("bg_mask/bg/btn_middlegame").GetComponent<Button>().onClick.AddListener(delegate {
 			AudioManager.instance.PlayButtonSound();
 			GameObject gameObject = Resources.Load(middlegameprefabPath+"bulletmiddlegame" ) as GameObject;
 			gameObject=Instantiate(gameObject);
@@ -63,17 +63,17 @@ public class bulletM : MonoBehaviour
 			gameObject.GetComponent<RectTransform>().offsetMin=Vector2.zero;
 			gameObject.transform.localScale=new Vector3(1,1,1);
 			gameObject.GetComponent<RectTransform>().anchoredPosition3D=Vector3.zero;
-			base.transform.Find("track/house_begin").gameObject.SetActive(value: true);
-			base.transform.Find("track/house_begin").GetComponent<RectTransform>().anchoredPosition=new Vector2(-628f,2800f);
-			base.transform.Find("track/house_end").GetComponent<RectTransform>().anchoredPosition=new Vector2(-705f,5039f);
-			base.transform.Find("track/house_end").transform.gameObject.SetActive(value: false);
+			transform.Find("track/house_begin").gameObject.SetActive(true);
+			transform.Find("track/house_begin").GetComponent<RectTransform>().anchoredPosition=new Vector2(-628f,2800f);
+			transform.Find("track/house_end").GetComponent<RectTransform>().anchoredPosition=new Vector2(-705f,5039f);
+			transform.Find("track/house_end").gameObject.SetActive(false);
 			Camera.main.orthographic = true;
-			base.transform.Find("bg_mask").gameObject.SetActive(value: false);
-			base.transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = true;
+			transform.Find("bg_mask").gameObject.SetActive(false);
+			transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = true;
 			isplaysecond = true;
-			base.transform.Find("cabelement/bg_controller/controller").GetComponent<BoxCollider2D>().enabled = true;
+			transform.Find("cabelement/bg_controller/controller").GetComponent<BoxCollider2D>().enabled = true;
 		});
-		base.transform.Find("cabelement/btn_horn").GetComponent<Button>().onClick.AddListener(delegate
+		transform.Find("cabelement/btn_horn").GetComponent<Button>().onClick.AddListener(delegate
 		{
 			AudioManager.instance.PlaySound("train_horn_sound");
 		});
@@ -84,35 +84,35 @@ public class bulletM : MonoBehaviour
 	{
 		drivetime = 6;
 		AudioManager.instance.PlayTrainSound("train_drive_away1");
-		base.transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(-90f, 4f);
-		base.transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(40f);
-		base.transform.Find("track/house_begin").GetComponent<RectTransform>().DOAnchorPosY(-1300f, 4f).OnComplete(delegate
+		transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(-90f, 4f);
+		transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(40f);
+		transform.Find("track/house_begin").GetComponent<RectTransform>().DOAnchorPosY(-1300f, 4f).OnComplete(delegate
 		{
-			base.transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(150f);
-			base.transform.Find("track/part0/otherElement/tree_left").gameObject.SetActive(value: true);
-			base.transform.Find("track/part1/otherElement/tree_left").gameObject.SetActive(value: true);
-			base.transform.Find("track/part2/otherElement/tree_left").gameObject.SetActive(value: true);
-			base.transform.Find("track/part3/otherElement/tree_left").gameObject.SetActive(value: true);
-			base.transform.Find("cabelement/path/path").GetComponent<Image>().DOFillAmount(0.15f, 8f).SetEase(Ease.Linear).OnComplete(delegate
+			transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(150f);
+			transform.Find("track/part0/otherElement/tree_left").gameObject.SetActive(true);
+			transform.Find("track/part1/otherElement/tree_left").gameObject.SetActive(true);
+			transform.Find("track/part2/otherElement/tree_left").gameObject.SetActive(true);
+			transform.Find("track/part3/otherElement/tree_left").gameObject.SetActive(true);
+			transform.Find("cabelement/path/path").GetComponent<Image>().DOFillAmount(0.15f, 8f).SetEase(Ease.Linear).OnComplete(delegate
 			{
-				base.transform.Find("cabelement/path/path").GetComponent<Image>().DOFillAmount(0.3f, drivetime).SetEase(Ease.Linear).OnComplete(delegate
+				transform.Find("cabelement/path/path").GetComponent<Image>().DOFillAmount(0.3f, drivetime).SetEase(Ease.Linear).OnComplete(delegate
 				{
 					AudioManager.instance.PlaySound("train_arrival_sound");
-					base.transform.Find("cabelement/bg_controller/controller").GetComponent<BoxCollider2D>().enabled = false;
-					base.transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(20f);
-					base.transform.Find("track/part0/otherElement/tree_left").gameObject.SetActive(value: false);
-					base.transform.Find("track/part1/otherElement/tree_left").gameObject.SetActive(value: false);
-					base.transform.Find("track/part2/otherElement/tree_left").gameObject.SetActive(value: false);
-					base.transform.Find("track/part3/otherElement/tree_left").gameObject.SetActive(value: false);
-					base.transform.Find("track/house_end").gameObject.SetActive(value: true);
-					base.transform.Find("track/house_end").GetComponent<RectTransform>().DOAnchorPosY(-587f, 5f);
-					base.transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = false;
-					base.transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(-170f, 5f);
-					base.transform.Find("cabelement/path/path").GetComponent<Image>().DOFillAmount(0.4f, 5f).OnComplete(delegate
+					transform.Find("cabelement/bg_controller/controller").GetComponent<BoxCollider2D>().enabled = false;
+					transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(20f);
+					transform.Find("track/part0/otherElement/tree_left").gameObject.SetActive(false);
+					transform.Find("track/part1/otherElement/tree_left").gameObject.SetActive(false);
+					transform.Find("track/part2/otherElement/tree_left").gameObject.SetActive(false);
+					transform.Find("track/part3/otherElement/tree_left").gameObject.SetActive(false);
+					transform.Find("track/house_end").gameObject.SetActive(true);
+					transform.Find("track/house_end").GetComponent<RectTransform>().DOAnchorPosY(-587f, 5f);
+					transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = false;
+					transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(-170f, 5f);
+					transform.Find("cabelement/path/path").GetComponent<Image>().DOFillAmount(0.4f, 5f).OnComplete(delegate
 					{
-						base.transform.Find("cabelement/path/point2").GetComponent<Image>().sprite = base.transform.Find("cabelement/path/point1").GetComponent<Image>().sprite;
-						base.transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(0f);
-						base.transform.Find("bg_mask").gameObject.SetActive(value: true);
+						transform.Find("cabelement/path/point2").GetComponent<Image>().sprite = transform.Find("cabelement/path/point1").GetComponent<Image>().sprite;
+						transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(0f);
+						transform.Find("bg_mask").gameObject.SetActive(true);
 						beginDetectRay = false;
 					});
 				});
@@ -123,42 +123,42 @@ public class bulletM : MonoBehaviour
 	public void PlaySecondStation()
 	{
 		drivetime = 6;
-		base.transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(-90f, 4f);
+		transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(-90f, 4f);
 		AudioManager.instance.PlayTrainSound("train_drive_away1");
-		base.transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(40f);
-		base.transform.Find("track/house_begin").GetComponent<RectTransform>().DOAnchorPosY(-1300f, 4f).OnComplete(delegate
+		transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(40f);
+		transform.Find("track/house_begin").GetComponent<RectTransform>().DOAnchorPosY(-1300f, 4f).OnComplete(delegate
 		{
-			base.transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(150f);
-			base.transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = true;
-			base.transform.Find("track/part0/otherElement/tree_left").gameObject.SetActive(value: true);
-			base.transform.Find("track/part1/otherElement/tree_left").gameObject.SetActive(value: true);
-			base.transform.Find("track/part2/otherElement/tree_left").gameObject.SetActive(value: true);
-			base.transform.Find("track/part3/otherElement/tree_left").gameObject.SetActive(value: true);
-			base.transform.Find("cabelement/path/path").GetComponent<Image>().DOFillAmount(0.65f, 8f).OnComplete(delegate
+			transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(150f);
+			transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = true;
+			transform.Find("track/part0/otherElement/tree_left").gameObject.SetActive(true);
+			transform.Find("track/part1/otherElement/tree_left").gameObject.SetActive(true);
+			transform.Find("track/part2/otherElement/tree_left").gameObject.SetActive(true);
+			transform.Find("track/part3/otherElement/tree_left").gameObject.SetActive(true);
+			transform.Find("cabelement/path/path").GetComponent<Image>().DOFillAmount(0.65f, 8f).OnComplete(delegate
 			{
-				base.transform.Find("cabelement/path/path").GetComponent<Image>().DOFillAmount(0.8f, drivetime).OnComplete(delegate
+				transform.Find("cabelement/path/path").GetComponent<Image>().DOFillAmount(0.8f, drivetime).OnComplete(delegate
 				{
 					AudioManager.instance.PlaySound("train_arrival_sound");
-					base.transform.Find("cabelement/bg_controller/controller").GetComponent<BoxCollider2D>().enabled = false;
-					base.transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(20f);
-					base.transform.Find("track/part0/otherElement/tree_left").gameObject.SetActive(value: false);
-					base.transform.Find("track/part1/otherElement/tree_left").gameObject.SetActive(value: false);
-					base.transform.Find("track/part2/otherElement/tree_left").gameObject.SetActive(value: false);
-					base.transform.Find("track/part3/otherElement/tree_left").gameObject.SetActive(value: false);
-					base.transform.Find("track/house_end").gameObject.SetActive(value: true);
-					base.transform.Find("track/house_end").GetComponent<RectTransform>().DOAnchorPosY(-587f, 5f);
-					base.transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = false;
-					base.transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(-170f, 5f);
-					base.transform.Find("cabelement/path/path").GetComponent<Image>().DOFillAmount(1f, 5f).OnComplete(delegate
+					transform.Find("cabelement/bg_controller/controller").GetComponent<BoxCollider2D>().enabled = false;
+					transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(20f);
+					transform.Find("track/part0/otherElement/tree_left").gameObject.SetActive(false);
+					transform.Find("track/part1/otherElement/tree_left").gameObject.SetActive(false);
+					transform.Find("track/part2/otherElement/tree_left").gameObject.SetActive(false);
+					transform.Find("track/part3/otherElement/tree_left").gameObject.SetActive(false);
+					transform.Find("track/house_end").gameObject.SetActive(true);
+					transform.Find("track/house_end").GetComponent<RectTransform>().DOAnchorPosY(-587f, 5f);
+					transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = false;
+					transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(-170f, 5f);
+					transform.Find("cabelement/path/path").GetComponent<Image>().DOFillAmount(1f, 5f).OnComplete(delegate
 					{
-						base.transform.Find("cabelement/path/point3").GetComponent<Image>().sprite = base.transform.Find("cabelement/path/point1").GetComponent<Image>().sprite;
-						base.transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(0f);
-						base.transform.Find("star").gameObject.SetActive(value: true);
+						transform.Find("cabelement/path/point3").GetComponent<Image>().sprite = transform.Find("cabelement/path/point1").GetComponent<Image>().sprite;
+						transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(0f);
+						transform.Find("star").gameObject.SetActive(true);
 						AudioManager.instance.PlaySound("game_completion_sound");
-						base.transform.Find("cab").GetComponent<Image>().DOFade(1f, 3f).OnComplete(delegate
+						transform.Find("cab").GetComponent<Image>().DOFade(1f, 3f).OnComplete(delegate
 						{
-							base.gameObject.SetActive(value: false);
-							Object.Destroy(base.gameObject);
+							gameObject.SetActive(false);
+							Object.Destroy(gameObject);
 							Camera.main.orthographic = true;
 						});
 					});
@@ -171,7 +171,7 @@ public class bulletM : MonoBehaviour
 	{
 		if (beginDetectRay)
 		{
-			base.transform.Find("cabelement/Speed/txt_current").GetComponent<Text>().text = CalculateSpeed();
+			transform.Find("cabelement/Speed/txt_current").GetComponent<Text>().text = CalculateSpeed();
 			if (Input.GetMouseButton(0))
 			{
 				Vector2 localPoint = Vector2.zero;
@@ -188,10 +188,10 @@ public class bulletM : MonoBehaviour
 						PlaySecondStation();
 						isplaysecond = false;
 					}
-					RectTransformUtility.ScreenPointToLocalPointInRectangle(base.transform.Find("cabelement/bg_controller").GetComponent<RectTransform>(), Input.mousePosition, Camera.main, out localPoint);
+					RectTransformUtility.ScreenPointToLocalPointInRectangle(transform.Find("cabelement/bg_controller").GetComponent<RectTransform>(), Input.mousePosition, Camera.main, out localPoint);
 					if (localPoint.y > controllerlimit && localPoint.y < controllerYmax)
 					{
-						base.transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, localPoint.y);
+						transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, localPoint.y);
 					}
 				}
 			}
@@ -200,11 +200,11 @@ public class bulletM : MonoBehaviour
 
 	private string CalculateSpeed()
 	{
-		if (Mathf.FloorToInt(maxSpeed / (controllerYmax - controllerYmin) * base.transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition.y + maxSpeed / (controllerYmax - controllerYmin) * Mathf.Abs(controllerYmin))<0)
+		if (Mathf.FloorToInt(maxSpeed / (controllerYmax - controllerYmin) * transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition.y + maxSpeed / (controllerYmax - controllerYmin) * Mathf.Abs(controllerYmin))<0)
 		{
 			return "0";
 		}
-		return Mathf.FloorToInt((maxSpeed / (controllerYmax - controllerYmin) * base.transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition.y + maxSpeed / (controllerYmax - controllerYmin) * Mathf.Abs(controllerYmin))).ToString();
+		return Mathf.FloorToInt((maxSpeed / (controllerYmax - controllerYmin) * transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition.y + maxSpeed / (controllerYmax - controllerYmin) * Mathf.Abs(controllerYmin))).ToString();
 	}
 
 	public void SetDetectRay()
