@@ -86,7 +86,7 @@ public class lionTransportM : MonoBehaviour
 			transform.Find("goods").GetComponent<RectTransform>().DOAnchorPosX(1145,4).SetEase(Ease.OutBounce);
 			transform.Find("head").GetComponent<RectTransform>().DOAnchorPosX(1700,4).SetEase(Ease.OutBounce).OnComplete(()=>{
 				GameObject ins =  Resources.Load(drivegamePrefabpath+currentDriveGame)as GameObject;
-				ins = Instantiate(ins) as GameObject;
+				ins = Instantiate(ins);
 				ins.name = currentDriveGame;
 				ins.transform.SetParent(GameObject.Find("Canvas").transform);
 				ins.GetComponent<RectTransform>().offsetMax = Vector2.zero;
@@ -315,7 +315,7 @@ public class lionTransportM : MonoBehaviour
 								transform.Find("goods").GetComponent<RectTransform>().DOAnchorPosX(1145,4).SetEase(Ease.OutBounce);
 								transform.Find("head").GetComponent<RectTransform>().DOAnchorPosX(1700,4).SetEase(Ease.OutBounce).OnComplete(()=>{
 									GameObject ins =  Resources.Load(drivegamePrefabpath+currentDriveGame)as GameObject;
-									ins = Instantiate(ins) as GameObject;
+									ins = Instantiate(ins);
 									ins.name = currentDriveGame;
 									ins.transform.SetParent(GameObject.Find("Canvas").transform);
 									ins.GetComponent<RectTransform>().offsetMax = Vector2.zero;

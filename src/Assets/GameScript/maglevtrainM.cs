@@ -79,7 +79,7 @@ public class maglevtrainM : MonoBehaviour
 			ShortcutExtensions46.DOAnchorPosX(transform.Find("Clouds/cloud3").GetComponent<RectTransform>(), 900f, 4f,false);
 			ShortcutExtensions46.DOFillAmount(transform.Find("cabelement/path/path").GetComponent<Image>(), 0.15f, 8f).OnComplete(delegate
 			{
-				ShortcutExtensions46.DOFillAmount(transform.Find("cabelement/path/path").GetComponent<Image>(), 0.3f, (float)this.drivetime).OnComplete(delegate
+				ShortcutExtensions46.DOFillAmount(transform.Find("cabelement/path/path").GetComponent<Image>(), 0.3f, this.drivetime).OnComplete(delegate
 				{
 					AudioManager.instance.PlaySound("train_arrival_sound");
 					transform.Find("cabelement/bg_controller/controller").GetComponent<BoxCollider2D>().enabled = false;
@@ -125,7 +125,7 @@ public class maglevtrainM : MonoBehaviour
 			ShortcutExtensions46.DOAnchorPosX(transform.Find("Clouds/cloud3").GetComponent<RectTransform>(), 900f, 4f,false);
 			ShortcutExtensions46.DOFillAmount(transform.Find("cabelement/path/path").GetComponent<Image>(), 0.65f, 8f).OnComplete(delegate
 			{
-				ShortcutExtensions46.DOFillAmount(transform.Find("cabelement/path/path").GetComponent<Image>(), 0.8f, (float)this.drivetime).OnComplete(delegate
+				ShortcutExtensions46.DOFillAmount(transform.Find("cabelement/path/path").GetComponent<Image>(), 0.8f, this.drivetime).OnComplete(delegate
 				{
 					AudioManager.instance.PlaySound("train_arrival_sound");
 					transform.Find("cabelement/bg_controller/controller").GetComponent<BoxCollider2D>().enabled = false;
@@ -190,11 +190,11 @@ public class maglevtrainM : MonoBehaviour
 
 	private string CalculateSpeed()
 	{
-		if (Mathf.FloorToInt((float)(this.maxSpeed / (this.controllerYmax - this.controllerYmin) * transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition.y + this.maxSpeed / (this.controllerYmax - this.controllerYmin) * Mathf.Abs(this.controllerYmin))) < 0)
+		if (Mathf.FloorToInt(this.maxSpeed / (this.controllerYmax - this.controllerYmin) * transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition.y + this.maxSpeed / (this.controllerYmax - this.controllerYmin) * Mathf.Abs(this.controllerYmin)) < 0)
 		{
 			return "0";
 		}
-		return Mathf.FloorToInt((float)(this.maxSpeed / (this.controllerYmax - this.controllerYmin) * transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition.y + this.maxSpeed / (this.controllerYmax - this.controllerYmin) * Mathf.Abs(this.controllerYmin))).ToString();
+		return Mathf.FloorToInt(this.maxSpeed / (this.controllerYmax - this.controllerYmin) * transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition.y + this.maxSpeed / (this.controllerYmax - this.controllerYmin) * Mathf.Abs(this.controllerYmin)).ToString();
 	}
 
 	public void SetDetectRay()

@@ -180,7 +180,7 @@ public class oilTransportM : MonoBehaviour
                 }
                 else if (!transform.Find("lock").gameObject.activeSelf)
                 {
-                    RaycastHit2D hit = Physics2D.Raycast((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
+                    RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
                     if (hit.collider != null && hit.collider.gameObject.tag == "transportgame")
                     {
                         //只有需要用的时候才显示target，然后记录当前目的地的位置

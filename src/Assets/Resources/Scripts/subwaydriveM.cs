@@ -46,7 +46,7 @@ public class subwaydriveM : MonoBehaviour {
         transform.Find("bg_mask/bg/btn_middlegame").GetComponent<Button>().onClick.AddListener(() => {
             AudioManager.instance.PlayButtonSound();
             GameObject go = Resources.Load(middlegameprefabPath + "subwaymiddlegame") as GameObject;
-            go = Instantiate(go) as GameObject;
+            go = Instantiate(go);
             go.transform.SetParent(GameObject.Find("Canvas").transform);
             go.GetComponent<RectTransform>().offsetMax = Vector2.zero;
             go.GetComponent<RectTransform>().offsetMin = Vector2.zero;

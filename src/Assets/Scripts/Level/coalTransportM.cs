@@ -75,7 +75,7 @@ public class coalTransportM : MonoBehaviour
             transform.Find("goods").GetComponent<RectTransform>().DOAnchorPosX(1145, 4f).SetEase(Ease.InSine);
             transform.Find("head").GetComponent<RectTransform>().DOAnchorPosX(1700, 4f).SetEase(Ease.InSine).OnComplete(() =>{
                 GameObject obj = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
-                obj = Instantiate(obj) as GameObject;
+                obj = Instantiate(obj);
                 obj.name = currentDriveGame;
                 obj.transform.SetParent(GameObject.Find("Canvas").transform);
 
@@ -337,7 +337,7 @@ public class coalTransportM : MonoBehaviour
                                 transform.Find("goods").GetComponent<RectTransform>().DOAnchorPosX(1145,4f).SetEase(Ease.InSine);
                                 transform.Find("head").GetComponent<RectTransform>().DOAnchorPosX(1700, 4f).SetEase(Ease.InSine).OnComplete(()=>{
                                     GameObject obj = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
-                                    obj = Instantiate(obj) as GameObject;
+                                    obj = Instantiate(obj);
                                     obj.name = currentDriveGame;
                                     obj.transform.SetParent(GameObject.Find("Canvas").transform);
 

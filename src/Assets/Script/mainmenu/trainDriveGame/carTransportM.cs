@@ -101,7 +101,7 @@ public class carTransportM : MonoBehaviour
             transform.Find("head").GetComponent<RectTransform>().DOAnchorPosX(1700, 4).SetEase(Ease.Linear).OnComplete(delegate ()
             {
                 GameObject go = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
-                go = Instantiate(go) as GameObject;
+                go = Instantiate(go);
                 go.name = currentDriveGame;
                 go.transform.SetParent(GameObject.Find("Canvas").transform);
                 go.GetComponent<RectTransform>().offsetMax = Vector2.zero;
@@ -478,7 +478,7 @@ public class carTransportM : MonoBehaviour
                                     transform.Find("head").GetComponent<RectTransform>().DOAnchorPosX(1700, 4).SetEase(Ease.Linear).OnComplete(delegate ()
                                     {
                                         GameObject go = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
-                                        go = Instantiate(go) as GameObject;
+                                        go = Instantiate(go);
                                         go.name = currentDriveGame;
                                         go.transform.SetParent(GameObject.Find("Canvas").transform);
                                         go.GetComponent<RectTransform>().offsetMax = Vector2.zero;

@@ -81,7 +81,7 @@ public class fruitTransportM : MonoBehaviour {
 			transform.Find ("goods").GetComponent<RectTransform>().DOAnchorPosX(1145, 4).SetEase(Ease.InSine);
 			transform.Find ("head").GetComponent<RectTransform>().DOAnchorPosX(1700, 4).SetEase(Ease.InSine).OnComplete(()=>{
 				GameObject driveGameObj = Resources.Load<GameObject>(drivegamePrefabpath + currentDriveGame);
-				driveGameObj = Instantiate(driveGameObj) as GameObject;
+				driveGameObj = Instantiate(driveGameObj);
 				driveGameObj.name = (currentDriveGame);
 				driveGameObj.transform.SetParent(GameObject.Find ("Canvas").transform);
 
@@ -282,7 +282,7 @@ public class fruitTransportM : MonoBehaviour {
 								transform.Find ("goods").GetComponent<RectTransform>().DOAnchorPosX(1145, 4).SetEase(Ease.InSine);
 								transform.Find ("head").GetComponent<RectTransform>().DOAnchorPosX(1700, 4).SetEase(Ease.InSine).OnComplete(()=>{
 									GameObject driveGameObj = Resources.Load<GameObject>(drivegamePrefabpath + currentDriveGame);
-									driveGameObj = Instantiate(driveGameObj) as GameObject;
+									driveGameObj = Instantiate(driveGameObj);
 									driveGameObj.name = (currentDriveGame);
 									driveGameObj.transform.SetParent(GameObject.Find ("Canvas").transform);
 

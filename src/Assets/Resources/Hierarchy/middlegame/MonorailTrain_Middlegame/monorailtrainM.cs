@@ -42,7 +42,7 @@ public class monorailtrainM : MonoBehaviour
             GameObject tmpgo = Resources.Load(middlegameprefabPath + "monorailtrainmiddlegame") as GameObject;
 
 
-            tmpgo = (GameObject)Instantiate(tmpgo);
+            tmpgo = Instantiate(tmpgo);
 
             tmpgo.transform.SetParent(GameObject.Find("Canvas").transform);
             tmpgo.GetComponent<RectTransform>().offsetMax = Vector2.zero;
