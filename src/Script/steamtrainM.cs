@@ -63,7 +63,7 @@ public class steamtrainM : MonoBehaviour
             transform.Find("track/house_begin").gameObject.SetActive(true);
             transform.Find("track/house_begin").GetComponent<RectTransform>().anchoredPosition = new Vector3(-572, 829);
             transform.Find("track/house_end").GetComponent<RectTransform>().anchoredPosition = new Vector3(-597, 2553);
-            transform.Find("track/house_end").transform.gameObject.SetActive(false);
+            transform.Find("track/house_end").gameObject.SetActive(false);
 
             Camera.main.orthographic = true;
 

@@ -138,7 +138,7 @@ public class lionTransportM : MonoBehaviour
 					RaycastHit2D hit2d = Physics2D.Raycast (Camera.main.ScreenToWorldPoint (Input.mousePosition), Vector2.zero);
 
 					if (hit2d.collider != null && hit2d.collider.gameObject.tag == "transportgame") {
-						transform.Find ("target").transform.position = hit2d.collider.gameObject.transform.position;
+						transform.Find ("target").transform.position = hit2d.collider.transform.position;
 						if (hit2d.collider.gameObject.name == "good") {
 							AudioManager.instance.PlayButtonSound ();
 							transform.Find ("trailer/good").gameObject.SetActive (false);
@@ -337,7 +337,7 @@ public class lionTransportM : MonoBehaviour
 
 	IEnumerator showStar ()
 	{
-		transform.Find ("star").transform.position = transform.Find ("target").gameObject.transform.position;
+		transform.Find ("star").transform.position = transform.Find ("target").position;
 		transform.Find ("star").gameObject.SetActive (true);
 		yield return new WaitForSeconds (1);
 		transform.Find ("star").gameObject.SetActive (false);

@@ -34,7 +34,7 @@ public class maglevtrainM : MonoBehaviour
 			transform.Find("track/house_begin").gameObject.SetActive(true);
 			(transform.Find("track/house_begin").GetComponent<RectTransform>()).anchoredPosition = new Vector3(-125f, 159.84f);
 			(transform.Find("track/house_end").GetComponent<RectTransform>()).anchoredPosition = new Vector3(141f, 472.1f);
-			transform.Find("track/house_end").transform.gameObject.SetActive(false);
+			transform.Find("track/house_end").gameObject.SetActive(false);
 			Camera.main.orthographic = true;
 			transform.Find("bg_mask").gameObject.SetActive(false);
 			transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = true;

@@ -110,7 +110,7 @@ public class milkTransportM : MonoBehaviour {
 				} else if (!transform.Find ("lock").gameObject.activeSelf) {
 					Collider2D other = Physics2D.Raycast (Camera.main.ScreenToWorldPoint (Input.mousePosition), Vector2.zero).collider;
 					if ((other != null)&&(other.gameObject.tag == "transportgame")) {
-						transform.Find ("target").transform.position = other.gameObject.transform.position;
+						transform.Find ("target").transform.position = other.transform.position;
 						if (other.gameObject.name == "good") {
 							AudioManager.instance.PlayButtonSound ();
 							transform.Find("trailer/good").gameObject.SetActive(false);
@@ -295,7 +295,7 @@ public class milkTransportM : MonoBehaviour {
 	}
 
 	IEnumerator showStar () {
-		transform.Find ("star").transform.position = transform.Find ("target").gameObject.transform.position;
+		transform.Find ("star").transform.position = transform.Find ("target").position;
 		transform.Find ("star").gameObject.SetActive (true);
 		yield return new WaitForSeconds (1);
 		transform.Find ("star").gameObject.SetActive (false);

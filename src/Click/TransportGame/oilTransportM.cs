@@ -184,7 +184,7 @@ public class oilTransportM : MonoBehaviour
                     if (hit.collider != null && hit.collider.gameObject.tag == "transportgame")
                     {
                         //只有需要用的时候才显示target，然后记录当前目的地的位置
-                        transform.Find("target").transform.position = hit.collider.gameObject.transform.position;
+                        transform.Find("target").transform.position = hit.collider.transform.position;
 
                         if (hit.collider.gameObject.name == "good")
                         {
@@ -495,7 +495,7 @@ public class oilTransportM : MonoBehaviour
 
     IEnumerator showStar()
     {
-        transform.Find("star").transform.position = transform.Find("target").gameObject.transform.position;
+        transform.Find("star").transform.position = transform.Find("target").position;
         transform.Find("star").gameObject.SetActive(true);
 
         yield return new WaitForSeconds(1);

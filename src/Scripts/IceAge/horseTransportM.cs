@@ -150,7 +150,7 @@ public class horseTransportM : MonoBehaviour
                     {
                         if (hit.collider.gameObject.tag == "transportgame")
                         {
-                            transform.Find("target").transform.position = hit.collider.gameObject.transform.position;
+                            transform.Find("target").transform.position = hit.collider.transform.position;
                             if (hit.collider.gameObject.name == "good")
                             {
                                 AudioManager.instance.PlayButtonSound();
@@ -400,7 +400,7 @@ public class horseTransportM : MonoBehaviour
     }
     IEnumerator showStar()
     {
-        transform.Find("star").transform.position = transform.Find("target").gameObject.transform.position;
+        transform.Find("star").transform.position = transform.Find("target").position;
         transform.Find("star").gameObject.SetActive(true);
         yield return new WaitForSeconds(1.0f);
         transform.Find("star").gameObject.SetActive(false);

@@ -24,12 +24,12 @@ public class subwaydriveM : MonoBehaviour {
         if(ratiowh<1.4f)
         {
             transform.Find("trackbg_pad").gameObject.SetActive(true);
-            trackbg = transform.Find("trackbg_pad").gameObject.transform;
+            trackbg = transform.Find("trackbg_pad");
         }
         else
         {
             transform.Find("trackbg").gameObject.SetActive(true);
-            trackbg = transform.Find("trackbg").gameObject.transform;
+            trackbg = transform.Find("trackbg");
         }
     }
 

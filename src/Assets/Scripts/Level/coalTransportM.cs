@@ -114,7 +114,7 @@ public class coalTransportM : MonoBehaviour
                     {
                         if(hit.collider.gameObject.tag== "transportgame")
                         {
-                            transform.Find("target").transform.position = hit.collider.gameObject.transform.position;
+                            transform.Find("target").transform.position = hit.collider.transform.position;
 
 
                             if (hit.collider.gameObject.name == "good")
@@ -363,7 +363,7 @@ public class coalTransportM : MonoBehaviour
 
     IEnumerator showStar()
     {
-        transform.Find("star").transform.position = transform.Find("target").gameObject.transform.position;
+        transform.Find("star").transform.position = transform.Find("target").position;
         transform.Find("star").gameObject.SetActive(true);
         yield return new WaitForSeconds(1f);
         transform.Find("star").gameObject.SetActive(false);

@@ -44,7 +44,7 @@ public class tramM : MonoBehaviour
             transform.Find("track/house_begin").gameObject.SetActive(true);
             transform.Find("track/house_begin").GetComponent<RectTransform>().anchoredPosition = new Vector3(524f, 1084f);
             transform.Find("track/house_end").GetComponent<RectTransform>().anchoredPosition = new Vector3(524f, 1084f);
-            transform.Find("track/house_end").transform.gameObject.SetActive(false);
+            transform.Find("track/house_end").gameObject.SetActive(false);
 
             Camera.main.orthographic = true;
             transform.Find("bg_mask").gameObject.SetActive(false);

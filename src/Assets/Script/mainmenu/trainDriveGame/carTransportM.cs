@@ -178,7 +178,7 @@ public class carTransportM : MonoBehaviour
                     RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
                     if (hit.collider!=null&&hit.collider.gameObject.tag == "transportgame")
                     {
-                        transform.Find("target").transform.position = hit.collider.gameObject.transform.position;
+                        transform.Find("target").transform.position = hit.collider.transform.position;
 
                         if (hit.collider.gameObject.name == "bluecar")
                         {
@@ -365,7 +365,7 @@ public class carTransportM : MonoBehaviour
                         AudioManager.instance.PlaySound("correct_prompt");
                         currentTarget = string.Empty;
 
-                        transform.Find("star").transform.position = transform.Find("target").gameObject.transform.position;
+                        transform.Find("star").transform.position = transform.Find("target").position;
                         StartCoroutine(showStar());
                         transform.Find("head/btn_plus").gameObject.SetActive(false);
                         transform.Find("choosetrain").GetComponent<RectTransform>().DOAnchorPosY(-90, 0.5f);
@@ -400,7 +400,7 @@ public class carTransportM : MonoBehaviour
                         AudioManager.instance.PlaySound("correct_prompt");
                         currentTarget = string.Empty;
 
-                        transform.Find("star").transform.position = transform.Find("target").gameObject.transform.position;
+                        transform.Find("star").transform.position = transform.Find("target").position;
                         StartCoroutine(showStar());
 
                         transform.Find("goods/btn_plus").gameObject.SetActive(false);
@@ -435,7 +435,7 @@ public class carTransportM : MonoBehaviour
                         AudioManager.instance.PlaySound("correct_prompt");
                         transform.Find("trailer_b").gameObject.SetActive(false);
                         currentTarget = string.Empty;
-                        transform.Find("star").transform.position = transform.Find("goods/goodbox/bluecar").gameObject.transform.position;
+                        transform.Find("star").transform.position = transform.Find("goods/goodbox/bluecar").position;
                         StartCoroutine(showStar());
                         transform.Find("goods/goodbox/bluecar").GetComponent<Image>().DOFade(1, 1).OnComplete(() => {
                             transform.Find("trailer_r").GetComponent<RectTransform>().DOAnchorPosX(-400, 2).OnComplete(() => {
@@ -451,7 +451,7 @@ public class carTransportM : MonoBehaviour
                     {
                         GameisEnd = true;
                         AudioManager.instance.PlaySound("correct_prompt");
-                        transform.Find("star").transform.position = transform.Find("goods/goodbox/redcar").gameObject.transform.position;
+                        transform.Find("star").transform.position = transform.Find("goods/goodbox/redcar").position;
                         StartCoroutine(showStar());
                         transform.Find("goods/goodbox/redcar").GetComponent<Image>().DOFade(1, 1).OnComplete(() => {
 

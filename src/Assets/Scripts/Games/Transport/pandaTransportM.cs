@@ -126,7 +126,7 @@ public class pandaTransportM : MonoBehaviour {
                  
                 if (hit.collider != null&& hit.collider.gameObject.tag== "transportgame")
                 {
-                    transform.Find("target").transform.position = hit.collider.gameObject.transform.position;
+                    transform.Find("target").transform.position = hit.collider.transform.position;
                     if (hit.collider.gameObject.name == "good")
                     {
                         AudioManager.instance.PlayButtonSound();
@@ -376,7 +376,7 @@ public class pandaTransportM : MonoBehaviour {
     }
     IEnumerator showStar()
     {
-        transform.Find("star").transform.position = transform.Find("target").gameObject.transform.position;
+        transform.Find("star").transform.position = transform.Find("target").position;
         transform.Find("star").gameObject.SetActive(true);
         yield return new WaitForSeconds(1f);
         transform.Find("star").gameObject.SetActive(false);

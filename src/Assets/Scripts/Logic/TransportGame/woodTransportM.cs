@@ -134,7 +134,7 @@ public class woodTransportM : MonoBehaviour
                     RaycastHit2D m_finger = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
                     if (m_finger.collider != null && m_finger.collider.gameObject.tag == "transportgame")
                     {
-                        transform.Find("target").transform.position = m_finger.collider.gameObject.transform.position;
+                        transform.Find("target").transform.position = m_finger.collider.transform.position;
                         if (m_finger.collider.gameObject.name == "good")
                         {
                             AudioManager.instance.PlayButtonSound();
@@ -395,7 +395,7 @@ public class woodTransportM : MonoBehaviour
 
     IEnumerator showStar()
     {
-        transform.Find("star").transform.position = transform.Find("target").gameObject.transform.position;
+        transform.Find("star").transform.position = transform.Find("target").position;
         transform.Find("star").gameObject.SetActive(true);
         yield return new WaitForSeconds(1);
         transform.Find("star").gameObject.SetActive(false);

@@ -124,7 +124,7 @@ public class fruitTransportM : MonoBehaviour {
 				} else if (!transform.Find ("lock").gameObject.activeSelf) {
 					RaycastHit2D hit = Physics2D.Raycast (Camera.main.ScreenToWorldPoint (Input.mousePosition), Vector2.zero);
 					if (hit.collider != null && hit.collider.gameObject.tag == "transportgame") {
-						transform.Find ("target").transform.position = hit.collider.gameObject.transform.position;
+						transform.Find ("target").transform.position = hit.collider.transform.position;
 						if (hit.collider.gameObject.name == "good") {
 							AudioManager.instance.PlayButtonSound();
 							transform.Find ("trailer/good").gameObject.SetActive (false);
@@ -303,7 +303,7 @@ public class fruitTransportM : MonoBehaviour {
 		}
 	}
 	IEnumerator showStar() {
-		transform.Find ("star").transform.position = transform.Find ("target").gameObject.transform.position;
+		transform.Find ("star").transform.position = transform.Find ("target").position;
 		transform.Find ("star").gameObject.SetActive (true);
 		yield return new WaitForSeconds (1f);
 		transform.Find ("star").gameObject.SetActive (false);

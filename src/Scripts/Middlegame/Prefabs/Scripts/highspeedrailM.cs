@@ -60,7 +60,7 @@ public class highspeedrailM : MonoBehaviour {
             transform.Find("track/house_begin").gameObject.SetActive(true);
             transform.Find("track/house_begin").GetComponent<RectTransform>().anchoredPosition = new Vector2(-628, 2800);
             transform.Find("track/house_end").GetComponent<RectTransform>().anchoredPosition = new Vector2(-710, 4923);
-            transform.Find("track/house_end").transform.gameObject.SetActive(false);
+            transform.Find("track/house_end").gameObject.SetActive(false);
             Camera.main.orthographic = true;
             transform.Find("bg_mask").gameObject.SetActive(false);
             transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = true;

@@ -54,7 +54,7 @@ public class monorailtrainM : MonoBehaviour
             transform.Find("track/house_begin").GetComponent<RectTransform>().anchoredPosition =new Vector3(-285, 904);
 
             transform.Find("track/house_end").GetComponent<RectTransform>().anchoredPosition = new Vector3(356, 5498);
-            transform.Find("track/house_end").transform.gameObject.SetActive(false);
+            transform.Find("track/house_end").gameObject.SetActive(false);
 
             Camera.main.orthographic = true;
             transform.Find("bg_mask").gameObject.SetActive(false);
