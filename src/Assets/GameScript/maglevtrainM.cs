@@ -29,11 +29,11 @@ public class maglevtrainM : MonoBehaviour
 			gameObject.transform.SetParent(GameObject.Find("Canvas").transform);
 			gameObject.GetComponent<RectTransform>().offsetMax = Vector2.zero;
 			gameObject.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-			gameObject.GetComponent<RectTransform>().transform.localScale = new Vector3(1f, 1f, 1f);
+			gameObject.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
 			gameObject.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
 			transform.Find("track/house_begin").gameObject.SetActive(true);
-			(transform.Find("track/house_begin").GetComponent<RectTransform>()).anchoredPosition = new Vector3(-125f, 159.84f);
-			(transform.Find("track/house_end").GetComponent<RectTransform>()).anchoredPosition = new Vector3(141f, 472.1f);
+			transform.Find("track/house_begin").GetComponent<RectTransform>().anchoredPosition = new Vector3(-125f, 159.84f);
+			transform.Find("track/house_end").GetComponent<RectTransform>().anchoredPosition = new Vector3(141f, 472.1f);
 			transform.Find("track/house_end").gameObject.SetActive(false);
 			Camera.main.orthographic = true;
 			transform.Find("bg_mask").gameObject.SetActive(false);

@@ -116,8 +116,7 @@ public class oilTransportM : MonoBehaviour
 
             transform.Find("head").GetComponent<RectTransform>().DOAnchorPosX(1700, 4f).SetEase(Ease.OutQuad).OnComplete(() =>
             {
-                string ObjectPath = drivegamePrefabpath + currentDriveGame;
-                GameObject o = Resources.Load(ObjectPath) as GameObject;
+                GameObject o = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
                 o = GameObject.Instantiate(o);
                 o.name = currentDriveGame;
                 o.transform.SetParent(GameObject.Find("Canvas").transform);
@@ -468,8 +467,7 @@ public class oilTransportM : MonoBehaviour
 
                                 transform.Find("head").GetComponent<RectTransform>().DOAnchorPosX(1700, 4f).SetEase(Ease.OutQuad).OnComplete(() =>
                                 {
-                                    string ObjectPath = drivegamePrefabpath + currentDriveGame;
-                                    GameObject o = Resources.Load(ObjectPath) as GameObject;
+                                    GameObject o = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
                                     o = GameObject.Instantiate(o);
                                     o.name = currentDriveGame;
                                     o.transform.SetParent(GameObject.Find("Canvas").transform);

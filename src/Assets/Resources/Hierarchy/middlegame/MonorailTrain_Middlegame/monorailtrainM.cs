@@ -180,8 +180,7 @@ public class monorailtrainM : MonoBehaviour
                         transform.Find("cab").GetComponent<Image>().DOFade(1, 3).OnComplete(() => {
                             gameObject.SetActive(false);
                             Destroy(this.gameObject);
-                            Camera main02 = Camera.main;
-                            main02.orthographic = true;
+                            Camera.main.orthographic = true;
                         });
                     });
                 });
