@@ -24,13 +24,13 @@ public class maglevtrainM : MonoBehaviour
 		transform.Find("bg_mask/bg/btn_middlegame").GetComponent<Button>().onClick.AddListener(delegate ()
 		{
 			AudioManager.instance.PlayButtonSound();
-			GameObject gameObject = Resources.Load(this.middlegameprefabPath + "maglevtrainmiddlegame") as GameObject;
-			gameObject = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-			gameObject.transform.SetParent(GameObject.Find("Canvas").transform);
-			gameObject.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-			gameObject.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-			gameObject.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
-			gameObject.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+			GameObject middlegameprefab = Resources.Load(this.middlegameprefabPath + "maglevtrainmiddlegame") as GameObject;
+			middlegameprefab = UnityEngine.Object.Instantiate<GameObject>(middlegameprefab);
+			middlegameprefab.transform.SetParent(GameObject.Find("Canvas").transform);
+			middlegameprefab.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+			middlegameprefab.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+			middlegameprefab.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+			middlegameprefab.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
 			transform.Find("track/house_begin").gameObject.SetActive(true);
 			transform.Find("track/house_begin").GetComponent<RectTransform>().anchoredPosition = new Vector3(-125f, 159.84f);
 			transform.Find("track/house_end").GetComponent<RectTransform>().anchoredPosition = new Vector3(141f, 472.1f);
@@ -164,7 +164,7 @@ public class maglevtrainM : MonoBehaviour
 			if (Input.GetMouseButton(0))
 			{
 				transform.Find("cabelement/bg_controller/tip").gameObject.SetActive(false);
-				Vector2 vector = Vector2.zero;
+				Vector2 localPos = Vector2.zero;
 				this.ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 				if (Physics.Raycast(this.ray, out this.hit) && this.hit.collider.gameObject.tag == "control" && this.hit.collider.gameObject.name == "bg_controller")
 				{
@@ -178,10 +178,10 @@ public class maglevtrainM : MonoBehaviour
 						this.PlaySecondStation();
 						this.isplaysecond = false;
 					}
-					RectTransformUtility.ScreenPointToLocalPointInRectangle(transform.Find("cabelement/bg_controller").GetComponent<RectTransform>(), Input.mousePosition, Camera.main, out vector);
-					if (vector.y > this.controllerlimit && vector.y < this.controllerYmax)
+					RectTransformUtility.ScreenPointToLocalPointInRectangle(transform.Find("cabelement/bg_controller").GetComponent<RectTransform>(), Input.mousePosition, Camera.main, out localPos);
+					if (localPos.y > this.controllerlimit && localPos.y < this.controllerYmax)
 					{
-						transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, vector.y);
+						transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, localPos.y);
 					}
 				}
 			}

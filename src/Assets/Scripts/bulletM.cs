@@ -33,8 +33,8 @@ public class bulletM : MonoBehaviour
 
 	private void Awake()
 	{
-		float num = (float)Screen.width / (float)Screen.height;
-		if (num < 1.4f)
+		float screenWH = (float)Screen.width / (float)Screen.height;
+		if (screenWH < 1.4f)
 		{
 			transform.Find("station1/trackbg_pad").gameObject.SetActive(true);
 		}
@@ -56,13 +56,13 @@ public class bulletM : MonoBehaviour
 		});
 		transform.Find("bg_mask/bg/btn_middlegame").GetComponent<Button>().onClick.AddListener(delegate {
 			AudioManager.instance.PlayButtonSound();
-			GameObject gameObject = Resources.Load(middlegameprefabPath+"bulletmiddlegame" ) as GameObject;
-			gameObject=Instantiate(gameObject);
-			gameObject.transform.SetParent(GameObject.Find("Canvas").transform);
-			gameObject.GetComponent<RectTransform>().offsetMax=Vector2.zero;
-			gameObject.GetComponent<RectTransform>().offsetMin=Vector2.zero;
-			gameObject.transform.localScale=new Vector3(1,1,1);
-			gameObject.GetComponent<RectTransform>().anchoredPosition3D=Vector3.zero;
+			GameObject middlegameprefab = Resources.Load(middlegameprefabPath+"bulletmiddlegame" ) as GameObject;
+			middlegameprefab=Instantiate(middlegameprefab);
+			middlegameprefab.transform.SetParent(GameObject.Find("Canvas").transform);
+			middlegameprefab.GetComponent<RectTransform>().offsetMax=Vector2.zero;
+			middlegameprefab.GetComponent<RectTransform>().offsetMin=Vector2.zero;
+			middlegameprefab.transform.localScale=new Vector3(1,1,1);
+			middlegameprefab.GetComponent<RectTransform>().anchoredPosition3D=Vector3.zero;
 			transform.Find("track/house_begin").gameObject.SetActive(true);
 			transform.Find("track/house_begin").GetComponent<RectTransform>().anchoredPosition=new Vector2(-628f,2800f);
 			transform.Find("track/house_end").GetComponent<RectTransform>().anchoredPosition=new Vector2(-705f,5039f);

@@ -20,8 +20,8 @@ public class underseatrainM : MonoBehaviour
     bool beginDetectRay = true;
     void Awake()
     {
-        float height = (float)Screen.width / Screen.height;
-        if (height < 1.4f)
+        float screenWH = (float)Screen.width / Screen.height;
+        if (screenWH < 1.4f)
         {
             transform.Find("trackbg_pad").gameObject.SetActive(true);
             trackbg = transform.Find("trackbg_pad");
