@@ -116,14 +116,14 @@ public class oilTransportM : MonoBehaviour
 
             transform.Find("head").GetComponent<RectTransform>().DOAnchorPosX(1700, 4f).SetEase(Ease.OutQuad).OnComplete(() =>
             {
-                GameObject o = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
-                o = GameObject.Instantiate(o);
-                o.name = currentDriveGame;
-                o.transform.SetParent(GameObject.Find("Canvas").transform);
-                o.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-                o.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-                o.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
-                o.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+                GameObject drivegame = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
+                drivegame = GameObject.Instantiate(drivegame);
+                drivegame.name = currentDriveGame;
+                drivegame.transform.SetParent(GameObject.Find("Canvas").transform);
+                drivegame.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+                drivegame.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+                drivegame.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+                drivegame.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
 
             });
         });
@@ -467,14 +467,14 @@ public class oilTransportM : MonoBehaviour
 
                                 transform.Find("head").GetComponent<RectTransform>().DOAnchorPosX(1700, 4f).SetEase(Ease.OutQuad).OnComplete(() =>
                                 {
-                                    GameObject o = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
-                                    o = GameObject.Instantiate(o);
-                                    o.name = currentDriveGame;
-                                    o.transform.SetParent(GameObject.Find("Canvas").transform);
-                                    o.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-                                    o.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-                                    o.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
-                                    o.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+                                    GameObject drivegame = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
+                                    drivegame = GameObject.Instantiate(drivegame);
+                                    drivegame.name = currentDriveGame;
+                                    drivegame.transform.SetParent(GameObject.Find("Canvas").transform);
+                                    drivegame.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+                                    drivegame.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+                                    drivegame.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+                                    drivegame.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
                                 });
                             });
                         });

@@ -69,14 +69,14 @@ public class pandaTransportM : MonoBehaviour {
             transform.Find("goods").GetComponent<RectTransform>().DOAnchorPosX(1145, 4f).SetEase(Ease.InOutQuad);
             transform.Find("head").GetComponent<RectTransform>().DOAnchorPosX(1700, 4).SetEase(Ease.InOutQuad).OnComplete(() => 
             {
-                GameObject rlGame = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
-                rlGame = Instantiate(rlGame);
-                rlGame.name = currentDriveGame;
-                rlGame.transform.SetParent(GameObject.Find("Canvas").transform);
-                rlGame.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-                rlGame.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-                rlGame.transform.localScale = new Vector3(1, 1, 1);
-                rlGame.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+                GameObject drivegame = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
+                drivegame = Instantiate(drivegame);
+                drivegame.name = currentDriveGame;
+                drivegame.transform.SetParent(GameObject.Find("Canvas").transform);
+                drivegame.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+                drivegame.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+                drivegame.transform.localScale = new Vector3(1, 1, 1);
+                drivegame.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
             });
         });
     }
@@ -350,14 +350,14 @@ public class pandaTransportM : MonoBehaviour {
                             transform.Find("goods").GetComponent<RectTransform>().DOAnchorPosX(1145, 4f).SetEase(Ease.InOutQuad);
                             transform.Find("head").GetComponent<RectTransform>().DOAnchorPosX(1700, 4).SetEase(Ease.InOutQuad).OnComplete(()=>
                             {
-                                GameObject rlGame = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
-                                rlGame = Instantiate(rlGame);
-                                rlGame.name = currentDriveGame;
-                                rlGame.transform.SetParent(GameObject.Find("Canvas").transform);
-                                rlGame.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-                                rlGame.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-                                rlGame.transform.localScale = new Vector3(1,1,1);
-                                rlGame.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+                                GameObject drivegame = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
+                                drivegame = Instantiate(drivegame);
+                                drivegame.name = currentDriveGame;
+                                drivegame.transform.SetParent(GameObject.Find("Canvas").transform);
+                                drivegame.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+                                drivegame.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+                                drivegame.transform.localScale = new Vector3(1,1,1);
+                                drivegame.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
                             });
                         } );
                     });

@@ -131,11 +131,11 @@ public class woodTransportM : MonoBehaviour
                 }
                 else if (!transform.Find("lock").gameObject.activeSelf)
                 {
-                    RaycastHit2D m_finger = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
-                    if (m_finger.collider != null && m_finger.collider.gameObject.tag == "transportgame")
+                    RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
+                    if (hit.collider != null && hit.collider.gameObject.tag == "transportgame")
                     {
-                        transform.Find("target").transform.position = m_finger.collider.transform.position;
-                        if (m_finger.collider.gameObject.name == "good")
+                        transform.Find("target").transform.position = hit.collider.transform.position;
+                        if (hit.collider.gameObject.name == "good")
                         {
                             AudioManager.instance.PlayButtonSound();
                             transform.Find("trailer/good").gameObject.SetActive(false);
@@ -147,7 +147,7 @@ public class woodTransportM : MonoBehaviour
                             currentTarget = "goods";
 
                         }
-                        else if (m_finger.collider.gameObject.name == "car1")
+                        else if (hit.collider.gameObject.name == "car1")
                         {
                             AudioManager.instance.PlayButtonSound();
                             AudioManager.instance.PlayVoice("ice");
@@ -168,7 +168,7 @@ public class woodTransportM : MonoBehaviour
                                 transform.Find("lock").gameObject.SetActive(true);
                             }
                         }
-                        else if (m_finger.collider.gameObject.name == "car2")
+                        else if (hit.collider.gameObject.name == "car2")
                         {
                             AudioManager.instance.PlayButtonSound();
                             AudioManager.instance.PlayVoice("ice");
@@ -189,7 +189,7 @@ public class woodTransportM : MonoBehaviour
                                 transform.Find("lock").gameObject.SetActive(true);
                             }
                         }
-                        else if (m_finger.collider.gameObject.name == "car3")
+                        else if (hit.collider.gameObject.name == "car3")
                         {
                             AudioManager.instance.PlayButtonSound();
                             AudioManager.instance.PlayVoice("ice");
@@ -210,7 +210,7 @@ public class woodTransportM : MonoBehaviour
                                 transform.Find("lock").gameObject.SetActive(true);
                             }
                         }
-                        else if (m_finger.collider.gameObject.name == "car4")
+                        else if (hit.collider.gameObject.name == "car4")
                         {
                             AudioManager.instance.PlayButtonSound();
                             AudioManager.instance.PlayVoice("steamtrain");
@@ -222,7 +222,7 @@ public class woodTransportM : MonoBehaviour
 
                             currentDriveGame = "steamtrain";
                         }
-                        else if (m_finger.collider.gameObject.name == "car5")
+                        else if (hit.collider.gameObject.name == "car5")
                         {
                             AudioManager.instance.PlayButtonSound();
                             AudioManager.instance.PlayVoice("steamtrain");
@@ -234,7 +234,7 @@ public class woodTransportM : MonoBehaviour
 
                             currentDriveGame = "steamtrain";
                         }
-                        else if (m_finger.collider.gameObject.name == "car6")
+                        else if (hit.collider.gameObject.name == "car6")
                         {
                             AudioManager.instance.PlayButtonSound();
                             AudioManager.instance.PlayVoice("steamtrain");
@@ -246,7 +246,7 @@ public class woodTransportM : MonoBehaviour
 
                             currentDriveGame = "steamtrain";
                         }
-                        else if (m_finger.collider.gameObject.name == "box1")
+                        else if (hit.collider.gameObject.name == "box1")
                         {
                             AudioManager.instance.PlayButtonSound();
                             ingredientTex = Resources.Load(boxTexPath + "wood_box1") as Texture2D;
@@ -260,7 +260,7 @@ public class woodTransportM : MonoBehaviour
 
                             transform.Find("target").gameObject.SetActive(true);
                         }
-                        else if (m_finger.collider.gameObject.name == "box2")
+                        else if (hit.collider.gameObject.name == "box2")
                         {
                             AudioManager.instance.PlayButtonSound();
                             ingredientTex = Resources.Load(boxTexPath + "wood_box2") as Texture2D;
@@ -274,7 +274,7 @@ public class woodTransportM : MonoBehaviour
 
                             transform.Find("target").gameObject.SetActive(true);
                         }
-                        else if (m_finger.collider.gameObject.name == "box3")
+                        else if (hit.collider.gameObject.name == "box3")
                         {
                             AudioManager.instance.PlayButtonSound();
                             ingredientTex = Resources.Load(boxTexPath + "wood_box3") as Texture2D;
