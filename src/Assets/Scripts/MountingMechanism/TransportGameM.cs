@@ -2,69 +2,69 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class TransportGameM : MonoBehaviour {
-    private GameObject gameObject;
+    private GameObject transportGame;
     private string gamePrefabPath = "TransportGame/GamePrefabs/";
     void Start () {
         AudioManager.instance.PlayGameBgMusic ();
         switch (GameData.instance.GetTransportDemandType ()) {
             case GameData.TransportDemandType.car:
-                gameObject = Resources.Load (gamePrefabPath + "carTransport") as GameObject;
-                gameObject = GameObject.Instantiate (gameObject);
-                gameObject.name = "carTransport";
+                transportGame = Resources.Load (gamePrefabPath + "carTransport") as GameObject;
+                transportGame = GameObject.Instantiate (transportGame);
+                transportGame.name = "carTransport";
                 break;
             case GameData.TransportDemandType.coal:
-                gameObject = Resources.Load (gamePrefabPath + "coalTransport") as GameObject;
-                gameObject = GameObject.Instantiate (gameObject);
-                gameObject.name = "coalTransport";
+                transportGame = Resources.Load (gamePrefabPath + "coalTransport") as GameObject;
+                transportGame = GameObject.Instantiate (transportGame);
+                transportGame.name = "coalTransport";
                 break;
             case GameData.TransportDemandType.food:
-                gameObject = Resources.Load (gamePrefabPath + "foodTransport") as GameObject;
-                gameObject = GameObject.Instantiate (gameObject);
-                gameObject.name = "foodTransport";
+                transportGame = Resources.Load (gamePrefabPath + "foodTransport") as GameObject;
+                transportGame = GameObject.Instantiate (transportGame);
+                transportGame.name = "foodTransport";
                 break;
             case GameData.TransportDemandType.fruit:
-                gameObject = Resources.Load (gamePrefabPath + "fruitTransport") as GameObject;
-                gameObject = GameObject.Instantiate (gameObject);
-                gameObject.name = "fruitTransport";
+                transportGame = Resources.Load (gamePrefabPath + "fruitTransport") as GameObject;
+                transportGame = GameObject.Instantiate (transportGame);
+                transportGame.name = "fruitTransport";
                 break;
             case GameData.TransportDemandType.horse:
-                gameObject = Resources.Load (gamePrefabPath + "horseTransport") as GameObject;
-                gameObject = GameObject.Instantiate (gameObject);
-                gameObject.name = "horseTransport";
+                transportGame = Resources.Load (gamePrefabPath + "horseTransport") as GameObject;
+                transportGame = GameObject.Instantiate (transportGame);
+                transportGame.name = "horseTransport";
                 break;
             case GameData.TransportDemandType.lion:
-                gameObject = Resources.Load (gamePrefabPath + "lionTransport") as GameObject;
-                gameObject = GameObject.Instantiate (gameObject);
-                gameObject.name = "lionTransport";
+                transportGame = Resources.Load (gamePrefabPath + "lionTransport") as GameObject;
+                transportGame = GameObject.Instantiate (transportGame);
+                transportGame.name = "lionTransport";
                 break;
             case GameData.TransportDemandType.milk:
-                gameObject = Resources.Load (gamePrefabPath + "milkTransport") as GameObject;
-                gameObject = GameObject.Instantiate (gameObject);
-                gameObject.name = "milkTransport";
+                transportGame = Resources.Load (gamePrefabPath + "milkTransport") as GameObject;
+                transportGame = GameObject.Instantiate (transportGame);
+                transportGame.name = "milkTransport";
                 break;
             case GameData.TransportDemandType.oil:
-                gameObject = Resources.Load (gamePrefabPath + "oilTransport") as GameObject;
-                gameObject = GameObject.Instantiate (gameObject);
-                gameObject.name = "oilTransport";
+                transportGame = Resources.Load (gamePrefabPath + "oilTransport") as GameObject;
+                transportGame = GameObject.Instantiate (transportGame);
+                transportGame.name = "oilTransport";
                 break;
             case GameData.TransportDemandType.panda:
-                gameObject = Resources.Load (gamePrefabPath + "pandaTransport") as GameObject;
-                gameObject = GameObject.Instantiate (gameObject);
-                gameObject.name = "pandaTransport";
+                transportGame = Resources.Load (gamePrefabPath + "pandaTransport") as GameObject;
+                transportGame = GameObject.Instantiate (transportGame);
+                transportGame.name = "pandaTransport";
                 break;
             case GameData.TransportDemandType.wood:
-                gameObject = Resources.Load (gamePrefabPath + "woodTransport") as GameObject;
-                gameObject = GameObject.Instantiate (gameObject);
-                gameObject.name = "woodTransport";
+                transportGame = Resources.Load (gamePrefabPath + "woodTransport") as GameObject;
+                transportGame = GameObject.Instantiate (transportGame);
+                transportGame.name = "woodTransport";
                 break;
             default:
                 break;
         }
-        gameObject.transform.SetParent (GameObject.Find ("Canvas").transform);
-        gameObject.GetComponent<RectTransform> ().offsetMax = Vector2.zero;
-        gameObject.GetComponent<RectTransform> ().offsetMin = Vector2.zero;
-        gameObject.transform.localScale = new Vector3 (1f, 1f, 1f);
-        gameObject.GetComponent<RectTransform> ().anchoredPosition3D = Vector3.zero;
+        transportGame.transform.SetParent (GameObject.Find ("Canvas").transform);
+        transportGame.GetComponent<RectTransform> ().offsetMax = Vector2.zero;
+        transportGame.GetComponent<RectTransform> ().offsetMin = Vector2.zero;
+        transportGame.transform.localScale = new Vector3 (1f, 1f, 1f);
+        transportGame.GetComponent<RectTransform> ().anchoredPosition3D = Vector3.zero;
 
     }
 }
