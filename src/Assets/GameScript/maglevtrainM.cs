@@ -24,17 +24,17 @@ public class maglevtrainM : MonoBehaviour
 		transform.Find("bg_mask/bg/btn_middlegame").GetComponent<Button>().onClick.AddListener(delegate ()
 		{
 			AudioManager.instance.PlayButtonSound();
-			GameObject gameObject = Resources.Load(this.middlegameprefabPath + "maglevtrainmiddlegame") as GameObject;
-			gameObject = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-			gameObject.transform.SetParent(GameObject.Find("Canvas").transform);
-			gameObject.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-			gameObject.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-			gameObject.GetComponent<RectTransform>().transform.localScale = new Vector3(1f, 1f, 1f);
-			gameObject.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+			GameObject middlegameprefab = Resources.Load(this.middlegameprefabPath + "maglevtrainmiddlegame") as GameObject;
+			middlegameprefab = UnityEngine.Object.Instantiate<GameObject>(middlegameprefab);
+			middlegameprefab.transform.SetParent(GameObject.Find("Canvas").transform);
+			middlegameprefab.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+			middlegameprefab.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+			middlegameprefab.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+			middlegameprefab.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
 			transform.Find("track/house_begin").gameObject.SetActive(true);
-			(transform.Find("track/house_begin").GetComponent<RectTransform>()).anchoredPosition = new Vector3(-125f, 159.84f);
-			(transform.Find("track/house_end").GetComponent<RectTransform>()).anchoredPosition = new Vector3(141f, 472.1f);
-			transform.Find("track/house_end").transform.gameObject.SetActive(false);
+			transform.Find("track/house_begin").GetComponent<RectTransform>().anchoredPosition = new Vector3(-125f, 159.84f);
+			transform.Find("track/house_end").GetComponent<RectTransform>().anchoredPosition = new Vector3(141f, 472.1f);
+			transform.Find("track/house_end").gameObject.SetActive(false);
 			Camera.main.orthographic = true;
 			transform.Find("bg_mask").gameObject.SetActive(false);
 			transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = true;
@@ -79,7 +79,7 @@ public class maglevtrainM : MonoBehaviour
 			ShortcutExtensions46.DOAnchorPosX(transform.Find("Clouds/cloud3").GetComponent<RectTransform>(), 900f, 4f,false);
 			ShortcutExtensions46.DOFillAmount(transform.Find("cabelement/path/path").GetComponent<Image>(), 0.15f, 8f).OnComplete(delegate
 			{
-				ShortcutExtensions46.DOFillAmount(transform.Find("cabelement/path/path").GetComponent<Image>(), 0.3f, (float)this.drivetime).OnComplete(delegate
+				ShortcutExtensions46.DOFillAmount(transform.Find("cabelement/path/path").GetComponent<Image>(), 0.3f, this.drivetime).OnComplete(delegate
 				{
 					AudioManager.instance.PlaySound("train_arrival_sound");
 					transform.Find("cabelement/bg_controller/controller").GetComponent<BoxCollider2D>().enabled = false;
@@ -125,7 +125,7 @@ public class maglevtrainM : MonoBehaviour
 			ShortcutExtensions46.DOAnchorPosX(transform.Find("Clouds/cloud3").GetComponent<RectTransform>(), 900f, 4f,false);
 			ShortcutExtensions46.DOFillAmount(transform.Find("cabelement/path/path").GetComponent<Image>(), 0.65f, 8f).OnComplete(delegate
 			{
-				ShortcutExtensions46.DOFillAmount(transform.Find("cabelement/path/path").GetComponent<Image>(), 0.8f, (float)this.drivetime).OnComplete(delegate
+				ShortcutExtensions46.DOFillAmount(transform.Find("cabelement/path/path").GetComponent<Image>(), 0.8f, this.drivetime).OnComplete(delegate
 				{
 					AudioManager.instance.PlaySound("train_arrival_sound");
 					transform.Find("cabelement/bg_controller/controller").GetComponent<BoxCollider2D>().enabled = false;
@@ -164,7 +164,7 @@ public class maglevtrainM : MonoBehaviour
 			if (Input.GetMouseButton(0))
 			{
 				transform.Find("cabelement/bg_controller/tip").gameObject.SetActive(false);
-				Vector2 vector = Vector2.zero;
+				Vector2 localPos = Vector2.zero;
 				this.ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 				if (Physics.Raycast(this.ray, out this.hit) && this.hit.collider.gameObject.tag == "control" && this.hit.collider.gameObject.name == "bg_controller")
 				{
@@ -178,10 +178,10 @@ public class maglevtrainM : MonoBehaviour
 						this.PlaySecondStation();
 						this.isplaysecond = false;
 					}
-					RectTransformUtility.ScreenPointToLocalPointInRectangle(transform.Find("cabelement/bg_controller").GetComponent<RectTransform>(), Input.mousePosition, Camera.main, out vector);
-					if (vector.y > this.controllerlimit && vector.y < this.controllerYmax)
+					RectTransformUtility.ScreenPointToLocalPointInRectangle(transform.Find("cabelement/bg_controller").GetComponent<RectTransform>(), Input.mousePosition, Camera.main, out localPos);
+					if (localPos.y > this.controllerlimit && localPos.y < this.controllerYmax)
 					{
-						transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, vector.y);
+						transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, localPos.y);
 					}
 				}
 			}
@@ -190,11 +190,11 @@ public class maglevtrainM : MonoBehaviour
 
 	private string CalculateSpeed()
 	{
-		if (Mathf.FloorToInt((float)(this.maxSpeed / (this.controllerYmax - this.controllerYmin) * transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition.y + this.maxSpeed / (this.controllerYmax - this.controllerYmin) * Mathf.Abs(this.controllerYmin))) < 0)
+		if (Mathf.FloorToInt(this.maxSpeed / (this.controllerYmax - this.controllerYmin) * transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition.y + this.maxSpeed / (this.controllerYmax - this.controllerYmin) * Mathf.Abs(this.controllerYmin)) < 0)
 		{
 			return "0";
 		}
-		return Mathf.FloorToInt((float)(this.maxSpeed / (this.controllerYmax - this.controllerYmin) * transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition.y + this.maxSpeed / (this.controllerYmax - this.controllerYmin) * Mathf.Abs(this.controllerYmin))).ToString();
+		return Mathf.FloorToInt(this.maxSpeed / (this.controllerYmax - this.controllerYmin) * transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().anchoredPosition.y + this.maxSpeed / (this.controllerYmax - this.controllerYmin) * Mathf.Abs(this.controllerYmin)).ToString();
 	}
 
 	public void SetDetectRay()

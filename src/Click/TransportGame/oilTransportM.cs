@@ -116,15 +116,14 @@ public class oilTransportM : MonoBehaviour
 
             transform.Find("head").GetComponent<RectTransform>().DOAnchorPosX(1700, 4f).SetEase(Ease.OutQuad).OnComplete(() =>
             {
-                string ObjectPath = drivegamePrefabpath + currentDriveGame;
-                GameObject o = Resources.Load(ObjectPath) as GameObject;
-                o = GameObject.Instantiate(o);
-                o.name = currentDriveGame;
-                o.transform.SetParent(GameObject.Find("Canvas").transform);
-                o.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-                o.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-                o.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
-                o.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+                GameObject drivegame = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
+                drivegame = GameObject.Instantiate(drivegame);
+                drivegame.name = currentDriveGame;
+                drivegame.transform.SetParent(GameObject.Find("Canvas").transform);
+                drivegame.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+                drivegame.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+                drivegame.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+                drivegame.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
 
             });
         });
@@ -180,11 +179,11 @@ public class oilTransportM : MonoBehaviour
                 }
                 else if (!transform.Find("lock").gameObject.activeSelf)
                 {
-                    RaycastHit2D hit = Physics2D.Raycast((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
+                    RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
                     if (hit.collider != null && hit.collider.gameObject.tag == "transportgame")
                     {
                         //只有需要用的时候才显示target，然后记录当前目的地的位置
-                        transform.Find("target").transform.position = hit.collider.gameObject.transform.position;
+                        transform.Find("target").transform.position = hit.collider.transform.position;
 
                         if (hit.collider.gameObject.name == "good")
                         {
@@ -468,15 +467,14 @@ public class oilTransportM : MonoBehaviour
 
                                 transform.Find("head").GetComponent<RectTransform>().DOAnchorPosX(1700, 4f).SetEase(Ease.OutQuad).OnComplete(() =>
                                 {
-                                    string ObjectPath = drivegamePrefabpath + currentDriveGame;
-                                    GameObject o = Resources.Load(ObjectPath) as GameObject;
-                                    o = GameObject.Instantiate(o);
-                                    o.name = currentDriveGame;
-                                    o.transform.SetParent(GameObject.Find("Canvas").transform);
-                                    o.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-                                    o.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-                                    o.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
-                                    o.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+                                    GameObject drivegame = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
+                                    drivegame = GameObject.Instantiate(drivegame);
+                                    drivegame.name = currentDriveGame;
+                                    drivegame.transform.SetParent(GameObject.Find("Canvas").transform);
+                                    drivegame.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+                                    drivegame.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+                                    drivegame.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+                                    drivegame.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
                                 });
                             });
                         });
@@ -495,7 +493,7 @@ public class oilTransportM : MonoBehaviour
 
     IEnumerator showStar()
     {
-        transform.Find("star").transform.position = transform.Find("target").gameObject.transform.position;
+        transform.Find("star").transform.position = transform.Find("target").position;
         transform.Find("star").gameObject.SetActive(true);
 
         yield return new WaitForSeconds(1);

@@ -75,7 +75,7 @@ public class coalTransportM : MonoBehaviour
             transform.Find("goods").GetComponent<RectTransform>().DOAnchorPosX(1145, 4f).SetEase(Ease.InSine);
             transform.Find("head").GetComponent<RectTransform>().DOAnchorPosX(1700, 4f).SetEase(Ease.InSine).OnComplete(() =>{
                 GameObject obj = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
-                obj = Instantiate(obj) as GameObject;
+                obj = Instantiate(obj);
                 obj.name = currentDriveGame;
                 obj.transform.SetParent(GameObject.Find("Canvas").transform);
 
@@ -114,7 +114,7 @@ public class coalTransportM : MonoBehaviour
                     {
                         if(hit.collider.gameObject.tag== "transportgame")
                         {
-                            transform.Find("target").transform.position = hit.collider.gameObject.transform.position;
+                            transform.Find("target").transform.position = hit.collider.transform.position;
 
 
                             if (hit.collider.gameObject.name == "good")
@@ -337,7 +337,7 @@ public class coalTransportM : MonoBehaviour
                                 transform.Find("goods").GetComponent<RectTransform>().DOAnchorPosX(1145,4f).SetEase(Ease.InSine);
                                 transform.Find("head").GetComponent<RectTransform>().DOAnchorPosX(1700, 4f).SetEase(Ease.InSine).OnComplete(()=>{
                                     GameObject obj = Resources.Load(drivegamePrefabpath + currentDriveGame) as GameObject;
-                                    obj = Instantiate(obj) as GameObject;
+                                    obj = Instantiate(obj);
                                     obj.name = currentDriveGame;
                                     obj.transform.SetParent(GameObject.Find("Canvas").transform);
 
@@ -363,7 +363,7 @@ public class coalTransportM : MonoBehaviour
 
     IEnumerator showStar()
     {
-        transform.Find("star").transform.position = transform.Find("target").gameObject.transform.position;
+        transform.Find("star").transform.position = transform.Find("target").position;
         transform.Find("star").gameObject.SetActive(true);
         yield return new WaitForSeconds(1f);
         transform.Find("star").gameObject.SetActive(false);

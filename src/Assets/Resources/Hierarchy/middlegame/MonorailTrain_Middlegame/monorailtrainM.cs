@@ -42,7 +42,7 @@ public class monorailtrainM : MonoBehaviour
             GameObject tmpgo = Resources.Load(middlegameprefabPath + "monorailtrainmiddlegame") as GameObject;
 
 
-            tmpgo = (GameObject)Instantiate(tmpgo);
+            tmpgo = Instantiate(tmpgo);
 
             tmpgo.transform.SetParent(GameObject.Find("Canvas").transform);
             tmpgo.GetComponent<RectTransform>().offsetMax = Vector2.zero;
@@ -54,7 +54,7 @@ public class monorailtrainM : MonoBehaviour
             transform.Find("track/house_begin").GetComponent<RectTransform>().anchoredPosition =new Vector3(-285, 904);
 
             transform.Find("track/house_end").GetComponent<RectTransform>().anchoredPosition = new Vector3(356, 5498);
-            transform.Find("track/house_end").transform.gameObject.SetActive(false);
+            transform.Find("track/house_end").gameObject.SetActive(false);
 
             Camera.main.orthographic = true;
             transform.Find("bg_mask").gameObject.SetActive(false);
@@ -180,8 +180,7 @@ public class monorailtrainM : MonoBehaviour
                         transform.Find("cab").GetComponent<Image>().DOFade(1, 3).OnComplete(() => {
                             gameObject.SetActive(false);
                             Destroy(this.gameObject);
-                            Camera main02 = Camera.main;
-                            main02.orthographic = true;
+                            Camera.main.orthographic = true;
                         });
                     });
                 });
