@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class TrainGameM : MonoBehaviour {
 
-	new GameObject gameObject;
+	GameObject trainGame;
 	
 	string gamePrefabPath = "TrainGame/GamePrefab/";
 
@@ -11,38 +11,38 @@ public class TrainGameM : MonoBehaviour {
 		AudioManager.instance.PlayGameBgMusic ();
 		switch (GameData.instance.GetTrainDemandType ()) {
 		case GameData.TrainDemandType.bullet:
-			gameObject = Resources.Load (gamePrefabPath+"bullet") as GameObject;
+			trainGame = Resources.Load (gamePrefabPath+"bullet") as GameObject;
 			break;
 		case GameData.TrainDemandType.cablecar:
-			gameObject = Resources.Load (gamePrefabPath+"cablecar") as GameObject;
+			trainGame = Resources.Load (gamePrefabPath+"cablecar") as GameObject;
 			break;
 		case GameData.TrainDemandType.highspeedrailATB:
-			gameObject = Resources.Load (gamePrefabPath+"highspeedrailATB") as GameObject;
+			trainGame = Resources.Load (gamePrefabPath+"highspeedrailATB") as GameObject;
 			break;
 		case GameData.TrainDemandType.highspeedrailBTA:
-			gameObject = Resources.Load (gamePrefabPath+"highspeedrailBTA") as GameObject;
+			trainGame = Resources.Load (gamePrefabPath+"highspeedrailBTA") as GameObject;
 			break;
 		case GameData.TrainDemandType.maglevtrain:
-			gameObject = Resources.Load (gamePrefabPath+"maglevtrain") as GameObject;
+			trainGame = Resources.Load (gamePrefabPath+"maglevtrain") as GameObject;
 			break;
 		case GameData.TrainDemandType.monorailtrain:
-			gameObject = Resources.Load (gamePrefabPath+"monorailtrain") as GameObject;
+			trainGame = Resources.Load (gamePrefabPath+"monorailtrain") as GameObject;
 			break;
 		case GameData.TrainDemandType.subway:
-			gameObject = Resources.Load (gamePrefabPath+"subway") as GameObject;
+			trainGame = Resources.Load (gamePrefabPath+"subway") as GameObject;
 			break;
 		case GameData.TrainDemandType.tram:
-			gameObject = Resources.Load (gamePrefabPath+"tram") as GameObject;
+			trainGame = Resources.Load (gamePrefabPath+"tram") as GameObject;
 			break;
 		case GameData.TrainDemandType.underseatrain:
-			gameObject = Resources.Load (gamePrefabPath+"underseatrain") as GameObject;
+			trainGame = Resources.Load (gamePrefabPath+"underseatrain") as GameObject;
 			break;
 		}
-		gameObject = Instantiate (gameObject);
-		gameObject.transform.SetParent (GameObject.Find ("Canvas").transform);
-		gameObject.GetComponent<RectTransform> ().offsetMax = Vector2.zero;
-		gameObject.GetComponent<RectTransform> ().offsetMin = Vector2.zero;
-		gameObject.GetComponent<RectTransform> ().localScale = new Vector3 (1, 1, 1);
-		gameObject.GetComponent<RectTransform> ().anchoredPosition3D = Vector3.zero;
+		trainGame = Instantiate (trainGame);
+		trainGame.transform.SetParent (GameObject.Find ("Canvas").transform);
+		trainGame.GetComponent<RectTransform> ().offsetMax = Vector2.zero;
+		trainGame.GetComponent<RectTransform> ().offsetMin = Vector2.zero;
+		trainGame.GetComponent<RectTransform> ().localScale = new Vector3 (1, 1, 1);
+		trainGame.GetComponent<RectTransform> ().anchoredPosition3D = Vector3.zero;
 	}
 }

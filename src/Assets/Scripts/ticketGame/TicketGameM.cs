@@ -4,83 +4,83 @@ using UnityEngine.UI;
 
 public class TicketGameM : MonoBehaviour
 {
-	GameObject gameObject;
+	GameObject station;
 	string gamePrefabPath="TicketGame/sceneprefab/";
 
 	void Start(){
 		AudioManager.instance.PlayGameBgMusic();
 		switch(GameData.instance.GetTrainDemandType()){
 			case GameData.TrainDemandType.bullet:
-				gameObject =
+				station =
                     Resources.Load(gamePrefabPath + "bullet_scene") as
                         GameObject;
-				gameObject = GameObject.Instantiate (gameObject);
-				gameObject.name = "bullet_scene";
+				station = GameObject.Instantiate (station);
+				station.name = "bullet_scene";
 				break;
 			case GameData.TrainDemandType.cablecar:
-				gameObject =
+				station =
                     Resources.Load(gamePrefabPath + "cablecar_scene") as
                         GameObject;
-				gameObject = GameObject.Instantiate (gameObject);
-				gameObject.name = "cablecar_scene";
+				station = GameObject.Instantiate (station);
+				station.name = "cablecar_scene";
 				break;
 			case GameData.TrainDemandType.highspeedrailATB:
-				gameObject =
+				station =
                     Resources.Load(gamePrefabPath + "highspeedrailATB_scene") as
                         GameObject;
-				gameObject = GameObject.Instantiate (gameObject);
-				gameObject.name = "highspeedrailATB_scene";
+				station = GameObject.Instantiate (station);
+				station.name = "highspeedrailATB_scene";
 				break;
 			case GameData.TrainDemandType.highspeedrailBTA:
-				gameObject =
+				station =
                     Resources.Load(gamePrefabPath + "highspeedrailBTA_scene") as
                         GameObject;
-				gameObject = GameObject.Instantiate (gameObject);
-				gameObject.name = "highspeedrailBTA_scene";
+				station = GameObject.Instantiate (station);
+				station.name = "highspeedrailBTA_scene";
 				break;
 			case GameData.TrainDemandType.maglevtrain:
-				gameObject =
+				station =
                     Resources.Load(gamePrefabPath + "maglevtrain_scene") as
                         GameObject;
-				gameObject = GameObject.Instantiate (gameObject);
-				gameObject.name = "maglevtrain_scene";
+				station = GameObject.Instantiate (station);
+				station.name = "maglevtrain_scene";
 				break;
 			case GameData.TrainDemandType.monorailtrain:
-				gameObject =
+				station =
                     Resources.Load(gamePrefabPath + "monorailtrain_scene") as
                         GameObject;
-				gameObject = GameObject.Instantiate (gameObject);
-				gameObject.name = "monorailtrain_scene";
+				station = GameObject.Instantiate (station);
+				station.name = "monorailtrain_scene";
 				break;
 			case GameData.TrainDemandType.subway:
-				gameObject =
+				station =
                     Resources.Load(gamePrefabPath + "subway_scene") as
                         GameObject;
-				gameObject = GameObject.Instantiate (gameObject);
-				gameObject.name = "subway_scene";
+				station = GameObject.Instantiate (station);
+				station.name = "subway_scene";
 				break;
 			case GameData.TrainDemandType.tram:
-				gameObject =
+				station =
                     Resources.Load(gamePrefabPath + "tram_scene") as
                         GameObject;
-				gameObject = GameObject.Instantiate (gameObject);
-				gameObject.name = "tram_scene";
+				station = GameObject.Instantiate (station);
+				station.name = "tram_scene";
 				break;
             case GameData.TrainDemandType.underseatrain:
-                    gameObject =
+                    station =
                         Resources.Load(gamePrefabPath + "underseatrain_scene") as
                             GameObject;
-                    gameObject = GameObject.Instantiate (gameObject);
-                    gameObject.name = "underseatrain_scene";
+                    station = GameObject.Instantiate (station);
+                    station.name = "underseatrain_scene";
                     break;
             default:
                 break;
         }
-        gameObject.transform.SetParent(GameObject.Find("Canvas").transform);
-        gameObject.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-        gameObject.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-        gameObject.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
-        gameObject.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+        station.transform.SetParent(GameObject.Find("Canvas").transform);
+        station.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+        station.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+        station.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
+        station.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
     }
 	
 }

@@ -34,13 +34,13 @@ public class bulletSceneM : MonoBehaviour
 
 		transform.Find("btn_ticketmachine").GetComponent<Button>().onClick.AddListener(()=>{
 			AudioManager.instance.PlaySound("click_demand");
-			GameObject gameObject=Resources.Load(GamePrefabPath+"ticketmachine") as GameObject;
-			gameObject = GameObject.Instantiate (gameObject);
-			gameObject.transform.SetParent(GameObject.Find("Canvas").transform);
-			gameObject.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-			gameObject.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-			gameObject.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
-			gameObject.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+			GameObject prefab=Resources.Load(GamePrefabPath+"ticketmachine") as GameObject;
+			prefab = GameObject.Instantiate (prefab);
+			prefab.transform.SetParent(GameObject.Find("Canvas").transform);
+			prefab.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+			prefab.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+			prefab.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
+			prefab.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
 
 			if(transform.Find("tips").gameObject.activeSelf){
 				transform.Find("tips/tip_ticketmachine").gameObject.SetActive(false);
@@ -60,13 +60,13 @@ public class bulletSceneM : MonoBehaviour
 
 		transform.Find("btn_securitymachine").GetComponent<Button>().onClick.AddListener(()=>{
 			AudioManager.instance.PlaySound("click_demand");
-			GameObject gameObject=Resources.Load(GamePrefabPath+"securitymachine") as GameObject;
-			gameObject = GameObject.Instantiate (gameObject);
-			gameObject.transform.SetParent(GameObject.Find("Canvas").transform);
-			gameObject.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-			gameObject.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-			gameObject.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
-			gameObject.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+			GameObject prefab=Resources.Load(GamePrefabPath+"securitymachine") as GameObject;
+			prefab = GameObject.Instantiate (prefab);
+			prefab.transform.SetParent(GameObject.Find("Canvas").transform);
+			prefab.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+			prefab.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+			prefab.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
+			prefab.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
 
 			if(transform.Find("tips").gameObject.activeSelf){
 				transform.Find("tips/tip_securitymachine").gameObject.SetActive(false);
@@ -86,13 +86,13 @@ public class bulletSceneM : MonoBehaviour
 
 		transform.Find("btn_ticketoffice").GetComponent<Button>().onClick.AddListener(()=>{
 			AudioManager.instance.PlaySound("click_demand");
-			GameObject gameObject=Resources.Load(GamePrefabPath+"ticketoffice") as GameObject;
-			gameObject = GameObject.Instantiate (gameObject);
-			gameObject.transform.SetParent(GameObject.Find("Canvas").transform);
-			gameObject.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-			gameObject.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-			gameObject.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
-			gameObject.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+			GameObject prefab=Resources.Load(GamePrefabPath+"ticketoffice") as GameObject;
+			prefab = GameObject.Instantiate (prefab);
+			prefab.transform.SetParent(GameObject.Find("Canvas").transform);
+			prefab.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+			prefab.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+			prefab.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
+			prefab.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
 			
 			transform.Find("tips/tip_ticketoffice").gameObject.SetActive(false);
 		});
