@@ -52,13 +52,13 @@ public class highspeedrailSceneM : MonoBehaviour
 
         transform.Find("btn_ticketmachine").GetComponent<Button>().onClick.AddListener(() => {
             AudioManager.instance.PlaySound("click_demand");
-            GameObject tip = Resources.Load(GamePrefabPath+"ticketmachine") as GameObject;
-            tip = Instantiate(tip);
-            tip.transform.SetParent(GameObject.Find("Canvas").transform);
-            tip.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-            tip.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-            tip.transform.localScale = new Vector3(1, 1, 1);
-            tip.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+            GameObject prefab = Resources.Load(GamePrefabPath+"ticketmachine") as GameObject;
+            prefab = Instantiate(prefab);
+            prefab.transform.SetParent(GameObject.Find("Canvas").transform);
+            prefab.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+            prefab.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+            prefab.transform.localScale = new Vector3(1, 1, 1);
+            prefab.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
             if (transform.Find("tips").gameObject.activeSelf)
             {
                 transform.Find("tips/tip_ticketmachine").gameObject.SetActive(false);
@@ -77,13 +77,13 @@ public class highspeedrailSceneM : MonoBehaviour
         });
         transform.Find("btn_securitymachine").GetComponent<Button>().onClick.AddListener(() => {
             AudioManager.instance.PlaySound("click_demand");
-            GameObject tip = Resources.Load(GamePrefabPath+"securitymachine") as GameObject;
-            tip = Instantiate(tip);
-            tip.transform.SetParent(GameObject.Find("Canvas").transform);
-            tip.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-            tip.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-            tip.transform.localScale = new Vector3(1, 1, 1);
-            tip.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+            GameObject prefab = Resources.Load(GamePrefabPath+"securitymachine") as GameObject;
+            prefab = Instantiate(prefab);
+            prefab.transform.SetParent(GameObject.Find("Canvas").transform);
+            prefab.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+            prefab.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+            prefab.transform.localScale = new Vector3(1, 1, 1);
+            prefab.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
             if (transform.Find("tips").gameObject.activeSelf)
             {
                 transform.Find("tips/tip_securitymachine").gameObject.SetActive(false);
@@ -101,13 +101,13 @@ public class highspeedrailSceneM : MonoBehaviour
         });
         transform.Find("btn_ticketoffice").GetComponent<Button>().onClick.AddListener(() => {
             AudioManager.instance.PlaySound("click_demand");
-            GameObject tip = Resources.Load(GamePrefabPath+"ticketoffice") as GameObject;
-            tip = Instantiate(tip);
-            tip.transform.SetParent(GameObject.Find("Canvas").transform);
-            tip.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-            tip.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-            tip.transform.localScale = new Vector3(1, 1, 1);
-            tip.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+            GameObject prefab = Resources.Load(GamePrefabPath+"ticketoffice") as GameObject;
+            prefab = Instantiate(prefab);
+            prefab.transform.SetParent(GameObject.Find("Canvas").transform);
+            prefab.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+            prefab.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+            prefab.transform.localScale = new Vector3(1, 1, 1);
+            prefab.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
             transform.Find("tips/tip_ticketoffice").gameObject.SetActive(false);
         });
         transform.Find("btn_return").GetComponent<Button>().onClick.AddListener(()=>{
