@@ -273,25 +273,25 @@ public class securitymachineM : MonoBehaviour {
 
 
         //随机选择行李图片
-        int num1 = UnityEngine.Random.Range(1, 7);
-         tex= Resources.Load(bagTexpath + num1) as Texture2D;
+        int bagNum = UnityEngine.Random.Range(1, 7);
+         tex= Resources.Load(bagTexpath + bagNum) as Texture2D;
         transform.Find("transfer_station/bag").GetComponent<RectTransform>().sizeDelta = new Vector2(tex.width, tex.height);
 
         transform.Find("transfer_station/bag").GetComponent<Image>().sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 
-        if (num1 == 1|| num1 == 2)
+        if (bagNum == 1|| bagNum == 2)
         {
              tex = Resources.Load(bagmachineTexpath + 1) as Texture2D;
             transform.Find("security_inspection_machine/screen/bag").GetComponent<RectTransform>().sizeDelta = new Vector2(tex.width, tex.height);
             transform.Find("security_inspection_machine/screen/bag").GetComponent<Image>().sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
         }
-        else if (num1 == 3 || num1 == 4)
+        else if (bagNum == 3 || bagNum == 4)
         {
             tex = Resources.Load(bagmachineTexpath + 2) as Texture2D;
             transform.Find("security_inspection_machine/screen/bag").GetComponent<RectTransform>().sizeDelta = new Vector2(tex.width, tex.height);
             transform.Find("security_inspection_machine/screen/bag").GetComponent<Image>().sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
         }
-        else if (num1 == 5 || num1 == 6)
+        else if (bagNum == 5 || bagNum == 6)
         {
             tex = Resources.Load(bagmachineTexpath + 3) as Texture2D;
             transform.Find("security_inspection_machine/screen/bag").GetComponent<RectTransform>().sizeDelta = new Vector2(tex.width, tex.height);
@@ -299,52 +299,52 @@ public class securitymachineM : MonoBehaviour {
         }
 
 
-        int num2 = UnityEngine.Random.Range(1, 6);
+        int item1 = UnityEngine.Random.Range(1, 6);
 
-        //不等于num2
-        int num3 = UnityEngine.Random.Range(1, 6);
-        while (num3 == num2)
+        //不等于item1
+        int item2 = UnityEngine.Random.Range(1, 6);
+        while (item2 == item1)
         {
-            num3 = UnityEngine.Random.Range(1, 6);
+            item2 = UnityEngine.Random.Range(1, 6);
         }
 
-        //不等于num2,num3
-        int num4 = UnityEngine.Random.Range(1, 6);
-        while (num4 == num2 || num4 == num3)
+        //不等于item1,item2
+        int item3 = UnityEngine.Random.Range(1, 6);
+        while (item3 == item1 || item3 == item2)
         {
-            num4 = UnityEngine.Random.Range(1, 6);
+            item3 = UnityEngine.Random.Range(1, 6);
         }
 
        
-        tex = Resources.Load(normalTexpath + num2) as Texture2D;
+        tex = Resources.Load(normalTexpath + item1) as Texture2D;
         transform.Find("security_inspection_machine/screen/bag/normal/normal1").GetComponent<RectTransform>().sizeDelta = new Vector2(tex.width, tex.height);
         transform.Find("security_inspection_machine/screen/bag/normal/normal1").GetComponent<BoxCollider2D>().size = new Vector2(tex.width, tex.height);
         transform.Find("security_inspection_machine/screen/bag/normal/normal1").GetComponent<Image>().sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 
-        tex = Resources.Load(normalTexpath + num3) as Texture2D;
+        tex = Resources.Load(normalTexpath + item2) as Texture2D;
         transform.Find("security_inspection_machine/screen/bag/normal/normal2").GetComponent<RectTransform>().sizeDelta = new Vector2(tex.width, tex.height);
         transform.Find("security_inspection_machine/screen/bag/normal/normal2").GetComponent<BoxCollider2D>().size = new Vector2(tex.width, tex.height);
         transform.Find("security_inspection_machine/screen/bag/normal/normal2").GetComponent<Image>().sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 
 
-        tex = Resources.Load(normalTexpath + num4) as Texture2D;
+        tex = Resources.Load(normalTexpath + item3) as Texture2D;
         transform.Find("security_inspection_machine/screen/bag/normal/normal3").GetComponent<RectTransform>().sizeDelta = new Vector2(tex.width, tex.height);
         transform.Find("security_inspection_machine/screen/bag/normal/normal3").GetComponent<BoxCollider2D>().size = new Vector2(tex.width, tex.height);
         transform.Find("security_inspection_machine/screen/bag/normal/normal3").GetComponent<Image>().sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 
-        tex2 = Resources.Load(dangerTexpath + num2) as Texture2D;
+        tex2 = Resources.Load(dangerTexpath + item1) as Texture2D;
         transform.Find("security_inspection_machine/screen/bag/danger/danger1").GetComponent<RectTransform>().sizeDelta = new Vector2(tex2.width, tex2.height);
         transform.Find("security_inspection_machine/screen/bag/danger/danger1").GetComponent<BoxCollider2D>().size = new Vector2(tex2.width, tex2.height);
         transform.Find("security_inspection_machine/screen/bag/danger/danger1").GetComponent<Image>().sprite = Sprite.Create(tex2, new Rect(0, 0, tex2.width, tex2.height), new Vector2(0.5f, 0.5f));
 
         
-        tex3 = Resources.Load(dangerTexpath + num3) as Texture2D;
+        tex3 = Resources.Load(dangerTexpath + item2) as Texture2D;
         transform.Find("security_inspection_machine/screen/bag/danger/danger2").GetComponent<RectTransform>().sizeDelta = new Vector2(tex3.width, tex3.height);
         transform.Find("security_inspection_machine/screen/bag/danger/danger2").GetComponent<BoxCollider2D>().size = new Vector2(tex3.width, tex3.height);
         transform.Find("security_inspection_machine/screen/bag/danger/danger2").GetComponent<Image>().sprite = Sprite.Create(tex3, new Rect(0, 0, tex3.width, tex3.height), new Vector2(0.5f, 0.5f));
 
 
-        Texture2D tex4 = Resources.Load(dangerTexpath + num4) as Texture2D;
+        Texture2D tex4 = Resources.Load(dangerTexpath + item3) as Texture2D;
         transform.Find("security_inspection_machine/screen/bag/danger/danger3").GetComponent<RectTransform>().sizeDelta = new Vector2(tex4.width, tex4.height);
         transform.Find("security_inspection_machine/screen/bag/danger/danger3").GetComponent<BoxCollider2D>().size = new Vector2(tex4.width, tex4.height);
         transform.Find("security_inspection_machine/screen/bag/danger/danger3").GetComponent<Image>().sprite = Sprite.Create(tex4, new Rect(0, 0, tex4.width, tex4.height), new Vector2(0.5f, 0.5f));
