@@ -218,7 +218,7 @@ public class bulletGameM : MonoBehaviour
     private IEnumerator ShowKolaAnimation(float time)
     {
         ADManager.instance.ShowNativeAd2("levelup", new Rect(Screen.width / 4f, Screen.height / 4f, Screen.width / 2f, Screen.height / 2f));
-        transform.Find("kolaAnimation").gameObject.SetActive(value: true);
+        transform.Find("kolaAnimation").gameObject.SetActive(true);
         yield return new WaitForSeconds(time);
         ADManager.instance.HideNativeAd();
         SceneManager.LoadScene("Main");

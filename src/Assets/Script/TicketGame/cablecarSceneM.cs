@@ -41,7 +41,7 @@ public class cablecarSceneM : MonoBehaviour {
             AudioManager.instance.PlaySound("click_demand");
 
             GameObject GamePrefab = Resources.Load(GamePrefabPath + "ticketmachine") as GameObject;
-            GamePrefab = GameObject.Instantiate(GamePrefab) as GameObject;
+            GamePrefab = GameObject.Instantiate(GamePrefab);
             GamePrefab.transform.SetParent(GameObject.Find("Canvas").transform);
             GamePrefab.GetComponent<RectTransform>().offsetMax = Vector2.zero;
             GamePrefab.GetComponent<RectTransform>().offsetMin = Vector2.zero;
@@ -70,7 +70,7 @@ public class cablecarSceneM : MonoBehaviour {
             AudioManager.instance.PlaySound("click_demand");
 
             GameObject GamePrefab = Resources.Load(GamePrefabPath + "securitymachine") as GameObject;
-            GamePrefab = GameObject.Instantiate(GamePrefab) as GameObject;
+            GamePrefab = GameObject.Instantiate(GamePrefab);
             GamePrefab.transform.SetParent(GameObject.Find("Canvas").transform);
             GamePrefab.GetComponent<RectTransform>().offsetMax = Vector2.zero;
             GamePrefab.GetComponent<RectTransform>().offsetMin = Vector2.zero;
@@ -98,7 +98,7 @@ public class cablecarSceneM : MonoBehaviour {
             AudioManager.instance.PlaySound("click_demand");
 
             GameObject GamePrefab = Resources.Load(GamePrefabPath + "ticketoffice") as GameObject;
-            GamePrefab = GameObject.Instantiate(GamePrefab) as GameObject;
+            GamePrefab = GameObject.Instantiate(GamePrefab);
             GamePrefab.transform.SetParent(GameObject.Find("Canvas").transform);
             GamePrefab.GetComponent<RectTransform>().offsetMax = Vector2.zero;
             GamePrefab.GetComponent<RectTransform>().offsetMin = Vector2.zero;

@@ -49,14 +49,14 @@ public class ICEtrainM : MonoBehaviour
     {
         Camera.main.orthographic = false;
 
-        transform.Find("btn_return").GetComponent<Button>().onClick.AddListener((UnityAction)(() =>
+        transform.Find("btn_return").GetComponent<Button>().onClick.AddListener(() =>
         {
             AudioManager.instance.PlayButtonSound();
             ADManager.instance.ShowInterstitialVideoAd("homepage");
             SceneManager.LoadScene("Main");
-        }));
+        });
 
-        transform.Find("bg_mask/bg/btn_middlegame").GetComponent<Button>().onClick.AddListener((UnityAction)(() =>
+        transform.Find("bg_mask/bg/btn_middlegame").GetComponent<Button>().onClick.AddListener(() =>
         {
             AudioManager.instance.PlayButtonSound();
             //show middle game
@@ -79,12 +79,12 @@ public class ICEtrainM : MonoBehaviour
             isplaysecond = true;
 
             transform.Find("cabelement/bg_controller/controller").GetComponent<BoxCollider2D>().enabled = true;
-        }));
+        });
 
-        transform.Find("cabelement/btn_horn").GetComponent<Button>().onClick.AddListener((UnityAction)(() =>
+        transform.Find("cabelement/btn_horn").GetComponent<Button>().onClick.AddListener(() =>
         {
             AudioManager.instance.PlaySound("train_horn_sound");
-        }));
+        });
         AudioManager.instance.PlaySound("train_horn_sound");
 
         if (TipsManager.instance.GetisShowTips())
