@@ -95,7 +95,7 @@ public class bulletGameM : MonoBehaviour
                     RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
                     if (hit.collider != null && hit.collider.gameObject.tag == "traingame")
                     {
-                        transform.Find("target").transform.position = hit.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit.collider.transform.position;
                         if (hit.collider.gameObject.name == "game" && currentTarget != string.Empty)
                         {
                             AudioManager.instance.PlayButtonSound();

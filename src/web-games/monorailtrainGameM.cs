@@ -96,7 +96,7 @@ public class monorailtrainGameM:MonoBehaviour
                 {
                     if (hit.collider.gameObject.tag == "traingame")
                     {
-                        transform.Find("target").transform.position = hit.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit.collider.transform.position;
                         if (hit.collider.gameObject.name == "game" && currentTarget != string.Empty)
                         {
                             AudioManager.instance.PlayButtonSound();

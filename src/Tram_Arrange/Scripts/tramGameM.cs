@@ -81,7 +81,7 @@ public class tramGameM : MonoBehaviour
                 hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint((Vector2)Input.mousePosition), Vector2.zero);
                 if (hit.collider != null && hit.collider.gameObject.tag == "traingame")
                 {
-                    transform.Find("target").transform.position = hit.collider.gameObject.transform.position;
+                    transform.Find("target").position = hit.collider.transform.position;
                     if (hit.collider.gameObject.name == "game" && currentTarget!=string.Empty)
                     {
                         AudioManager.instance.PlayButtonSound();

@@ -118,7 +118,7 @@ public class underseatrainGameM : MonoBehaviour {
 					{
 						if(hit.collider.gameObject.tag=="traingame")
 						{							
-							transform.Find("target").transform.position=hit.collider.gameObject.transform.position;
+							transform.Find("target").position=hit.collider.transform.position;
 
 							if(hit.collider.gameObject.name=="game" && currentTarget!=string.Empty)
 							{

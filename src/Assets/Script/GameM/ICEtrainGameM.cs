@@ -40,7 +40,7 @@ public class ICEtrainGameM : MonoBehaviour {
 					RaycastHit2D hit=Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition),Vector2.zero);
 					if (hit.collider!=null&&hit.collider.gameObject.tag=="traingame") {
 						hit.collider.gameObject.SetActive(false);
-						transform.Find ("target").transform.position=hit.collider.gameObject.transform.position;
+						transform.Find ("target").position=hit.collider.transform.position;
 						if(hit.collider.gameObject.name=="refuel_red"){
 							transform.Find ("target").GetComponent<Image> ().sprite = hit.collider.gameObject.GetComponent<Image> ().sprite;
 							transform.Find ("target").GetComponent<RectTransform> ().sizeDelta = hit.collider.gameObject.GetComponent<RectTransform> ().sizeDelta;

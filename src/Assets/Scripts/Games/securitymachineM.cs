@@ -116,7 +116,7 @@ public class securitymachineM : MonoBehaviour {
                                      currentTarget = "danger1";
                                     transform.Find("target").GetComponent<Image>().sprite = hit.collider.gameObject.GetComponent<Image>().sprite;
                                     transform.Find("target").GetComponent<RectTransform>().sizeDelta = hit.collider.gameObject.GetComponent<RectTransform>().sizeDelta;
-                                    transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                                    transform.Find("target").position = hit.collider.transform.position;
                                     transform.Find("target").gameObject.SetActive(true);
                                     hit.collider.gameObject.SetActive(false);
                                 }
@@ -126,7 +126,7 @@ public class securitymachineM : MonoBehaviour {
                                      transform.Find("target").GetComponent<Image>().sprite = hit.collider.gameObject.GetComponent<Image>().sprite;
                                     transform.Find("target").GetComponent<RectTransform>().sizeDelta = hit.collider.gameObject.GetComponent<RectTransform>().sizeDelta;
 
-                                    transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                                    transform.Find("target").position = hit.collider.transform.position;
                                     transform.Find("target").gameObject.SetActive(true);
                                     hit.collider.gameObject.SetActive(false);
                                 }
@@ -136,7 +136,7 @@ public class securitymachineM : MonoBehaviour {
                                      transform.Find("target").GetComponent<Image>().sprite = hit.collider.gameObject.GetComponent<Image>().sprite;
                                     transform.Find("target").GetComponent<RectTransform>().sizeDelta = hit.collider.gameObject.GetComponent<RectTransform>().sizeDelta;
 
-                                    transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                                    transform.Find("target").position = hit.collider.transform.position;
                                     transform.Find("target").gameObject.SetActive(true);
 
                                     hit.collider.gameObject.SetActive(false);
@@ -150,7 +150,7 @@ public class securitymachineM : MonoBehaviour {
                                     transform.Find("target").GetComponent<Image>().sprite = hit.collider.gameObject.GetComponent<Image>().sprite;
                                     transform.Find("target").GetComponent<RectTransform>().sizeDelta = hit.collider.gameObject.GetComponent<RectTransform>().sizeDelta;
 
-                                    transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                                    transform.Find("target").position = hit.collider.transform.position;
                                     transform.Find("target").gameObject.SetActive(true);
                                     hit.collider.gameObject.SetActive(false);
                                 }
@@ -160,7 +160,7 @@ public class securitymachineM : MonoBehaviour {
                                     transform.Find("target").GetComponent<Image>().sprite = hit.collider.gameObject.GetComponent<Image>().sprite;
                                     transform.Find("target").GetComponent<RectTransform>().sizeDelta = hit.collider.gameObject.GetComponent<RectTransform>().sizeDelta;
 
-                                    transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                                    transform.Find("target").position = hit.collider.transform.position;
                                     transform.Find("target").gameObject.SetActive(true);
                                     hit.collider.gameObject.SetActive(false);
                                 }
@@ -171,7 +171,7 @@ public class securitymachineM : MonoBehaviour {
                                     transform.Find("target").GetComponent<Image>().sprite = hit.collider.gameObject.GetComponent<Image>().sprite;
                                     transform.Find("target").GetComponent<RectTransform>().sizeDelta = hit.collider.gameObject.GetComponent<RectTransform>().sizeDelta;
 
-                                    transform.Find("target").gameObject.transform.position = hit.collider.gameObject.transform.position;
+                                    transform.Find("target").position = hit.collider.transform.position;
                                     transform.Find("target").gameObject.SetActive(true);
                                     hit.collider.gameObject.SetActive(false);
                                 }
@@ -217,7 +217,7 @@ public class securitymachineM : MonoBehaviour {
 
                             transform.Find("targetPos/" + currentTarget).GetComponent<Image>().DOFade(1, 1f).OnComplete(() =>
                             {
-                                transform.Find("targetPos/" + currentTarget).gameObject.transform.SetParent(transform.Find("targetPos/succeedobj").gameObject.transform);
+                                transform.Find("targetPos/" + currentTarget).SetParent(transform.Find("targetPos/succeedobj"));
                                 currentTarget = string.Empty;
                                 succeedNum++;
 

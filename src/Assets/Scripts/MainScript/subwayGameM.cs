@@ -133,7 +133,7 @@ public class subwayGameM : MonoBehaviour
                 {
                     if (hit.collider.gameObject.tag == "traingame")
                     {
-                        this.transform.Find("target").transform.position = hit.collider.gameObject.transform.position;
+                        this.transform.Find("target").position = hit.collider.transform.position;
                         if (hit.collider.gameObject.name == "game" && currentTarget != string.Empty)
                         {
                             AudioManager.instance.PlayButtonSound();

@@ -71,7 +71,7 @@ public class ICEtrainM : MonoBehaviour
             transform.Find("track/house_begin").gameObject.SetActive(true);
             transform.Find("track/house_begin").GetComponent<RectTransform>().anchoredPosition = new Vector2(-430.6f, 844.5f);
             transform.Find("track/house_end").GetComponent<RectTransform>().anchoredPosition = new Vector2(-839, 4005);
-            transform.Find("track/house_end").transform.gameObject.SetActive(false);
+            transform.Find("track/house_end").gameObject.SetActive(false);
             Camera.main.orthographic = true;
             transform.Find("bg_mask").gameObject.SetActive(false);
             transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = true;

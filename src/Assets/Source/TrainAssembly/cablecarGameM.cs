@@ -90,7 +90,7 @@ public class cablecarGameM : MonoBehaviour
                     RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
                     if (hit.collider != null && hit.collider.gameObject.tag == "traingame")
                     {
-                        transform.Find("target").transform.position = hit.collider.gameObject.transform.position;//跟随目标点运动
+                        transform.Find("target").position = hit.collider.transform.position;//跟随目标点运动
                         //初始指定生词
                         if (hit.collider.gameObject.name == "game" && currentTarget != string.Empty)
                         {
