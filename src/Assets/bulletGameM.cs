@@ -76,8 +76,6 @@ public class bulletGameM : MonoBehaviour
         });
         targetPos = transform.Find("browngirl").GetComponent<RectTransform>().anchoredPosition;
     }
-    static UnityEngine.Events.UnityAction uk;
-    static UnityEngine.Events.UnityAction ul;
     void Update()
     {
         if (!GameisEnd)

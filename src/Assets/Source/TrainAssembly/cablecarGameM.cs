@@ -10,7 +10,6 @@ public class cablecarGameM : MonoBehaviour
     private bool GameisEnd;
 
     private Texture2D personTex;
-    private static UnityAction uy = null;
     Vector2 targetPos = Vector2.zero;
     Vector2 finaltarget = Vector2.zero;
     private string personTexPath = "TrainGame/personbg/5_standboy/";

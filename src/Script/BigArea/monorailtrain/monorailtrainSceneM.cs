@@ -10,9 +10,6 @@ public class monorailtrainSceneM : MonoBehaviour
     private bool GameisBegin;//游戏是否开始
     private string GamePrefabPath= "TicketGame/GamePrefab/";
 
-    private static UnityEngine.Events.UnityAction ok;
-    private static TweenCallback ol;
-
     private Vector2 targetfinalPos = Vector2.zero;//物体拖拽到的目标位置
     private Vector2 targetPos = Vector2.zero;//车门位置
     private float distanceThreshold = 100f; //距离阈值
