@@ -110,7 +110,7 @@ public class ICEtrainM : MonoBehaviour
         drivetime = 6;
 
         AudioManager.instance.PlayTrainSound("truck_sound1");
-        transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(-90, 4);
+        transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(controllerlimit, 4);
         transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(40);        
 
         transform.Find("track/house_begin").GetComponent<RectTransform>().DOAnchorPosY(-1200, 4f).OnComplete(delegate ()
@@ -140,7 +140,7 @@ public class ICEtrainM : MonoBehaviour
                     transform.Find("track/house_end").GetComponent<RectTransform>().DOAnchorPosY(-360, 5f);
 
                     transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = false;
-                    transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(-170, 5);
+                    transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(controllerYmin, 5);
 
                     transform.Find("bg").GetComponent<Image>().DOFade(1, 5).OnComplete(delegate ()
                     {
@@ -158,7 +158,7 @@ public class ICEtrainM : MonoBehaviour
         drivetime = 6;
 
         AudioManager.instance.PlayTrainSound("truck_sound1");
-        transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(-90, 1.5f);
+        transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(controllerlimit, 1.5f);
         transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(40);
 
         transform.Find("track/house_begin").GetComponent<RectTransform>().DOAnchorPosY(-1200, 4f).OnComplete(delegate ()
@@ -187,7 +187,7 @@ public class ICEtrainM : MonoBehaviour
                     transform.Find("track/house_end").GetComponent<RectTransform>().DOAnchorPosY(-360, 5f);
 
                     transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = false;
-                    transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(-170, 5);
+                    transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(controllerYmin, 5);
 
                     transform.Find("bg").GetComponent<Image>().DOFade(1, 5).OnComplete(delegate ()
                     {
