@@ -76,8 +76,6 @@ public class bulletGameM : MonoBehaviour
         });
         targetPos = transform.Find("browngirl").GetComponent<RectTransform>().anchoredPosition;
     }
-    static UnityEngine.Events.UnityAction uk;
-    static UnityEngine.Events.UnityAction ul;
     void Update()
     {
         if (!GameisEnd)
@@ -95,7 +93,7 @@ public class bulletGameM : MonoBehaviour
                     RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
                     if (hit.collider != null && hit.collider.gameObject.tag == "traingame")
                     {
-                        transform.Find("target").transform.position = hit.collider.gameObject.transform.position;
+                        transform.Find("target").position = hit.collider.transform.position;
                         if (hit.collider.gameObject.name == "game" && currentTarget != string.Empty)
                         {
                             AudioManager.instance.PlayButtonSound();
@@ -218,7 +216,7 @@ public class bulletGameM : MonoBehaviour
     private IEnumerator ShowKolaAnimation(float time)
     {
         ADManager.instance.ShowNativeAd2("levelup", new Rect(Screen.width / 4f, Screen.height / 4f, Screen.width / 2f, Screen.height / 2f));
-        transform.Find("kolaAnimation").gameObject.SetActive(value: true);
+        transform.Find("kolaAnimation").gameObject.SetActive(true);
         yield return new WaitForSeconds(time);
         ADManager.instance.HideNativeAd();
         SceneManager.LoadScene("Main");

@@ -49,14 +49,14 @@ public class ICEtrainM : MonoBehaviour
     {
         Camera.main.orthographic = false;
 
-        transform.Find("btn_return").GetComponent<Button>().onClick.AddListener((UnityAction)(() =>
+        transform.Find("btn_return").GetComponent<Button>().onClick.AddListener(() =>
         {
             AudioManager.instance.PlayButtonSound();
             ADManager.instance.ShowInterstitialVideoAd("homepage");
             SceneManager.LoadScene("Main");
-        }));
+        });
 
-        transform.Find("bg_mask/bg/btn_middlegame").GetComponent<Button>().onClick.AddListener((UnityAction)(() =>
+        transform.Find("bg_mask/bg/btn_middlegame").GetComponent<Button>().onClick.AddListener(() =>
         {
             AudioManager.instance.PlayButtonSound();
             //show middle game
@@ -71,7 +71,7 @@ public class ICEtrainM : MonoBehaviour
             transform.Find("track/house_begin").gameObject.SetActive(true);
             transform.Find("track/house_begin").GetComponent<RectTransform>().anchoredPosition = new Vector2(-430.6f, 844.5f);
             transform.Find("track/house_end").GetComponent<RectTransform>().anchoredPosition = new Vector2(-839, 4005);
-            transform.Find("track/house_end").transform.gameObject.SetActive(false);
+            transform.Find("track/house_end").gameObject.SetActive(false);
             Camera.main.orthographic = true;
             transform.Find("bg_mask").gameObject.SetActive(false);
             transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = true;
@@ -79,12 +79,12 @@ public class ICEtrainM : MonoBehaviour
             isplaysecond = true;
 
             transform.Find("cabelement/bg_controller/controller").GetComponent<BoxCollider2D>().enabled = true;
-        }));
+        });
 
-        transform.Find("cabelement/btn_horn").GetComponent<Button>().onClick.AddListener((UnityAction)(() =>
+        transform.Find("cabelement/btn_horn").GetComponent<Button>().onClick.AddListener(() =>
         {
             AudioManager.instance.PlaySound("train_horn_sound");
-        }));
+        });
         AudioManager.instance.PlaySound("train_horn_sound");
 
         if (TipsManager.instance.GetisShowTips())
@@ -110,7 +110,7 @@ public class ICEtrainM : MonoBehaviour
         drivetime = 6;
 
         AudioManager.instance.PlayTrainSound("truck_sound1");
-        transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(-90, 4);
+        transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(controllerlimit, 4);
         transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(40);        
 
         transform.Find("track/house_begin").GetComponent<RectTransform>().DOAnchorPosY(-1200, 4f).OnComplete(delegate ()
@@ -140,7 +140,7 @@ public class ICEtrainM : MonoBehaviour
                     transform.Find("track/house_end").GetComponent<RectTransform>().DOAnchorPosY(-360, 5f);
 
                     transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = false;
-                    transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(-170, 5);
+                    transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(controllerYmin, 5);
 
                     transform.Find("bg").GetComponent<Image>().DOFade(1, 5).OnComplete(delegate ()
                     {
@@ -158,7 +158,7 @@ public class ICEtrainM : MonoBehaviour
         drivetime = 6;
 
         AudioManager.instance.PlayTrainSound("truck_sound1");
-        transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(-90, 1.5f);
+        transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(controllerlimit, 1.5f);
         transform.Find("track").GetComponent<TrackController>().SetCurrentSpeed(40);
 
         transform.Find("track/house_begin").GetComponent<RectTransform>().DOAnchorPosY(-1200, 4f).OnComplete(delegate ()
@@ -187,7 +187,7 @@ public class ICEtrainM : MonoBehaviour
                     transform.Find("track/house_end").GetComponent<RectTransform>().DOAnchorPosY(-360, 5f);
 
                     transform.Find("cabelement/bg_controller").GetComponent<BoxCollider>().enabled = false;
-                    transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(-170, 5);
+                    transform.Find("cabelement/bg_controller/controller").GetComponent<RectTransform>().DOAnchorPosY(controllerYmin, 5);
 
                     transform.Find("bg").GetComponent<Image>().DOFade(1, 5).OnComplete(delegate ()
                     {

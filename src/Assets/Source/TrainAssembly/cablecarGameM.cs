@@ -10,7 +10,6 @@ public class cablecarGameM : MonoBehaviour
     private bool GameisEnd;
 
     private Texture2D personTex;
-    private static UnityAction uy = null;
     Vector2 targetPos = Vector2.zero;
     Vector2 finaltarget = Vector2.zero;
     private string personTexPath = "TrainGame/personbg/5_standboy/";
@@ -90,7 +89,7 @@ public class cablecarGameM : MonoBehaviour
                     RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
                     if (hit.collider != null && hit.collider.gameObject.tag == "traingame")
                     {
-                        transform.Find("target").transform.position = hit.collider.gameObject.transform.position;//跟随目标点运动
+                        transform.Find("target").position = hit.collider.transform.position;//跟随目标点运动
                         //初始指定生词
                         if (hit.collider.gameObject.name == "game" && currentTarget != string.Empty)
                         {
